@@ -6,7 +6,7 @@ using ZalraNo.Model.Event;
 using ZalraNo.Parsing;
 using System.Net;
 using DaMetDac;
-using ZalraNo.Model.MeterInfoModel;
+using static ZalraNo.Model.MeterInfoModel;
 
 namespace BoMetDac {
     public static class BoConfiguration {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using ClosedXML.Excel;
 using DomainEntities;
-using ZalraNo.Model.MeterInfoModel;
+using static ZalraNo.Model.MeterInfoModel;
 using System.Xml;
 using BoMetDac;
 

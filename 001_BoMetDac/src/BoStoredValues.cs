@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DomainEntities;
 using DaMetDac;
-using ZalraNo.Model.Event.LongTimeData;
+using static ZalraNo.Model.Event.LongTimeData;
 using System.Data.SqlClient;
 
 namespace BoMetDac

@@ -5,10 +5,8 @@ using ZalraNo;
 using ZalraNo.Connection;
 using ZalraNo.Model;
 using ZalraNo.Model.Event;
-using ZalraNo.Model.Test;
 
 using SC.DomainEntities;
-using ZalraNo.Connection.HilActions;
 
 namespace BoSC
 {

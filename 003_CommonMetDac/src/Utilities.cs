@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
 using DomainEntities;
-using ZalraNo.Utils;
 
 namespace CommonMetDac
 {

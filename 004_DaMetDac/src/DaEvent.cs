@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using ZalraNo.Model.Event;
 using ZalraNo.DB;
-using ZalraNo.Model.Util;
 using ZalraNo.Parsing;
 
 namespace DaMetDac

@@ -2,9 +2,7 @@ using System;
 using System.Data.SqlClient;
 using System.Collections;
 using ZalraNo.Model.Event;
-using ZalraNo.Model.Status;
 using ZalraNo.DB;
-using ZalraNo.Model.Util;
 using ZalraNo.Parsing;
 
 namespace DaMetDac

@@ -1,7 +1,6 @@
 using System;
 using ZalraNo.Model.Event;
 using ZalraNo.Model;
-using ZalraNo.Database;
 using System.Collections.Generic;
 
 namespace DomainEntities

@@ -1,5 +1,4 @@
 using System;
-using ZalraNo.Database;
 
 namespace DomainEntities
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using ZalraNo.Model;
 using ZalraNo.Model.Event;
-using ZalraNo.Database;
 
 namespace DomainEntities
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using ZalraNo.Model;
 using ZalraNo.Model.Event;
-using ZalraNo.Database;
 
 namespace DomainEntities
 {

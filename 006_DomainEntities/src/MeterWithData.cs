@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ZalraNo.Database;
 using ZalraNo.Model.Event;
 using ZalraNo.Model;
-using ZalraNo.Model.DownloadLog;
-using ZalraNo.DataMerging;
 
 namespace DomainEntities
 {

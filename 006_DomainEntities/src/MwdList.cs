@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DomainEntities;
 using ZalraNo.Model;
-using ZalraNo.Database;
 
 namespace DomainEntities
 {

@@ -1,4 +1,4 @@
-using ZalraNo.Parsing.Parameter;
+using static ZalraNo.Parsing.Parameter;
 
 namespace IxviRio
 {

@@ -17,7 +17,6 @@ using ZalraNo.Model;
 using ZalraNo.Connection;
 using ZalraNo.Parsing;
 using DorviDor.SpecializedScriptingCommand;
-using ZalraNo.Help;
 
 namespace DorviDor
 {

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using ZalraNo.Connection;
 using ZalraNo.Model;
-using ZalraNo.Utilities;
-using ZalraNo.Data;
 using ZalraNo;
 using System.Timers;
 

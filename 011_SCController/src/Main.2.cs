@@ -17,10 +17,8 @@ using DomainEntities;
 using Microsoft.VisualBasic;
 using ZedGraph;
 
-using ZalraNo.Miscellaneous;
 using ZalraNo.Parsing;
 using ZalraNo.Connection;
-using ZalraNo.Connection.Ftp;
 using ZalraNo.Utils;
 using ZalraNo;
 using DorviDor;

@@ -14,14 +14,9 @@ using DevExpress.XtraSplashScreen;
 using BoMetDac;
 using ZalraNo.Connection;
 using ZalraNo.Model;
-using Util = ZalraNo.Utils.Util;
 using ZalraNo.Parsing;
 using ZedGraph;
 using ZalraNo;
-using ZalraNo.Battery;
-using BuildInfo = ZalraNo.BuildInfo;
-using ZalraNo.Unit;
-using ZalraNo.Programming;
 
 namespace SC_Controller
 {

@@ -1,7 +1,5 @@
 using System;
-using ZalraNo.Configure;
 using DomainEntities;
-using ZalraNo.DataTypes;
 
 namespace SC_Controller.ViewObjects
 {
