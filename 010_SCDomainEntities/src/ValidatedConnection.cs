@@ -6,7 +6,16 @@ namespace SC.DomainEntities
 {
     public class ValidatedConnection
     {
-        public enum ValidConnectionType { USB, DB, CUSTOM };
+        /// <summary>
+        /// A detected USB unit is the first member, so a connection whose Type is never set
+        /// counts as USB. The other names are the ones the program uses for the same three kinds.
+        /// </summary>
+        public enum ValidConnectionType
+        {
+            USB, DeviceConnection = USB, FTDI = USB, SERIAL = USB,
+            DB, DatabaseConnection_ScUnit = DB, Network = DB,
+            CUSTOM, CustomConnection = CUSTOM, Custom = CUSTOM, SerialNumber = CUSTOM
+        };
 
         /// <summary>
         /// This is static, so switching it changes how every connection in the process labels

@@ -29,6 +29,7 @@ using ZalraNo.Utils;
 using ZalraNo.Parsing;
 using SC_Controller.ViewObjects;
 using SC_Controller.Utilities;
+using SC.DomainEntities;
 
 
 namespace SC_Controller

@@ -46,6 +46,7 @@ namespace SC_Controller
         private enum GuiModeType
         {
             NOT_CONNECTED,
+            INITIAL = NOT_CONNECTED,
             CONNECTED,
             DISABLE_ACTIONS,
             ENABLE_ABORT_CONNECTION,

@@ -274,16 +274,6 @@ namespace SC_Controller
         private System.Windows.Forms.TextBox textBoxNoOfTransients;
         private DevExpress.XtraEditors.LabelControl lblReports;
       
-        /// <summary>
-        /// Main window state: Start before a connection, Operating while connected, and
-        /// Disconnecting during teardown.
-        /// </summary>
-        private enum GuiModeType
-        {
-            Start,
-            Operating,
-            Disconnecting
-        }
 
 
        
@@ -324,34 +314,34 @@ namespace SC_Controller
             GraphPane gp = zed.GraphPane;
             // reset everything
             gp.CurveList.Clear();
-            gp.IsShowTitle = false;
-            gp.PaneFill = new Fill(lighterScreen);  // background
-            gp.AxisFill.IsVisible = false;
+            gp.Title.IsVisible = false;
+            gp.Fill = new Fill(lighterScreen);  // background
+            gp.Chart.Fill.IsVisible = false;
             // The negative left margin pulls the square plot area slightly left within the pane.
-            gp.MarginLeft = -4;
-            gp.MarginRight = 6;
-            gp.MarginBottom = 0;
-            gp.MarginTop = 4;
+            gp.Margin.Left = -4;
+            gp.Margin.Right = 6;
+            gp.Margin.Bottom = 0;
+            gp.Margin.Top = 4;
 
             // Crossing both axes at 0 places them through the centre, so they pass through the
             // phasor origin rather than along the edges.
             gp.XAxis.Cross = 0.0;
-            gp.XAxis.MinAuto = false;
-            gp.XAxis.MaxAuto = false;
-            gp.XAxis.Min = -1;
-            gp.XAxis.Max = 1;
-            gp.XAxis.IsShowGrid = true;
-            gp.XAxis.IsScaleVisible = false;
-            gp.XAxis.Title = "";
+            gp.XAxis.Scale.MinAuto = false;
+            gp.XAxis.Scale.MaxAuto = false;
+            gp.XAxis.Scale.Min = -1;
+            gp.XAxis.Scale.Max = 1;
+            gp.XAxis.MajorGrid.IsVisible = true;
+            gp.XAxis.Scale.IsVisible = false;
+            gp.XAxis.Title.Text = "";
 
             gp.YAxis.Cross = 0.0;
-            gp.YAxis.MinAuto = false;
-            gp.YAxis.MaxAuto = false;
-            gp.YAxis.Min = -1;
-            gp.YAxis.Max = 1;
-            gp.YAxis.IsShowGrid = true;
-            gp.YAxis.IsScaleVisible = false;
-            gp.YAxis.Title = "";
+            gp.YAxis.Scale.MinAuto = false;
+            gp.YAxis.Scale.MaxAuto = false;
+            gp.YAxis.Scale.Min = -1;
+            gp.YAxis.Scale.Max = 1;
+            gp.YAxis.MajorGrid.IsVisible = true;
+            gp.YAxis.Scale.IsVisible = false;
+            gp.YAxis.Title.Text = "";
 
             double phu1 = rtd.PhU1;
             double phu2 = rtd.PhU2;
@@ -522,7 +512,7 @@ namespace SC_Controller
         private void DrawOscilloscope(RealTimeWaveform rtWave)
         {
             this.zedWaveform.MasterPane.PaneList.Clear();
-            this.zedWaveform.MasterPane.PaneFill = new Fill(CalrevelLook.Lighter);
+            this.zedWaveform.MasterPane.Fill = new Fill(CalrevelLook.Lighter);
 
             try
             {
@@ -566,7 +556,7 @@ namespace SC_Controller
                 // and the chart keeps whatever it showed last.
                 Graphics g = Graphics.FromImage(backBufferOsc);
 
-                this.zedWaveform.MasterPane.AutoPaneLayout(g, PaneLayout.SingleRow);
+                this.zedWaveform.MasterPane.SetLayout(g, PaneLayout.SingleRow);
                 // Make sure the Axes are rescaled to accommodate the data
 
                 // Refresh the graph
@@ -585,27 +575,27 @@ namespace SC_Controller
 
         private void DrawOscilloscopePane(RealTimeWaveform rtWave, GraphPane graphPane, string channelType)
         {
-            graphPane.PaneFill = new Fill(lighterScreen);
-            graphPane.IsShowTitle = false;
+            graphPane.Fill = new Fill(lighterScreen);
+            graphPane.Title.IsVisible = false;
 
-            graphPane.YAxis.TitleFontSpec.Family = graphPane.YAxis.ScaleFontSpec.Family = graphPane.XAxis.ScaleFontSpec.Family = graphPane.Legend.FontSpec.Family = graphPane.FontSpec.Family = "Courier New";
+            graphPane.YAxis.Title.FontSpec.Family = graphPane.YAxis.Scale.FontSpec.Family = graphPane.XAxis.Scale.FontSpec.Family = graphPane.Legend.FontSpec.Family = graphPane.Title.FontSpec.Family = "Courier New";
 
-            graphPane.XAxis.IsShowGrid = true;
-            graphPane.XAxis.IsScaleVisible = false;
-            graphPane.XAxis.IsShowTitle = false;
-            graphPane.YAxis.IsShowGrid = true;
+            graphPane.XAxis.MajorGrid.IsVisible = true;
+            graphPane.XAxis.Scale.IsVisible = false;
+            graphPane.XAxis.Title.IsVisible = false;
+            graphPane.YAxis.MajorGrid.IsVisible = true;
 
             if (channelType.Equals("U"))
             {
-                graphPane.YAxis.Title = AppTextsCalrevel.VOLTAGE + " (V)";
+                graphPane.YAxis.Title.Text = AppTextsCalrevel.VOLTAGE + " (V)";
             }
             else
             {
-                graphPane.YAxis.Title = AppTextsCalrevel.CURRENT + " (A)";
+                graphPane.YAxis.Title.Text = AppTextsCalrevel.CURRENT + " (A)";
             }
 
-            graphPane.YAxis.TitleFontSpec.Size = 16;
-            graphPane.AxisFill.IsVisible = false;
+            graphPane.YAxis.Title.FontSpec.Size = 16;
+            graphPane.Chart.Fill.IsVisible = false;
 
 
             foreach (string key in rtWave.WaveformsByChannel.Keys)
@@ -647,7 +637,7 @@ namespace SC_Controller
         private void DrawHarmonics(RealTimeFlickerHarmonics rt)
         {
             this.zedGraphControl_Harmonics.MasterPane.PaneList.Clear();
-            this.zedGraphControl_Harmonics.MasterPane.PaneFill = new Fill(CalrevelLook.Lighter);
+            this.zedGraphControl_Harmonics.MasterPane.Fill = new Fill(CalrevelLook.Lighter);
             this.zedGraphControl_Harmonics.IsShowPointValues = true;
             try
             {
@@ -690,7 +680,7 @@ namespace SC_Controller
                 Graphics g = Graphics.FromImage(backBufferHarmonics);
 
 
-                this.zedGraphControl_Harmonics.MasterPane.AutoPaneLayout(g, PaneLayout.SingleRow);
+                this.zedGraphControl_Harmonics.MasterPane.SetLayout(g, PaneLayout.SingleRow);
                 // Make sure the Axes are rescaled to accommodate the data
 
                 // Refresh the graph
@@ -710,14 +700,14 @@ namespace SC_Controller
 
             
 
-            graphPane.PaneFill = new Fill(lighterScreen);
+            graphPane.Fill = new Fill(lighterScreen);
 
-            graphPane.YAxis.TitleFontSpec.Family = graphPane.YAxis.ScaleFontSpec.Family = graphPane.XAxis.ScaleFontSpec.Family = graphPane.Legend.FontSpec.Family = graphPane.FontSpec.Family = "Courier New";
+            graphPane.YAxis.Title.FontSpec.Family = graphPane.YAxis.Scale.FontSpec.Family = graphPane.XAxis.Scale.FontSpec.Family = graphPane.Legend.FontSpec.Family = graphPane.Title.FontSpec.Family = "Courier New";
                 
 
             graphPane.Legend.Fill.IsVisible = false;
             graphPane.Legend.Border.IsVisible = false;
-            graphPane.Title = AppTextsCalrevel.INDIVIDUAL_HARMONICS;
+            graphPane.Title.Text = AppTextsCalrevel.INDIVIDUAL_HARMONICS;
 
             // Each pane follows its own checkbox, so the voltage pane and the current pane can use
             // different units at the same time.
@@ -725,11 +715,11 @@ namespace SC_Controller
 
             if (usingPercenFund)
             {
-                graphPane.YAxis.Title = AppTextsCalrevel.VOLTAGE + AppTextsCalrevel.VOLTAGE_PERC_OF_FUNDAMENTAL;
+                graphPane.YAxis.Title.Text = AppTextsCalrevel.VOLTAGE + AppTextsCalrevel.VOLTAGE_PERC_OF_FUNDAMENTAL;
             }
             else
             {
-                graphPane.YAxis.Title = AppTextsCalrevel.VOLTAGE;
+                graphPane.YAxis.Title.Text = AppTextsCalrevel.VOLTAGE;
             }
 
             if (channelType.Equals("I"))
@@ -737,18 +727,18 @@ namespace SC_Controller
                 // The title is built with the voltage word first and then switched to the current
                 // word by text replacement. This relies on the voltage text not also appearing
                 // inside the percent-of-fundamental suffix.
-                graphPane.YAxis.Title = graphPane.YAxis.Title.Replace(AppTextsCalrevel.VOLTAGE, AppTextsCalrevel.CURRENT);
+                graphPane.YAxis.Title.Text = graphPane.YAxis.Title.Text.Replace(AppTextsCalrevel.VOLTAGE, AppTextsCalrevel.CURRENT);
             }
 
             graphPane.YAxis.IsVisible = true;
-            graphPane.XAxis.IsShowTitle = false;
+            graphPane.XAxis.Title.IsVisible = false;
             // The axis runs one past the highest order so that the last bar is not clipped at the
             // edge. With 50 orders the maximum is 51.
-            graphPane.XAxis.Max = noOfHarmonics + 1;
-            graphPane.XAxis.Step = 5; // majorscal
+            graphPane.XAxis.Scale.Max = noOfHarmonics + 1;
+            graphPane.XAxis.Scale.MajorStep = 5; // majorscal
 
-            graphPane.XAxis.MinorStep = 1; // minorscal
-            graphPane.AxisFill.IsVisible = false;
+            graphPane.XAxis.Scale.MinorStep = 1; // minorscal
+            graphPane.Chart.Fill.IsVisible = false;
 
 
             foreach (string key in rt.IndHarmsByChannel.Keys)
@@ -804,7 +794,7 @@ namespace SC_Controller
                     BarItem myCurve = graphPane.AddBar(key, list, color);
                     myCurve.Bar.Fill.Type = FillType.Solid;
                     myCurve.Bar.Border.Color = labelColor;
-                    myCurve.IsLegendLabelVisible = true;
+                    myCurve.Label.IsVisible = true;
                 }
 
 

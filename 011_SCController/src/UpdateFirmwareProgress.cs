@@ -79,12 +79,12 @@ namespace SC_Controller
                 // so the first pass takes the else branch.
                 if (smoothProgressBarUpdateF.BackColor == System.Drawing.Color.Green)
                 {
-                    Utils.InvokeHelper.SetBackColor(smoothProgressBarUpdateF, System.Drawing.Color.Red);
+                    ZalraNo.Utils.InvokeHelper.SetBackColor(smoothProgressBarUpdateF, System.Drawing.Color.Red);
                     Utilities.InvokeHelper.SetSmoothProgressBarColor(smoothProgressBarUpdateF, System.Drawing.Color.Green);
                 }
                 else
                 {
-                    Utils.InvokeHelper.SetBackColor(smoothProgressBarUpdateF, System.Drawing.Color.Green);
+                    ZalraNo.Utils.InvokeHelper.SetBackColor(smoothProgressBarUpdateF, System.Drawing.Color.Green);
                     Utilities.InvokeHelper.SetSmoothProgressBarColor(smoothProgressBarUpdateF, System.Drawing.Color.Red);
                 }
             }

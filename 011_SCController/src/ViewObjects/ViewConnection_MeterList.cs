@@ -74,7 +74,7 @@ namespace SC_Controller.ViewObjects
                         return "FTDIBUS (COM" + connection.ComPort + ")";
                     case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Network:
                     case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Custom:
-                        return DomainEntities.HelperGeneral.GetConnectionString(connection.MeterInfo, connection.Type);
+                        return SC_Controller.HelperGeneral.GetConnectionString(connection.MeterInfo, connection.Type);
                 }
             }
             catch { }
