@@ -1,8 +1,7 @@
 namespace ZalraNo.Model
 {
     /// <summary>
-    /// The calibration snapshot of the test channels (reply to "?1A"): voltages U1..U3,
-    /// currents I1..I4, the G1..G4 inputs and the high-voltage channels HV1..HV3.
+    /// The test reading of the "?1A" user command: voltages, currents, G and HV channels.
     /// </summary>
     public partial class RealTimeTestData
     {

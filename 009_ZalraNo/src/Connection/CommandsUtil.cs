@@ -1,10 +1,10 @@
-namespace ZalraNo.Utils
+namespace ZalraNo.Connection
 {
     public static partial class CommandsUtil
     {
         /// <summary>
-        /// True when version (e.g. {0, 2, 4, 82}) is the same as or later than reference, comparing
-        /// part by part from the first; a missing part counts as 0.
+        /// Compares versions part by part from the first; a missing part counts as 0.
+        /// {0,2,4,82} is higher than {0,2,4,67}.
         /// </summary>
         public static bool IsVersionHigherOrEqualTo(int[] version, int[] reference)
         {
