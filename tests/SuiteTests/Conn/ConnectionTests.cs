@@ -9,17 +9,13 @@ using System.Threading;
 using Xunit;
 using ZalraNo.Connection;
 using ZalraNo.Model;
+using ZalraNo.Model.Event;
 using ZalraNo.Parsing;
 
 namespace SuiteTests.Conn
 {
     public class ConnectionTests
     {
-        private static string ReadConfigText(CommandController cc)
-        {
-            return Encoding.ASCII.GetString(cc.RunCommandNoThread(new CommandData { Command = "ReadConfig" }));
-        }
-
         [Fact]
         public void SystemInfoIsReadAndWrittenBack()
         {
@@ -50,14 +46,17 @@ namespace SuiteTests.Conn
             using (InstrumentProcess instrument = new InstrumentProcess())
             using (CommandController cc = instrument.Connect())
             {
-                string config = ReadConfigText(cc);
-                Assert.Contains("G0" + InstrumentProcess.Serial, config);
-                string changed = config.Replace("B3230.0", "B3110.0");
-                Assert.NotEqual(config, changed);
+                ParameterCollection pc = Parser.ParseParameters(cc.RunCommandNoThread(new CommandData { Command = "ReadConfig" }));
+                Assert.Equal(InstrumentProcess.Serial, pc.MeterSerial);
+                Assert.Equal(230.0, pc["B3"]);
 
-                cc.RunCommandNoThread("WriteConfig", new[] { changed });
+                pc["B3"] = 110.0;
+                pc.MeterName = "Written back";
+                cc.RunCommandNoThread("WriteConfig", new[] { Encoding.ASCII.GetString(Parser.ParseParameters(pc)) });
 
-                Assert.Equal(changed, ReadConfigText(cc));
+                ParameterCollection again = Parser.ParseParameters(cc.RunCommandNoThread("ReadConfig"));
+                Assert.Equal(110.0, again["B3"]);
+                Assert.Equal("Written back", again.MeterName);
                 RealTimeData rt = Parser.ParseRealTimeData(cc.RunCommandNoThread("RealTime"), false);
                 Assert.InRange(rt.U1, 108, 113);
             }
@@ -73,9 +72,12 @@ namespace SuiteTests.Conn
                 Assert.Equal(InstrumentProcess.Serial, v.SerialNumber);
                 Assert.True(CommandsUtil.IsVersionHigherOrEqualTo(v.VersionDSP.Split('.').Select(int.Parse).ToArray(), new[] { 0, 1, 1, 3 }));
 
-                Versions_PQ100 pq = Parser.ParseVersionsPQ100(cc.RunCommandNoThread("GetVersion"));
+                byte[] older = cc.RunCommandNoThread("GetVersion");
+                Versions_PQ100 pq = Parser.ParseVersionsPQ100(older);
                 Assert.Equal("0001.0002.0010.0005", pq.AvrVersion);
                 Assert.Equal("0001.0000.0003.0021", pq.DspVersion);
+                Assert.Equal(pq.AvrVersion, BoSC.BoParsing.ParseVersionsInfo(older).DisplayAvrVersion);
+                Assert.Equal(new[] { 1, 0, 3, 0x21 }, BoSC.BoParsing.ParseVersionsInfo(older).DspVersion);
             }
         }
 
