@@ -62,7 +62,7 @@ namespace Instrument
             systemInfo["RemoteIP"] = "0.0.0.0";
             systemInfo["RemotePort"] = "0";
             DateTime now = Now;
-            dataStart = now.AddHours(-24);
+            dataStart = new DateTime(now.Ticks - now.Ticks % Interval.Ticks).AddHours(-24);
             energyLast = now;
             events.Add(Event(dataStart.AddMinutes(197), "SAG", 78.5, 120));
             events.Add(Event(dataStart.AddMinutes(662), "SWELL", 111.2, 60));
@@ -157,9 +157,10 @@ namespace Instrument
             double reN = 0, imN = 0, reNeg = 0, imNeg = 0, rePos = 0, imPos = 0;
             for (int k = 0; k < 3; k++)
             {
-                double uf = unom * ConfigNumber("E" + k, 1) * (1 + 0.01 * Math.Sin(w * secs / 60 + 2.1 * k));
-                double ifund = 5 * ConfigNumber("E" + (3 + k), 1) * (0.6 + 0.3 * Math.Sin(w * secs / 600 + k));
-                double lag = 20 + 5 * Math.Sin(w * secs / 900 + k);
+                // A slow swing of a few minutes and a daily load cycle.
+                double uf = unom * ConfigNumber("E" + k, 1) * (1 + 0.01 * Math.Sin(w * secs / 61.3 + 2.1 * k) - 0.015 * Math.Sin(w * secs / 86400 + 0.3 * k));
+                double ifund = 5 * ConfigNumber("E" + (3 + k), 1) * (0.6 + 0.3 * Math.Sin(w * secs / 86400 + k) + 0.05 * Math.Sin(w * secs / 613 + k));
+                double lag = 20 + 5 * Math.Sin(w * secs / 907 + k);
                 v.PhU[k] = new[] { 0.0, -120.0, 120.0 }[k];
                 v.PhI[k] = v.PhU[k] - lag;
                 v.U[k] = uf * Math.Sqrt(1 + thdU * thdU);
