@@ -12,7 +12,7 @@ ships with 004_DaMetDac (004_DaMetDac/**/*.sql) unless --schema names another on
 
 It prints "listening on 127.0.0.1:<port>" once it accepts connections (--port 0 picks a free port).
 """
-import argparse, datetime, decimal, glob, os, re, socket, socketserver, sqlite3, struct, sys, tempfile, threading
+import argparse, datetime, decimal, glob, os, re, signal, socketserver, sqlite3, stat, struct, sys, tempfile, threading, uuid
 
 BASE_DATE = datetime.datetime(1900, 1, 1)
 COLLATION = bytes([0x09, 0x04, 0xD0, 0x00, 0x34])  # Latin1_General_CI_AS
@@ -168,7 +168,7 @@ class Database:
         self.identity = {}      # table (lower) -> identity column (lower)
         self.bigint_ids = set()  # (table, column) of bigint identities, lower case
         self.fk_names = {}      # constraint name (lower) -> table
-        self.lock = threading.Lock()
+        self.decls = {}         # SELECT text -> declared types of its result columns
         conn = self.connect()
         for f in schema_files:
             with open(f, encoding="utf-8-sig") as fh:
@@ -183,6 +183,7 @@ class Database:
         conn = sqlite3.connect(self.path, isolation_level=None, timeout=10, check_same_thread=False)
         conn.execute("PRAGMA journal_mode=WAL")
         conn.execute("PRAGMA foreign_keys=ON")
+        conn.create_collation("CI", lambda a, b: (a.casefold() > b.casefold()) - (a.casefold() < b.casefold()))
         conn.create_function("object_id", -1, lambda name, *a: self.object_id(conn, name))
         conn.execute("CREATE TEMP VIEW sys_objects AS SELECT name AS object_id, name, 'U' AS type FROM sqlite_master WHERE type='table'")
         return conn
@@ -253,7 +254,7 @@ class Database:
                 size = ""
             rest = re.sub(r"\bcollate\s+\w+", "", rest, flags=re.I)
             if typ in TEXT_TYPES:
-                rest = " COLLATE NOCASE" + rest
+                rest = " COLLATE CI" + rest
             out.append("%s %s%s %s" % (name, typ, size, rest.strip()))
         return out
 
@@ -338,7 +339,7 @@ def read_value(buf, pos):
             return number_value(0x3D if n == 8 else 0x3A, data), pos
         if t == 0x6E:
             return number_value(0x3C if n == 8 else 0x7A, data), pos
-        return str(__import__("uuid").UUID(bytes_le=bytes(data))), pos
+        return str(uuid.UUID(bytes_le=bytes(data))), pos
     if t in (0x6A, 0x6C):  # DECIMALN NUMERICN
         scale = buf[pos + 2]
         pos += 3
@@ -707,17 +708,17 @@ class Session(socketserver.BaseRequestHandler):
 
     def decltypes(self, sql, n):
         """The declared types of the result columns: SQLite keeps them for the columns of a view."""
-        with self.db.lock:
+        types = self.db.decls.get(sql)
+        if types is None:
             try:
                 self.conn.execute("DROP VIEW IF EXISTS temp.__cols")
                 self.conn.execute("CREATE TEMP VIEW __cols AS " + re.sub(r"@\w+", "NULL", sql))
                 types = [r[2] for r in self.conn.execute("PRAGMA temp.table_info(__cols)")]
                 self.conn.execute("DROP VIEW temp.__cols")
-                if len(types) == n:
-                    return types
             except sqlite3.Error:
-                pass
-        return [""] * n
+                types = []
+            self.db.decls[sql] = types
+        return types if len(types) == n else [""] * n
 
     def identity_kind(self, sql, name):
         for table, col in self.db.bigint_ids:
@@ -776,6 +777,10 @@ def main():
     db = Database(schema)
     server = Server(("127.0.0.1", a.port), Session)
     server.db = db
+    # Stops on SIGTERM, and when started with a pipe on stdin (as the tests do), once that pipe closes.
+    signal.signal(signal.SIGTERM, lambda *a: threading.Thread(target=server.shutdown).start())
+    if stat.S_ISFIFO(os.fstat(0).st_mode):
+        threading.Thread(target=lambda: (sys.stdin.buffer.read(), server.shutdown()), daemon=True).start()
     print("listening on 127.0.0.1:%d" % server.server_address[1], flush=True)
     try:
         server.serve_forever()
