@@ -125,12 +125,15 @@ namespace DorviDor
         #region Methods
         /// <summary>
         /// Failures are collected in m_ErrorList for SHOWERRORLIST, but only when a listener is
-        /// attached. Comment events and StartExecuting events are never collected.
+        /// attached. Comment events and StartExecuting events are never collected. A failure that
+        /// carries no exception gets one made from its message, since listeners read it.
         /// </summary>
         protected virtual void OnCommandCompleted(ScriptCommandCompletedEventArgs e)
         {
             if (CommandResult != null)
             {
+                if (!e.Success && e.Exception == null)
+                    e.Exception = new Exception(e.Message);
                 if (! e.Success && ! e.Comment && ! e.StartExecuting)
                     m_ErrorList += "\r\n### Error when executing command: " + e.ScriptCommand + "\r\n" + e.DataString + "\r\n" + e.Message + "\r\n";
                 
@@ -959,40 +962,38 @@ namespace DorviDor
 
                                 int index2 = 115;
 
-                                m_CalibrationconstantsDictionary.Add("VGL1", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L1 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("VGL2", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L2 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("VGL3", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L3 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("VGL4", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L4 = BitConverter.ToDouble(data, index2); index2 += 4;
+                                m_CalibrationconstantsDictionary.Add("VGL1", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L1 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("VGL2", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L2 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("VGL3", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L3 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("VGL4", BitConverter.ToDouble(data, index2)); m_CalibConst.VGain_L4 = BitConverter.ToDouble(data, index2); index2 += 8;
 
-                                m_CalibrationconstantsDictionary.Add("VOL1", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L1 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("VOL2", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L2 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("VOL3", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L3 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("VOL4", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L4 = BitConverter.ToDouble(data, index2); index2 += 4;
+                                m_CalibrationconstantsDictionary.Add("VOL1", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L1 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("VOL2", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L2 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("VOL3", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L3 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("VOL4", BitConverter.ToDouble(data, index2)); m_CalibConst.VOffset_L4 = BitConverter.ToDouble(data, index2); index2 += 8;
 
-                                m_CalibrationconstantsDictionary.Add("IGL1", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L1 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("IGL2", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L2 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("IGL3", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L3 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("IGL4", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L4 = BitConverter.ToDouble(data, index2); index2 += 4;
+                                m_CalibrationconstantsDictionary.Add("IGL1", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L1 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("IGL2", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L2 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("IGL3", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L3 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("IGL4", BitConverter.ToDouble(data, index2)); m_CalibConst.IGain_L4 = BitConverter.ToDouble(data, index2); index2 += 8;
 
-                                m_CalibrationconstantsDictionary.Add("IOL1", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L1 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("IOL2", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L2 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("IOL3", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L3 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("IOL4", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L4 = BitConverter.ToDouble(data, index2); index2 += 4;
+                                m_CalibrationconstantsDictionary.Add("IOL1", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L1 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("IOL2", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L2 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("IOL3", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L3 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("IOL4", BitConverter.ToDouble(data, index2)); m_CalibConst.IOffset_L4 = BitConverter.ToDouble(data, index2); index2 += 8;
 
-                                m_CalibrationconstantsDictionary.Add("HVGL1", BitConverter.ToDouble(data, index2)); m_CalibConst.HVGain_L1 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("HVGL2", BitConverter.ToDouble(data, index2)); m_CalibConst.HVGain_L2 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("HVGL3", BitConverter.ToDouble(data, index2)); m_CalibConst.HVGain_L3 = BitConverter.ToDouble(data, index2); index2 += 4;
+                                m_CalibrationconstantsDictionary.Add("HVGL1", BitConverter.ToDouble(data, index2)); m_CalibConst.HVGain_L1 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("HVGL2", BitConverter.ToDouble(data, index2)); m_CalibConst.HVGain_L2 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("HVGL3", BitConverter.ToDouble(data, index2)); m_CalibConst.HVGain_L3 = BitConverter.ToDouble(data, index2); index2 += 8;
 
-                                m_CalibrationconstantsDictionary.Add("HVOL1", BitConverter.ToDouble(data, index2)); m_CalibConst.HVOffset_L1 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("HVOL2", BitConverter.ToDouble(data, index2)); m_CalibConst.HVOffset_L2 = BitConverter.ToDouble(data, index2); index2 += 4;
-                                m_CalibrationconstantsDictionary.Add("HVOL3", BitConverter.ToDouble(data, index2)); m_CalibConst.HVOffset_L3 = BitConverter.ToDouble(data, index2); index2 += 4;
+                                m_CalibrationconstantsDictionary.Add("HVOL1", BitConverter.ToDouble(data, index2)); m_CalibConst.HVOffset_L1 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("HVOL2", BitConverter.ToDouble(data, index2)); m_CalibConst.HVOffset_L2 = BitConverter.ToDouble(data, index2); index2 += 8;
+                                m_CalibrationconstantsDictionary.Add("HVOL3", BitConverter.ToDouble(data, index2)); m_CalibConst.HVOffset_L3 = BitConverter.ToDouble(data, index2); index2 += 8;
 
                                 scriptEvent.DataString = str;
                                 scriptEvent.Message = str;
                                 scriptEvent.ScriptCommand = singleLine;
-                                // The dump event is sent with Success false. Listeners treat it as
-                                // data, and OnCommandCompleted does add it to the error list.
-                                scriptEvent.Success = false;
+                                scriptEvent.Success = true;
                                 scriptEvent.UnrecognizedCommand = false;
 
                                 OnCommandCompleted(scriptEvent);
@@ -1251,9 +1252,8 @@ namespace DorviDor
                                     { }
 
                                     HandleException(scriptEvent);
-                                    // An exception here leaves the whole engine loop through
-                                    // return. m_CurrentlyExecuting stays true and no further lines
-                                    // run.
+                                    // An exception here ends the run: no further lines run.
+                                    m_CurrentlyExecuting = false;
                                     return;
                                 }
 
@@ -1314,8 +1314,8 @@ namespace DorviDor
                                 {
                                     scriptEvent.Message = "Cannot send raw data.\r\nException: " + exc.ToString();
                                     HandleException(scriptEvent);
-                                    // Returning here ends the run without the final flags being
-                                    // reset, in the same way as SERIALPORTSENDFILE.
+                                    // An exception here ends the run, as in SERIALPORTSENDFILE.
+                                    m_CurrentlyExecuting = false;
                                     return;
                                 }
 
@@ -1382,7 +1382,9 @@ namespace DorviDor
 
                                 }
                                 catch
-                                { }
+                                {
+                                    scriptEvent.Success = false;
+                                }
 
                                 if (scriptEvent.Success)
                                     OnCommandCompleted(scriptEvent);
@@ -1439,7 +1441,9 @@ namespace DorviDor
 
                                 }
                                 catch
-                                { }
+                                {
+                                    scriptEvent.Success = false;
+                                }
 
                                 if (scriptEvent.Success)
                                     OnCommandCompleted(scriptEvent);
@@ -1602,8 +1606,6 @@ namespace DorviDor
 
                 OnCommandCompleted(scriptEvent);
             }
-            // Skipped when a serial command leaves through return, in which case the engine keeps
-            // reporting that it is still executing.
             m_CurrentlyExecuting = false;
         }
 
@@ -2774,6 +2776,7 @@ namespace DorviDor
                 }
 
                 CurrentCommandController.Dispose();
+                CurrentCommandController = null;
 
                 scea.DataString = "";
                 // FireEvent is false on the abort and EXITONFAIL paths, because those callers
@@ -3650,13 +3653,14 @@ namespace DorviDor
         }
 
         /// <summary>
-        /// Reports a failure for the current line. With EXITONFAIL on it also stops the run and
-        /// closes the session first. Only message is shown; the exception text itself is not used.
+        /// Reports a failure for the current line, carrying the exception. With EXITONFAIL on it
+        /// also stops the run and closes the session first.
         /// </summary>
         private void HandleException(Exception exc, string message, ScriptCommandCompletedEventArgs scea)
         {
             try
             {
+                scea.Exception = exc;
                 if (EXIT_ON_FAIL)
                 {
                     ProcessNextCommand = false;
@@ -4008,7 +4012,7 @@ namespace DorviDor
                                 break;
 
                             case "LOOP":
-                                if (Arguments.Count() < 3)
+                                if (Arguments.Count() < 4)
                                 {
                                     scriptEvent.ParseError = "PARSE_ERROR_WRONG_NUMBER_OF_ARGUMENTS";
                                     OnCommandCompleted(scriptEvent);
@@ -4016,7 +4020,7 @@ namespace DorviDor
                                 break;
 
                             case "LOOPGPIB":
-                                if (Arguments.Count() < 3)
+                                if (Arguments.Count() < 4)
                                 {
                                     scriptEvent.ParseError = "PARSE_ERROR_WRONG_NUMBER_OF_ARGUMENTS";
                                     OnCommandCompleted(scriptEvent);
@@ -4351,6 +4355,10 @@ namespace DorviDor
                                 ParseAndCheckIPAddress(getSysInfoExecuted, scriptEvent.ParseErrorLine, Arguments, "SETSUBNET", scriptEvent);
                                 break;
 
+                            case "SETREMOTEIPADDRESS":
+                                ParseAndCheckIPAddress(getSysInfoExecuted, scriptEvent.ParseErrorLine, Arguments, "SETREMOTEIPADDRESS", scriptEvent);
+                                break;
+
                             case "SETIPPORT":
                                 ParseIPPort(getSysInfoExecuted, scriptEvent.ParseErrorLine, Arguments, "SETIPPORT", scriptEvent);
                                 break;
@@ -4529,7 +4537,7 @@ namespace DorviDor
                                 break;
 
                             case "SERIALPORTSENDFILE":
-                                if (Arguments.Count() != 2 || Arguments[0].Length < 1)
+                                if (Arguments.Count() < 2 || Arguments.Count() > 3 || Arguments[0].Length < 1)
                                 {
                                     scriptEvent.ParseError = "PARSE_ERROR_WRONG_NUMBER_OF_ARGUMENTS";
                                     OnCommandCompleted(scriptEvent);
@@ -4550,7 +4558,7 @@ namespace DorviDor
                                     scriptEvent.ParseError = "PARSE_ERROR_WRONG_NUMBER_OF_ARGUMENTS";
                                     OnCommandCompleted(scriptEvent);
                                 }
-                                else if (Arguments[0] != "CONTAINS")
+                                else if (Arguments[0] != "CONTAINS" && Arguments[0] != "STARTSWITH")
                                 {
                                     scriptEvent.ParseError = "PARSE_ERROR_WRONG_ARGUMENT_TYPE";
                                     OnCommandCompleted(scriptEvent);

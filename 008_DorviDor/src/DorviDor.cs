@@ -253,6 +253,12 @@ namespace DorviDor
                 }
             }
 
+            // Without a loaded script the editor gets a new one, so typed text is kept.
+            if (m_ListOfScriptStates.Count == 0)
+            {
+                NewScript("", ScriptsDialog.ScriptFolder.TrimEnd('\\') + "\\" + "NewScript.mps");
+            }
+
             if (localLog)
             {
                 try

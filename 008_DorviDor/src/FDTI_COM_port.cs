@@ -24,9 +24,9 @@ namespace DorviDor
                     if (s.IndexOf("FTDI") > 0)
                     {
                         int x = s.IndexOf(' ');
-                        // Keeps the port name plus its trailing space, e.g. "COM3 FTDIBUS..."
-                        // gives "COM3 "; the last match wins.
-                        mys = s.Substring(0, x + 1);
+                        // Keeps the port name, e.g. "COM3 FTDIBUS..." gives "COM3"; the last
+                        // match wins.
+                        mys = s.Substring(0, x);
                         found = i;
                         i++;
                     }
