@@ -16,7 +16,6 @@ using DevExpress;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.LookAndFeel;
-using DevExpress.XtraGauges.Core.Base; //assembly DevExpress.XtraGauges.v11.2.Core
 using DevExpress.XtraGauges.Core.Model; // assembly DevExpress.XtraGauges.v11.2.Core (needed for indicator lights IStateIndicator)
 using IxviRio;
 using SmoothProgressBar;

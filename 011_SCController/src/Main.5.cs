@@ -5,7 +5,6 @@ namespace SC_Controller
     using DevExpress.Utils;
     using DevExpress.XtraEditors;
     using DevExpress.XtraGauges.Win;
-    using DevExpress.XtraGauges.Win.Base;
     using DorviDor;
     using ZalraNo.Utils;
     using SC.DomainEntities;

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 
 using DevExpress.XtraEditors;
 using DevExpress.XtraGauges.Win;
-using DevExpress.XtraGauges.Win.Gauges.Circular;
 using ZedGraph;
 
 using DomainEntities;
@@ -19,14 +18,10 @@ using ZalraNo.Connection;
 
 using IxviRio;
 using SC_Controller.Utilities;
-using SC_Controller.Downloader;
-using SC_Controller.GUI;
-using SC.Helpers;
 
 using DevExpress.Utils;
 using DevExpress.LookAndFeel;
 
-using SC.Extensions.Collections;
 using SC.DomainEntities;
 
 

@@ -27,10 +27,14 @@ namespace SC_Controller
             this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.latestLogToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.splitContainerControl1 = new DevExpress.XtraEditors.SplitContainerControl();
-            this.groupControl1 = new DevExpress.XtraEditors.GroupControl();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
+            this.groupControl1 = new DevExpress.XtraEditors.GroupControl();
+            this.buttonSyncTime = new System.Windows.Forms.Button();
+            this.buttonDownload = new System.Windows.Forms.Button();
+            this.buttonErase = new System.Windows.Forms.Button();
+            this.buttonTrendGraphs = new System.Windows.Forms.Button();
+            this.smoothProgressBarDownloadErase = new SmoothProgressBar.SmoothProgressBar();
             this.picturePanel1 = new ZalraNo.Utils.PicturePanel();
-            this.pictureBox4 = new System.Windows.Forms.PictureBox();
             this.cbComPort = new DevExpress.XtraEditors.ImageComboBoxEdit();
             this.buttonRefreshUsb = new System.Windows.Forms.Button();
             this.txtMeterInfo = new DevExpress.XtraEditors.TextEdit();
@@ -41,6 +45,7 @@ namespace SC_Controller
             this.btnReboot = new System.Windows.Forms.Button();
             this.btnTest = new DevExpress.XtraEditors.SimpleButton();
             this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.pictureBox4 = new System.Windows.Forms.PictureBox();
             this.labelModel = new System.Windows.Forms.Label();
             this.lblModel = new DevExpress.XtraEditors.LabelControl();
             this.label18 = new System.Windows.Forms.Label();
@@ -51,7 +56,6 @@ namespace SC_Controller
             this.textBoxComputerTime = new System.Windows.Forms.TextBox();
             this.labelUnitTime = new System.Windows.Forms.Label();
             this.textBoxUnitTime = new System.Windows.Forms.TextBox();
-            this.buttonSyncTime = new System.Windows.Forms.Button();
             this.lblDataStorage = new DevExpress.XtraEditors.LabelControl();
             this.labelDataFrom = new System.Windows.Forms.Label();
             this.textBoxDataFrom = new System.Windows.Forms.TextBox();
@@ -60,10 +64,6 @@ namespace SC_Controller
             this.labelMemoryUsage = new System.Windows.Forms.Label();
             this.smoothProgressBarMemory = new SmoothProgressBar.SmoothProgressBar();
             this.labelMemoryPercentage = new System.Windows.Forms.Label();
-            this.buttonDownload = new System.Windows.Forms.Button();
-            this.buttonErase = new System.Windows.Forms.Button();
-            this.buttonTrendGraphs = new System.Windows.Forms.Button();
-            this.smoothProgressBarDownloadErase = new SmoothProgressBar.SmoothProgressBar();
             this.lblEvents = new DevExpress.XtraEditors.LabelControl();
             this.labelSags = new System.Windows.Forms.Label();
             this.textBoxNoOfSags = new System.Windows.Forms.TextBox();
@@ -210,22 +210,16 @@ namespace SC_Controller
             this.stateIndicatorGauge2 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorGauge();
             this.stateIndicatorComponent2 = new DevExpress.XtraGauges.Win.Gauges.State.StateIndicatorComponent();
             this.menuStrip1.SuspendLayout();
-            this.splitContainerControl1.SuspendLayout();
             this.groupBox1.SuspendLayout();
             this.groupControl1.SuspendLayout();
-            this.splitContainerControl2.SuspendLayout();
             this.tabControlRealTime.SuspendLayout();
             this.tabPageRealTime.SuspendLayout();
-            this.splitContainerControl3.SuspendLayout();
             this.panelWaveChannels.SuspendLayout();
             this.tabPageHarmonics.SuspendLayout();
             this.panelHarmChannels.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox4)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).BeginInit();
-            this.splitContainer5.Panel1.SuspendLayout();
-            this.splitContainer5.Panel2.SuspendLayout();
-            this.splitContainer5.SuspendLayout();
             this.SuspendLayout();
             // 
             // menuStrip1
@@ -335,15 +329,39 @@ namespace SC_Controller
             // 
             // splitContainerControl1
             // 
-            this.splitContainerControl1.Panel1.Controls.Add(this.groupControl1);
             this.splitContainerControl1.Panel1.Controls.Add(this.groupBox1);
+            this.splitContainerControl1.Panel1.Controls.Add(this.groupControl1);
+            this.splitContainerControl1.Panel1.Controls.Add(this.buttonSyncTime);
+            this.splitContainerControl1.Panel1.Controls.Add(this.buttonDownload);
+            this.splitContainerControl1.Panel1.Controls.Add(this.buttonErase);
+            this.splitContainerControl1.Panel1.Controls.Add(this.buttonTrendGraphs);
+            this.splitContainerControl1.Panel1.Controls.Add(this.smoothProgressBarDownloadErase);
             this.splitContainerControl1.Panel1.Controls.Add(this.picturePanel1);
-            this.splitContainerControl1.Panel1.Controls.Add(this.pictureBox4);
             this.splitContainerControl1.Panel2.Controls.Add(this.splitContainerControl2);
-            this.splitContainerControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.splitContainerControl1.Name = "splitContainerControl1";
             this.splitContainerControl1.TabIndex = 0;
-            this.splitContainerControl1.SplitterPosition = 330;
+            this.splitContainerControl1.Size = new System.Drawing.Size(1200, 776);
+            this.splitContainerControl1.SplitterDistance = 330;
+            this.splitContainerControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+            // 
+            // groupBox1
+            // 
+            this.groupBox1.Controls.Add(this.cbComPort);
+            this.groupBox1.Controls.Add(this.buttonRefreshUsb);
+            this.groupBox1.Controls.Add(this.txtMeterInfo);
+            this.groupBox1.Controls.Add(this.btnEditCustom);
+            this.groupBox1.Controls.Add(this.labelSpeed);
+            this.groupBox1.Controls.Add(this.cbSpeed);
+            this.groupBox1.Controls.Add(this.btnConnect);
+            this.groupBox1.Controls.Add(this.btnReboot);
+            this.groupBox1.Controls.Add(this.btnTest);
+            this.groupBox1.Controls.Add(this.linkLabel1);
+            this.groupBox1.Controls.Add(this.pictureBox4);
+            this.groupBox1.Location = new System.Drawing.Point(0, 0);
+            this.groupBox1.Name = "groupBox1";
+            this.groupBox1.Size = new System.Drawing.Size(326, 175);
+            this.groupBox1.TabIndex = 2;
+            this.groupBox1.Text = "Connection";
             // 
             // groupControl1
             // 
@@ -357,7 +375,6 @@ namespace SC_Controller
             this.groupControl1.Controls.Add(this.textBoxComputerTime);
             this.groupControl1.Controls.Add(this.labelUnitTime);
             this.groupControl1.Controls.Add(this.textBoxUnitTime);
-            this.groupControl1.Controls.Add(this.buttonSyncTime);
             this.groupControl1.Controls.Add(this.lblDataStorage);
             this.groupControl1.Controls.Add(this.labelDataFrom);
             this.groupControl1.Controls.Add(this.textBoxDataFrom);
@@ -366,10 +383,6 @@ namespace SC_Controller
             this.groupControl1.Controls.Add(this.labelMemoryUsage);
             this.groupControl1.Controls.Add(this.smoothProgressBarMemory);
             this.groupControl1.Controls.Add(this.labelMemoryPercentage);
-            this.groupControl1.Controls.Add(this.buttonDownload);
-            this.groupControl1.Controls.Add(this.buttonErase);
-            this.groupControl1.Controls.Add(this.buttonTrendGraphs);
-            this.groupControl1.Controls.Add(this.smoothProgressBarDownloadErase);
             this.groupControl1.Controls.Add(this.lblEvents);
             this.groupControl1.Controls.Add(this.labelSags);
             this.groupControl1.Controls.Add(this.textBoxNoOfSags);
@@ -386,53 +399,73 @@ namespace SC_Controller
             this.groupControl1.Controls.Add(this.textBoxReportStatus);
             this.groupControl1.Controls.Add(this.labelNorm);
             this.groupControl1.Controls.Add(this.textBoxReportNorm);
-            this.groupControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.groupControl1.Location = new System.Drawing.Point(0, 178);
             this.groupControl1.Name = "groupControl1";
-            this.groupControl1.TabIndex = 2;
+            this.groupControl1.Size = new System.Drawing.Size(326, 468);
+            this.groupControl1.TabIndex = 3;
             // 
-            // groupBox1
+            // buttonSyncTime
             // 
-            this.groupBox1.Controls.Add(this.cbComPort);
-            this.groupBox1.Controls.Add(this.buttonRefreshUsb);
-            this.groupBox1.Controls.Add(this.txtMeterInfo);
-            this.groupBox1.Controls.Add(this.btnEditCustom);
-            this.groupBox1.Controls.Add(this.labelSpeed);
-            this.groupBox1.Controls.Add(this.cbSpeed);
-            this.groupBox1.Controls.Add(this.btnConnect);
-            this.groupBox1.Controls.Add(this.btnReboot);
-            this.groupBox1.Controls.Add(this.btnTest);
-            this.groupBox1.Controls.Add(this.linkLabel1);
-            this.groupBox1.Dock = System.Windows.Forms.DockStyle.Top;
-            this.groupBox1.Location = new System.Drawing.Point(0, 0);
-            this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new System.Drawing.Size(330, 175);
-            this.groupBox1.TabIndex = 3;
-            this.groupBox1.Text = "Connection";
+            this.buttonSyncTime.Location = new System.Drawing.Point(4, 650);
+            this.buttonSyncTime.Name = "buttonSyncTime";
+            this.buttonSyncTime.Size = new System.Drawing.Size(82, 24);
+            this.buttonSyncTime.TabIndex = 4;
+            this.buttonSyncTime.Text = "Synchronize";
+            this.buttonSyncTime.Click += new System.EventHandler(this.buttonSyncTime_Click);
+            // 
+            // buttonDownload
+            // 
+            this.buttonDownload.Location = new System.Drawing.Point(89, 650);
+            this.buttonDownload.Name = "buttonDownload";
+            this.buttonDownload.Size = new System.Drawing.Size(75, 24);
+            this.buttonDownload.TabIndex = 5;
+            this.buttonDownload.Text = "Download";
+            this.buttonDownload.Click += new System.EventHandler(this.buttonDownload_Click);
+            // 
+            // buttonErase
+            // 
+            this.buttonErase.Location = new System.Drawing.Point(167, 650);
+            this.buttonErase.Name = "buttonErase";
+            this.buttonErase.Size = new System.Drawing.Size(62, 24);
+            this.buttonErase.TabIndex = 6;
+            this.buttonErase.Text = "Erase";
+            this.buttonErase.Click += new System.EventHandler(this.buttonErase_Click);
+            // 
+            // buttonTrendGraphs
+            // 
+            this.buttonTrendGraphs.Location = new System.Drawing.Point(232, 650);
+            this.buttonTrendGraphs.Name = "buttonTrendGraphs";
+            this.buttonTrendGraphs.Size = new System.Drawing.Size(93, 24);
+            this.buttonTrendGraphs.TabIndex = 7;
+            this.buttonTrendGraphs.Text = "Trend graphs";
+            this.buttonTrendGraphs.Click += new System.EventHandler(this.buttonTrendGraphs_Click);
+            // 
+            // smoothProgressBarDownloadErase
+            // 
+            this.smoothProgressBarDownloadErase.Location = new System.Drawing.Point(4, 678);
+            this.smoothProgressBarDownloadErase.Name = "smoothProgressBarDownloadErase";
+            this.smoothProgressBarDownloadErase.Size = new System.Drawing.Size(321, 14);
+            this.smoothProgressBarDownloadErase.TabIndex = 8;
+            this.smoothProgressBarDownloadErase.Minimum = 0;
+            this.smoothProgressBarDownloadErase.Maximum = 100;
+            this.smoothProgressBarDownloadErase.Value = 0;
+            this.smoothProgressBarDownloadErase.ProgressBarColor = System.Drawing.Color.Green;
+            this.smoothProgressBarDownloadErase.BackColor = System.Drawing.SystemColors.ControlLightLight;
             // 
             // picturePanel1
             // 
             this.picturePanel1.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.picturePanel1.Location = new System.Drawing.Point(0, 0);
             this.picturePanel1.Name = "picturePanel1";
-            this.picturePanel1.Size = new System.Drawing.Size(330, 80);
-            this.picturePanel1.TabIndex = 4;
-            // 
-            // pictureBox4
-            // 
-            this.pictureBox4.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.pictureBox4.Location = new System.Drawing.Point(0, 0);
-            this.pictureBox4.Name = "pictureBox4";
-            this.pictureBox4.Size = new System.Drawing.Size(330, 40);
-            this.pictureBox4.TabIndex = 5;
-            this.pictureBox4.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
-            this.pictureBox4.Visible = false;
+            this.picturePanel1.Size = new System.Drawing.Size(330, 70);
+            this.picturePanel1.TabIndex = 9;
             // 
             // cbComPort
             // 
             this.cbComPort.Location = new System.Drawing.Point(10, 22);
             this.cbComPort.Name = "cbComPort";
             this.cbComPort.Size = new System.Drawing.Size(250, 22);
-            this.cbComPort.TabIndex = 6;
+            this.cbComPort.TabIndex = 10;
             this.cbComPort.SelectedIndexChanged += new System.EventHandler(this.cbComPort_SelectedIndexChanged);
             // 
             // buttonRefreshUsb
@@ -440,7 +473,7 @@ namespace SC_Controller
             this.buttonRefreshUsb.Location = new System.Drawing.Point(268, 20);
             this.buttonRefreshUsb.Name = "buttonRefreshUsb";
             this.buttonRefreshUsb.Size = new System.Drawing.Size(26, 26);
-            this.buttonRefreshUsb.TabIndex = 7;
+            this.buttonRefreshUsb.TabIndex = 11;
             this.buttonRefreshUsb.Image = global::SC_Controller.Properties.Resources.usb1;
             this.buttonRefreshUsb.Click += new System.EventHandler(this.buttonRefreshUsb_Click);
             // 
@@ -449,14 +482,14 @@ namespace SC_Controller
             this.txtMeterInfo.Location = new System.Drawing.Point(10, 52);
             this.txtMeterInfo.Name = "txtMeterInfo";
             this.txtMeterInfo.Size = new System.Drawing.Size(250, 22);
-            this.txtMeterInfo.TabIndex = 8;
+            this.txtMeterInfo.TabIndex = 12;
             // 
             // btnEditCustom
             // 
             this.btnEditCustom.Location = new System.Drawing.Point(268, 51);
             this.btnEditCustom.Name = "btnEditCustom";
             this.btnEditCustom.Size = new System.Drawing.Size(52, 24);
-            this.btnEditCustom.TabIndex = 9;
+            this.btnEditCustom.TabIndex = 13;
             this.btnEditCustom.Text = "Edit";
             this.btnEditCustom.Click += new System.EventHandler(this.btnEditCustom_Click);
             // 
@@ -465,7 +498,7 @@ namespace SC_Controller
             this.labelSpeed.Location = new System.Drawing.Point(10, 85);
             this.labelSpeed.Name = "labelSpeed";
             this.labelSpeed.Size = new System.Drawing.Size(50, 15);
-            this.labelSpeed.TabIndex = 10;
+            this.labelSpeed.TabIndex = 14;
             this.labelSpeed.Text = "Speed";
             this.labelSpeed.Visible = false;
             // 
@@ -474,7 +507,7 @@ namespace SC_Controller
             this.cbSpeed.Location = new System.Drawing.Point(65, 82);
             this.cbSpeed.Name = "cbSpeed";
             this.cbSpeed.Size = new System.Drawing.Size(100, 21);
-            this.cbSpeed.TabIndex = 11;
+            this.cbSpeed.TabIndex = 15;
             this.cbSpeed.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cbSpeed.Visible = false;
             this.cbSpeed.Items.AddRange(new object[] {"300", "600", "1200", "2400", "4800", "9600", "14400", "38400", "57600", "115200", "230400", "460800", "921600"});
@@ -484,7 +517,7 @@ namespace SC_Controller
             this.btnConnect.Location = new System.Drawing.Point(10, 112);
             this.btnConnect.Name = "btnConnect";
             this.btnConnect.Size = new System.Drawing.Size(120, 30);
-            this.btnConnect.TabIndex = 12;
+            this.btnConnect.TabIndex = 16;
             this.btnConnect.Text = "Connect";
             this.btnConnect.Click += new System.EventHandler(this.btnConnect_Click);
             // 
@@ -493,7 +526,7 @@ namespace SC_Controller
             this.btnReboot.Location = new System.Drawing.Point(140, 112);
             this.btnReboot.Name = "btnReboot";
             this.btnReboot.Size = new System.Drawing.Size(80, 30);
-            this.btnReboot.TabIndex = 13;
+            this.btnReboot.TabIndex = 17;
             this.btnReboot.Text = "Reboot";
             this.btnReboot.Visible = false;
             this.btnReboot.Click += new System.EventHandler(this.btnReboot_Click);
@@ -503,7 +536,7 @@ namespace SC_Controller
             this.btnTest.Location = new System.Drawing.Point(230, 112);
             this.btnTest.Name = "btnTest";
             this.btnTest.Size = new System.Drawing.Size(80, 30);
-            this.btnTest.TabIndex = 14;
+            this.btnTest.TabIndex = 18;
             this.btnTest.Text = "Test";
             this.btnTest.Visible = false;
             this.btnTest.Click += new System.EventHandler(this.btnTest_Click);
@@ -513,16 +546,25 @@ namespace SC_Controller
             this.linkLabel1.Location = new System.Drawing.Point(10, 150);
             this.linkLabel1.Name = "linkLabel1";
             this.linkLabel1.Size = new System.Drawing.Size(150, 15);
-            this.linkLabel1.TabIndex = 15;
+            this.linkLabel1.TabIndex = 19;
             this.linkLabel1.Text = "Device manager";
             this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            // 
+            // pictureBox4
+            // 
+            this.pictureBox4.Location = new System.Drawing.Point(216, 145);
+            this.pictureBox4.Name = "pictureBox4";
+            this.pictureBox4.Size = new System.Drawing.Size(104, 26);
+            this.pictureBox4.TabIndex = 20;
+            this.pictureBox4.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+            this.pictureBox4.Visible = false;
             // 
             // labelModel
             // 
             this.labelModel.Location = new System.Drawing.Point(8, 26);
             this.labelModel.Name = "labelModel";
             this.labelModel.Size = new System.Drawing.Size(90, 15);
-            this.labelModel.TabIndex = 16;
+            this.labelModel.TabIndex = 21;
             this.labelModel.Text = "Model";
             // 
             // lblModel
@@ -530,14 +572,14 @@ namespace SC_Controller
             this.lblModel.Location = new System.Drawing.Point(105, 26);
             this.lblModel.Name = "lblModel";
             this.lblModel.Size = new System.Drawing.Size(200, 15);
-            this.lblModel.TabIndex = 17;
+            this.lblModel.TabIndex = 22;
             // 
             // label18
             // 
             this.label18.Location = new System.Drawing.Point(8, 46);
             this.label18.Name = "label18";
             this.label18.Size = new System.Drawing.Size(90, 15);
-            this.label18.TabIndex = 18;
+            this.label18.TabIndex = 23;
             this.label18.Text = "S/N";
             // 
             // lblSerialConnected
@@ -545,21 +587,21 @@ namespace SC_Controller
             this.lblSerialConnected.Location = new System.Drawing.Point(105, 46);
             this.lblSerialConnected.Name = "lblSerialConnected";
             this.lblSerialConnected.Size = new System.Drawing.Size(200, 15);
-            this.lblSerialConnected.TabIndex = 19;
+            this.lblSerialConnected.TabIndex = 24;
             // 
             // lblMeterName
             // 
             this.lblMeterName.Location = new System.Drawing.Point(105, 66);
             this.lblMeterName.Name = "lblMeterName";
             this.lblMeterName.Size = new System.Drawing.Size(200, 15);
-            this.lblMeterName.TabIndex = 20;
+            this.lblMeterName.TabIndex = 25;
             // 
             // lblClock
             // 
             this.lblClock.Location = new System.Drawing.Point(8, 90);
             this.lblClock.Name = "lblClock";
             this.lblClock.Size = new System.Drawing.Size(150, 15);
-            this.lblClock.TabIndex = 21;
+            this.lblClock.TabIndex = 26;
             this.lblClock.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold);
             // 
             // labelComputerTime
@@ -567,7 +609,7 @@ namespace SC_Controller
             this.labelComputerTime.Location = new System.Drawing.Point(8, 110);
             this.labelComputerTime.Name = "labelComputerTime";
             this.labelComputerTime.Size = new System.Drawing.Size(90, 15);
-            this.labelComputerTime.TabIndex = 22;
+            this.labelComputerTime.TabIndex = 27;
             this.labelComputerTime.Text = "Computer time";
             // 
             // textBoxComputerTime
@@ -575,7 +617,7 @@ namespace SC_Controller
             this.textBoxComputerTime.Location = new System.Drawing.Point(105, 107);
             this.textBoxComputerTime.Name = "textBoxComputerTime";
             this.textBoxComputerTime.Size = new System.Drawing.Size(150, 20);
-            this.textBoxComputerTime.TabIndex = 23;
+            this.textBoxComputerTime.TabIndex = 28;
             this.textBoxComputerTime.ReadOnly = true;
             // 
             // labelUnitTime
@@ -583,7 +625,7 @@ namespace SC_Controller
             this.labelUnitTime.Location = new System.Drawing.Point(8, 134);
             this.labelUnitTime.Name = "labelUnitTime";
             this.labelUnitTime.Size = new System.Drawing.Size(90, 15);
-            this.labelUnitTime.TabIndex = 24;
+            this.labelUnitTime.TabIndex = 29;
             this.labelUnitTime.Text = "Unit time";
             // 
             // textBoxUnitTime
@@ -591,72 +633,63 @@ namespace SC_Controller
             this.textBoxUnitTime.Location = new System.Drawing.Point(105, 131);
             this.textBoxUnitTime.Name = "textBoxUnitTime";
             this.textBoxUnitTime.Size = new System.Drawing.Size(150, 20);
-            this.textBoxUnitTime.TabIndex = 25;
+            this.textBoxUnitTime.TabIndex = 30;
             this.textBoxUnitTime.ReadOnly = true;
-            // 
-            // buttonSyncTime
-            // 
-            this.buttonSyncTime.Location = new System.Drawing.Point(105, 158);
-            this.buttonSyncTime.Name = "buttonSyncTime";
-            this.buttonSyncTime.Size = new System.Drawing.Size(150, 24);
-            this.buttonSyncTime.TabIndex = 26;
-            this.buttonSyncTime.Text = "Synchronize";
-            this.buttonSyncTime.Click += new System.EventHandler(this.buttonSyncTime_Click);
             // 
             // lblDataStorage
             // 
-            this.lblDataStorage.Location = new System.Drawing.Point(8, 192);
+            this.lblDataStorage.Location = new System.Drawing.Point(8, 164);
             this.lblDataStorage.Name = "lblDataStorage";
             this.lblDataStorage.Size = new System.Drawing.Size(150, 15);
-            this.lblDataStorage.TabIndex = 27;
+            this.lblDataStorage.TabIndex = 31;
             this.lblDataStorage.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold);
             // 
             // labelDataFrom
             // 
-            this.labelDataFrom.Location = new System.Drawing.Point(8, 212);
+            this.labelDataFrom.Location = new System.Drawing.Point(8, 184);
             this.labelDataFrom.Name = "labelDataFrom";
             this.labelDataFrom.Size = new System.Drawing.Size(90, 15);
-            this.labelDataFrom.TabIndex = 28;
+            this.labelDataFrom.TabIndex = 32;
             this.labelDataFrom.Text = "Data from";
             // 
             // textBoxDataFrom
             // 
-            this.textBoxDataFrom.Location = new System.Drawing.Point(105, 209);
+            this.textBoxDataFrom.Location = new System.Drawing.Point(105, 181);
             this.textBoxDataFrom.Name = "textBoxDataFrom";
             this.textBoxDataFrom.Size = new System.Drawing.Size(150, 20);
-            this.textBoxDataFrom.TabIndex = 29;
+            this.textBoxDataFrom.TabIndex = 33;
             this.textBoxDataFrom.ReadOnly = true;
             // 
             // labelTo
             // 
-            this.labelTo.Location = new System.Drawing.Point(8, 236);
+            this.labelTo.Location = new System.Drawing.Point(8, 208);
             this.labelTo.Name = "labelTo";
             this.labelTo.Size = new System.Drawing.Size(90, 15);
-            this.labelTo.TabIndex = 30;
+            this.labelTo.TabIndex = 34;
             this.labelTo.Text = "To";
             // 
             // textBoxDataTo
             // 
-            this.textBoxDataTo.Location = new System.Drawing.Point(105, 233);
+            this.textBoxDataTo.Location = new System.Drawing.Point(105, 205);
             this.textBoxDataTo.Name = "textBoxDataTo";
             this.textBoxDataTo.Size = new System.Drawing.Size(150, 20);
-            this.textBoxDataTo.TabIndex = 31;
+            this.textBoxDataTo.TabIndex = 35;
             this.textBoxDataTo.ReadOnly = true;
             // 
             // labelMemoryUsage
             // 
-            this.labelMemoryUsage.Location = new System.Drawing.Point(8, 260);
+            this.labelMemoryUsage.Location = new System.Drawing.Point(8, 232);
             this.labelMemoryUsage.Name = "labelMemoryUsage";
             this.labelMemoryUsage.Size = new System.Drawing.Size(90, 15);
-            this.labelMemoryUsage.TabIndex = 32;
+            this.labelMemoryUsage.TabIndex = 36;
             this.labelMemoryUsage.Text = "Memory usage";
             // 
             // smoothProgressBarMemory
             // 
-            this.smoothProgressBarMemory.Location = new System.Drawing.Point(105, 257);
+            this.smoothProgressBarMemory.Location = new System.Drawing.Point(105, 229);
             this.smoothProgressBarMemory.Name = "smoothProgressBarMemory";
             this.smoothProgressBarMemory.Size = new System.Drawing.Size(150, 20);
-            this.smoothProgressBarMemory.TabIndex = 33;
+            this.smoothProgressBarMemory.TabIndex = 37;
             this.smoothProgressBarMemory.Minimum = 0;
             this.smoothProgressBarMemory.Maximum = 100;
             this.smoothProgressBarMemory.Value = 0;
@@ -665,53 +698,14 @@ namespace SC_Controller
             // 
             // labelMemoryPercentage
             // 
-            this.labelMemoryPercentage.Location = new System.Drawing.Point(260, 260);
+            this.labelMemoryPercentage.Location = new System.Drawing.Point(260, 232);
             this.labelMemoryPercentage.Name = "labelMemoryPercentage";
             this.labelMemoryPercentage.Size = new System.Drawing.Size(50, 15);
-            this.labelMemoryPercentage.TabIndex = 34;
-            // 
-            // buttonDownload
-            // 
-            this.buttonDownload.Location = new System.Drawing.Point(8, 286);
-            this.buttonDownload.Name = "buttonDownload";
-            this.buttonDownload.Size = new System.Drawing.Size(95, 24);
-            this.buttonDownload.TabIndex = 35;
-            this.buttonDownload.Text = "Download";
-            this.buttonDownload.Click += new System.EventHandler(this.buttonDownload_Click);
-            // 
-            // buttonErase
-            // 
-            this.buttonErase.Location = new System.Drawing.Point(108, 286);
-            this.buttonErase.Name = "buttonErase";
-            this.buttonErase.Size = new System.Drawing.Size(95, 24);
-            this.buttonErase.TabIndex = 36;
-            this.buttonErase.Text = "Erase";
-            this.buttonErase.Click += new System.EventHandler(this.buttonErase_Click);
-            // 
-            // buttonTrendGraphs
-            // 
-            this.buttonTrendGraphs.Location = new System.Drawing.Point(208, 286);
-            this.buttonTrendGraphs.Name = "buttonTrendGraphs";
-            this.buttonTrendGraphs.Size = new System.Drawing.Size(100, 24);
-            this.buttonTrendGraphs.TabIndex = 37;
-            this.buttonTrendGraphs.Text = "Trend graphs";
-            this.buttonTrendGraphs.Click += new System.EventHandler(this.buttonTrendGraphs_Click);
-            // 
-            // smoothProgressBarDownloadErase
-            // 
-            this.smoothProgressBarDownloadErase.Location = new System.Drawing.Point(8, 314);
-            this.smoothProgressBarDownloadErase.Name = "smoothProgressBarDownloadErase";
-            this.smoothProgressBarDownloadErase.Size = new System.Drawing.Size(300, 14);
-            this.smoothProgressBarDownloadErase.TabIndex = 38;
-            this.smoothProgressBarDownloadErase.Minimum = 0;
-            this.smoothProgressBarDownloadErase.Maximum = 100;
-            this.smoothProgressBarDownloadErase.Value = 0;
-            this.smoothProgressBarDownloadErase.ProgressBarColor = System.Drawing.Color.Green;
-            this.smoothProgressBarDownloadErase.BackColor = System.Drawing.SystemColors.ControlLightLight;
+            this.labelMemoryPercentage.TabIndex = 38;
             // 
             // lblEvents
             // 
-            this.lblEvents.Location = new System.Drawing.Point(8, 338);
+            this.lblEvents.Location = new System.Drawing.Point(8, 262);
             this.lblEvents.Name = "lblEvents";
             this.lblEvents.Size = new System.Drawing.Size(150, 15);
             this.lblEvents.TabIndex = 39;
@@ -719,7 +713,7 @@ namespace SC_Controller
             // 
             // labelSags
             // 
-            this.labelSags.Location = new System.Drawing.Point(8, 358);
+            this.labelSags.Location = new System.Drawing.Point(8, 282);
             this.labelSags.Name = "labelSags";
             this.labelSags.Size = new System.Drawing.Size(90, 15);
             this.labelSags.TabIndex = 40;
@@ -727,7 +721,7 @@ namespace SC_Controller
             // 
             // textBoxNoOfSags
             // 
-            this.textBoxNoOfSags.Location = new System.Drawing.Point(105, 355);
+            this.textBoxNoOfSags.Location = new System.Drawing.Point(105, 279);
             this.textBoxNoOfSags.Name = "textBoxNoOfSags";
             this.textBoxNoOfSags.Size = new System.Drawing.Size(80, 20);
             this.textBoxNoOfSags.TabIndex = 41;
@@ -736,7 +730,7 @@ namespace SC_Controller
             // 
             // labelSwells
             // 
-            this.labelSwells.Location = new System.Drawing.Point(8, 380);
+            this.labelSwells.Location = new System.Drawing.Point(8, 304);
             this.labelSwells.Name = "labelSwells";
             this.labelSwells.Size = new System.Drawing.Size(90, 15);
             this.labelSwells.TabIndex = 42;
@@ -744,7 +738,7 @@ namespace SC_Controller
             // 
             // textBoxNoOfSwells
             // 
-            this.textBoxNoOfSwells.Location = new System.Drawing.Point(105, 377);
+            this.textBoxNoOfSwells.Location = new System.Drawing.Point(105, 301);
             this.textBoxNoOfSwells.Name = "textBoxNoOfSwells";
             this.textBoxNoOfSwells.Size = new System.Drawing.Size(80, 20);
             this.textBoxNoOfSwells.TabIndex = 43;
@@ -753,7 +747,7 @@ namespace SC_Controller
             // 
             // labelTransients
             // 
-            this.labelTransients.Location = new System.Drawing.Point(8, 402);
+            this.labelTransients.Location = new System.Drawing.Point(8, 326);
             this.labelTransients.Name = "labelTransients";
             this.labelTransients.Size = new System.Drawing.Size(90, 15);
             this.labelTransients.TabIndex = 44;
@@ -761,7 +755,7 @@ namespace SC_Controller
             // 
             // textBoxNoOfTransients
             // 
-            this.textBoxNoOfTransients.Location = new System.Drawing.Point(105, 399);
+            this.textBoxNoOfTransients.Location = new System.Drawing.Point(105, 323);
             this.textBoxNoOfTransients.Name = "textBoxNoOfTransients";
             this.textBoxNoOfTransients.Size = new System.Drawing.Size(80, 20);
             this.textBoxNoOfTransients.TabIndex = 45;
@@ -770,7 +764,7 @@ namespace SC_Controller
             // 
             // labelShortIntrr
             // 
-            this.labelShortIntrr.Location = new System.Drawing.Point(8, 424);
+            this.labelShortIntrr.Location = new System.Drawing.Point(8, 348);
             this.labelShortIntrr.Name = "labelShortIntrr";
             this.labelShortIntrr.Size = new System.Drawing.Size(90, 15);
             this.labelShortIntrr.TabIndex = 46;
@@ -778,7 +772,7 @@ namespace SC_Controller
             // 
             // textBoxShortIntrr
             // 
-            this.textBoxShortIntrr.Location = new System.Drawing.Point(105, 421);
+            this.textBoxShortIntrr.Location = new System.Drawing.Point(105, 345);
             this.textBoxShortIntrr.Name = "textBoxShortIntrr";
             this.textBoxShortIntrr.Size = new System.Drawing.Size(80, 20);
             this.textBoxShortIntrr.TabIndex = 47;
@@ -787,7 +781,7 @@ namespace SC_Controller
             // 
             // labelLongIntr
             // 
-            this.labelLongIntr.Location = new System.Drawing.Point(8, 446);
+            this.labelLongIntr.Location = new System.Drawing.Point(8, 370);
             this.labelLongIntr.Name = "labelLongIntr";
             this.labelLongIntr.Size = new System.Drawing.Size(90, 15);
             this.labelLongIntr.TabIndex = 48;
@@ -795,7 +789,7 @@ namespace SC_Controller
             // 
             // textBoxLongIntrr
             // 
-            this.textBoxLongIntrr.Location = new System.Drawing.Point(105, 443);
+            this.textBoxLongIntrr.Location = new System.Drawing.Point(105, 367);
             this.textBoxLongIntrr.Name = "textBoxLongIntrr";
             this.textBoxLongIntrr.Size = new System.Drawing.Size(80, 20);
             this.textBoxLongIntrr.TabIndex = 49;
@@ -804,7 +798,7 @@ namespace SC_Controller
             // 
             // lblReports
             // 
-            this.lblReports.Location = new System.Drawing.Point(8, 474);
+            this.lblReports.Location = new System.Drawing.Point(8, 398);
             this.lblReports.Name = "lblReports";
             this.lblReports.Size = new System.Drawing.Size(150, 15);
             this.lblReports.TabIndex = 50;
@@ -812,7 +806,7 @@ namespace SC_Controller
             // 
             // labelLatestReport
             // 
-            this.labelLatestReport.Location = new System.Drawing.Point(8, 494);
+            this.labelLatestReport.Location = new System.Drawing.Point(8, 418);
             this.labelLatestReport.Name = "labelLatestReport";
             this.labelLatestReport.Size = new System.Drawing.Size(90, 15);
             this.labelLatestReport.TabIndex = 51;
@@ -820,7 +814,7 @@ namespace SC_Controller
             // 
             // textBoxReportStatus
             // 
-            this.textBoxReportStatus.Location = new System.Drawing.Point(105, 491);
+            this.textBoxReportStatus.Location = new System.Drawing.Point(105, 415);
             this.textBoxReportStatus.Name = "textBoxReportStatus";
             this.textBoxReportStatus.Size = new System.Drawing.Size(150, 20);
             this.textBoxReportStatus.TabIndex = 52;
@@ -828,7 +822,7 @@ namespace SC_Controller
             // 
             // labelNorm
             // 
-            this.labelNorm.Location = new System.Drawing.Point(8, 518);
+            this.labelNorm.Location = new System.Drawing.Point(8, 442);
             this.labelNorm.Name = "labelNorm";
             this.labelNorm.Size = new System.Drawing.Size(90, 15);
             this.labelNorm.TabIndex = 53;
@@ -836,7 +830,7 @@ namespace SC_Controller
             // 
             // textBoxReportNorm
             // 
-            this.textBoxReportNorm.Location = new System.Drawing.Point(105, 515);
+            this.textBoxReportNorm.Location = new System.Drawing.Point(105, 439);
             this.textBoxReportNorm.Name = "textBoxReportNorm";
             this.textBoxReportNorm.Size = new System.Drawing.Size(150, 20);
             this.textBoxReportNorm.TabIndex = 54;
@@ -846,24 +840,29 @@ namespace SC_Controller
             // 
             this.splitContainerControl2.Panel1.Controls.Add(this.tabControlRealTime);
             this.splitContainerControl2.Panel2.Controls.Add(this.richTextBoxOutput);
-            this.splitContainerControl2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.splitContainerControl2.Name = "splitContainerControl2";
             this.splitContainerControl2.TabIndex = 55;
-            this.splitContainerControl2.Horizontal = false;
-            this.splitContainerControl2.SplitterPosition = 560;
+            this.splitContainerControl2.Size = new System.Drawing.Size(866, 776);
+            this.splitContainerControl2.Orientation = System.Windows.Forms.Orientation.Horizontal;
+            this.splitContainerControl2.SplitterDistance = 600;
+            this.splitContainerControl2.Dock = System.Windows.Forms.DockStyle.Fill;
             // 
             // tabControlRealTime
             // 
             this.tabControlRealTime.Controls.Add(this.tabPageRealTime);
             this.tabControlRealTime.Controls.Add(this.tabPageHarmonics);
             this.tabControlRealTime.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tabControlRealTime.Location = new System.Drawing.Point(0, 0);
             this.tabControlRealTime.Name = "tabControlRealTime";
+            this.tabControlRealTime.Size = new System.Drawing.Size(866, 600);
             this.tabControlRealTime.TabIndex = 56;
             // 
             // richTextBoxOutput
             // 
             this.richTextBoxOutput.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.richTextBoxOutput.Location = new System.Drawing.Point(0, 0);
             this.richTextBoxOutput.Name = "richTextBoxOutput";
+            this.richTextBoxOutput.Size = new System.Drawing.Size(866, 172);
             this.richTextBoxOutput.TabIndex = 57;
             this.richTextBoxOutput.Font = new System.Drawing.Font("Courier New", 8.25F);
             this.richTextBoxOutput.ReadOnly = true;
@@ -871,7 +870,9 @@ namespace SC_Controller
             // tabPageRealTime
             // 
             this.tabPageRealTime.Controls.Add(this.splitContainerControl3);
+            this.tabPageRealTime.Location = new System.Drawing.Point(4, 22);
             this.tabPageRealTime.Name = "tabPageRealTime";
+            this.tabPageRealTime.Size = new System.Drawing.Size(858, 574);
             this.tabPageRealTime.TabIndex = 58;
             this.tabPageRealTime.Text = "Real time values";
             this.tabPageRealTime.UseVisualStyleBackColor = true;
@@ -879,7 +880,9 @@ namespace SC_Controller
             // tabPageHarmonics
             // 
             this.tabPageHarmonics.Controls.Add(this.splitContainer5);
+            this.tabPageHarmonics.Location = new System.Drawing.Point(4, 22);
             this.tabPageHarmonics.Name = "tabPageHarmonics";
+            this.tabPageHarmonics.Size = new System.Drawing.Size(858, 574);
             this.tabPageHarmonics.TabIndex = 59;
             this.tabPageHarmonics.Text = "Harmonics";
             this.tabPageHarmonics.UseVisualStyleBackColor = true;
@@ -962,12 +965,12 @@ namespace SC_Controller
             this.splitContainerControl3.Panel1.Controls.Add(this.pictureBox1);
             this.splitContainerControl3.Panel2.Controls.Add(this.zedWaveform);
             this.splitContainerControl3.Panel2.Controls.Add(this.panelWaveChannels);
-            this.splitContainerControl3.Dock = System.Windows.Forms.DockStyle.Fill;
             this.splitContainerControl3.Name = "splitContainerControl3";
             this.splitContainerControl3.TabIndex = 60;
-            this.splitContainerControl3.Horizontal = false;
-            this.splitContainerControl3.SplitterPosition = 300;
-            this.splitContainerControl3.CollapsePanel = DevExpress.XtraEditors.SplitCollapsePanel.Panel2;
+            this.splitContainerControl3.Size = new System.Drawing.Size(858, 574);
+            this.splitContainerControl3.Orientation = System.Windows.Forms.Orientation.Horizontal;
+            this.splitContainerControl3.SplitterDistance = 300;
+            this.splitContainerControl3.Dock = System.Windows.Forms.DockStyle.Fill;
             this.splitContainerControl3.SplitGroupPanelCollapsed += new DevExpress.XtraEditors.SplitGroupPanelCollapsedEventHandler(this.splitContainerControl3_SplitGroupPanelCollapsed);
             // 
             // lblVoltage
@@ -1592,6 +1595,7 @@ namespace SC_Controller
             this.gaugeControl1.Name = "gaugeControl1";
             this.gaugeControl1.Size = new System.Drawing.Size(40, 40);
             this.gaugeControl1.TabIndex = 133;
+            this.gaugeControl1.Gauges.Add(this.stateIndicatorGauge1);
             // 
             // pictureBox1
             // 
@@ -1728,10 +1732,11 @@ namespace SC_Controller
             this.splitContainer5.Panel1.Controls.Add(this.pictureBox2);
             this.splitContainer5.Panel2.Controls.Add(this.zedGraphControl_Harmonics);
             this.splitContainer5.Panel2.Controls.Add(this.panelHarmChannels);
-            this.splitContainer5.Dock = System.Windows.Forms.DockStyle.Fill;
             this.splitContainer5.Name = "splitContainer5";
             this.splitContainer5.TabIndex = 145;
+            this.splitContainer5.Size = new System.Drawing.Size(858, 574);
             this.splitContainer5.SplitterDistance = 200;
+            this.splitContainer5.Dock = System.Windows.Forms.DockStyle.Fill;
             // 
             // label24
             // 
@@ -1918,6 +1923,7 @@ namespace SC_Controller
             this.gaugeControl2.Name = "gaugeControl2";
             this.gaugeControl2.Size = new System.Drawing.Size(40, 40);
             this.gaugeControl2.TabIndex = 167;
+            this.gaugeControl2.Gauges.Add(this.stateIndicatorGauge2);
             // 
             // pictureBox2
             // 
@@ -2019,6 +2025,14 @@ namespace SC_Controller
             this.checkBoxHarmonicsLN.TabIndex = 178;
             this.checkBoxHarmonicsLN.Text = "I4";
             // 
+            // stateIndicatorGauge1
+            // 
+            this.stateIndicatorGauge1.Indicators.Add(this.stateIndicatorComponent1);
+            // 
+            // stateIndicatorGauge2
+            // 
+            this.stateIndicatorGauge2.Indicators.Add(this.stateIndicatorComponent2);
+            // 
             // saveFileDialogDownloadMPQ
             // 
             this.saveFileDialogDownloadMPQ.DefaultExt = "mpq";
@@ -2027,8 +2041,6 @@ namespace SC_Controller
             // 
             this.Controls.Add(this.splitContainerControl1);
             this.Controls.Add(this.menuStrip1);
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1200, 800);
             this.KeyPreview = true;
             this.MainMenuStrip = this.menuStrip1;
@@ -2038,29 +2050,22 @@ namespace SC_Controller
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.Main_KeyDown);
             this.menuStrip1.ResumeLayout(false);
             this.menuStrip1.PerformLayout();
-            this.splitContainerControl1.ResumeLayout(false);
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.groupControl1.ResumeLayout(false);
             this.groupControl1.PerformLayout();
-            this.splitContainerControl2.ResumeLayout(false);
             this.tabControlRealTime.ResumeLayout(false);
             this.tabPageRealTime.ResumeLayout(false);
             this.tabPageRealTime.PerformLayout();
-            this.splitContainerControl3.ResumeLayout(false);
             this.panelWaveChannels.ResumeLayout(false);
             this.panelWaveChannels.PerformLayout();
             this.tabPageHarmonics.ResumeLayout(false);
             this.tabPageHarmonics.PerformLayout();
             this.panelHarmChannels.ResumeLayout(false);
             this.panelHarmChannels.PerformLayout();
-            this.splitContainer5.Panel1.ResumeLayout(false);
-            this.splitContainer5.Panel1.PerformLayout();
-            this.splitContainer5.Panel2.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox4)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox2)).EndInit();
-            this.splitContainer5.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -10,7 +10,6 @@ using System.Drawing;
 using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Management;
-using DevExpress.XtraSplashScreen;
 using BoMetDac;
 using ZalraNo.Connection;
 using ZalraNo.Model;

@@ -524,7 +524,7 @@ namespace DevExpress.XtraEditors
             Panel2MinSize = 0;
             SplitterMoved += delegate
             {
-                int panel2 = Orientation == Orientation.Vertical ? Panel2.Width : Panel2.Height;
+                int panel2 = (Orientation == Orientation.Vertical ? Width : Height) - SplitterDistance - SplitterWidth;
                 SetCollapsed(panel2 <= 4);
             };
         }
