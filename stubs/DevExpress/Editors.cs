@@ -408,12 +408,12 @@ namespace DevExpress.XtraEditors
                     Text = text == null ? "" : text.ToString()
                 });
             }
-            combo.SelectionChangeCommitted += delegate
+            combo.SelectedIndexChanged += delegate
             {
                 Entry entry = combo.SelectedItem as Entry;
-                if (entry != null) SetUserValue(entry.Value);
-                RequestCommit();
+                if (!Updating && entry != null) SetUserValue(entry.Value);
             };
+            combo.SelectionChangeCommitted += delegate { RequestCommit(); };
         }
 
         internal override void ShowValue()
