@@ -6,7 +6,7 @@ using ZalraNo.Model.Event;
 using ZalraNo.Parsing;
 using System.Net;
 using DaMetDac;
-using ZalraNo.Model.MeterInfoModel;
+using static ZalraNo.Model.MeterInfoModel;
 
 namespace BoMetDac {
     public static class BoConfiguration {
@@ -170,7 +170,7 @@ namespace BoMetDac {
             // Port is appended as four hex digits, e.g. 502 gives "01F6".
             hex += ipPort.ToString("X4");
 
-            return configIP;
+            return hex;
         }
 
         /// <summary>

@@ -12,12 +12,14 @@ namespace BoMetDac
     {
         public static EmailSettings GetSettings()
         {
-            return DaEmail.GetSettings();
+            CommonMetDac.Common.EventMailSettings = DaEmail.GetSettings();
+            return CommonMetDac.Common.EventMailSettings;
         }
 
         public static void SetSettings(EmailSettings settings)
         {
             DaEmail.SetSettings(settings);
+            CommonMetDac.Common.EventMailSettings = settings;
         }
 
         public static NotificationList GetNotifications()

@@ -25,7 +25,10 @@ namespace BoMetDac
         public static List<ErrorLog> GetErrorLogs(LocationNode loc, DateTime from, DateTime to)
         {
             var types = new List<ErrorLog.ErrorType>();
-            types.Add(ErrorLog.ErrorType.NoData);
+            // DaErrorLog takes the types to leave out: every type but NoData.
+            foreach (ErrorLog.ErrorType t in Enum.GetValues(typeof(ErrorLog.ErrorType)))
+                if (t != ErrorLog.ErrorType.NoData)
+                    types.Add(t);
             var errLogs = new List<ErrorLog>();
                 
             foreach (LocationMeterInfo locMInfo in BoLocMeterHistory.GetMeterHistory(loc, from, to))

@@ -27,12 +27,14 @@ namespace BoMetDac
 
         public static Parameters GetParameters()
         {
-            return DaParameter.Get();
+            CommonMetDac.Common.CurrentSettings = DaParameter.Get();
+            return CommonMetDac.Common.CurrentSettings;
         }
 
         public static void SetParameters(Parameters parameters)
         {
             DaParameter.Set(parameters);
+            CommonMetDac.Common.CurrentSettings = parameters;
         }
 
         /// <summary>

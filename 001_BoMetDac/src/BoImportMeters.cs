@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 using ClosedXML.Excel;
 using DomainEntities;
-using ZalraNo.Model.MeterInfoModel;
+using static ZalraNo.Model.MeterInfoModel;
+using DaMetDac;
 using System.Xml;
 using BoMetDac;
 
@@ -14,12 +15,32 @@ namespace BoMetDac
     /// </summary>
     public static class BoImportMeters
     {
+        /// <summary>
+        /// Writes one row per entry under a header row, in the columns ImportMetersMPointsXlsx
+        /// reads, so the file can be imported again.
+        /// </summary>
         public static void ExportMetersMPointsXlsx(List<LocationMeterInfo> locMeters, string fileName)
         {
+            XLWorkbook wb = BoExcel.CreateWorkBook();
+            IXLWorksheet sheet = BoExcel.CreateWorkSheet(wb, "MetersLocations");
+            BoExcel.WriteFirstRows(sheet, GetValueRows(locMeters));
+            BoExcel.SaveXlsxFile(fileName, wb);
         }
 
         private static List<object[]> GetValueRows(List<LocationMeterInfo> locMeters) {
             List<object[]> allRows = new List<object[]>();
+            allRows.Add(new object[] { "SerialNumber", "IpAddress", "IpPort", "ComPort", "BaudRate", "ModemPhoneNumber",
+                "MeasurementPointUniqueName", "NominalVoltage", "InstallTime", "MeasurementPointInfoCode" });
+            foreach (LocationMeterInfo lmi in locMeters) {
+                Device d = lmi.Meter.Meter;
+                LocationNode loc = lmi.Location;
+                allRows.Add(new object[] { d.SerialNumber ?? "", d.IpAddress ?? "", d.IpPort > 0 ? (object)d.IpPort : "",
+                    d.ComPort ?? "", d.Speed ?? "", d.PhoneNumber ?? "",
+                    loc == null ? "" : loc.Name ?? "",
+                    loc == null || double.IsNaN(loc.Unom) ? "" : (object)loc.Unom,
+                    lmi.DeviceInstallTime,
+                    loc == null ? "" : loc.InfoCode ?? "" });
+            }
             return allRows;
         }
 

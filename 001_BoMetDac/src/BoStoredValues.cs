@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DomainEntities;
 using DaMetDac;
-using ZalraNo.Model.Event.LongTimeData;
+using static ZalraNo.Model.Event.LongTimeData;
 using System.Data.SqlClient;
 
 namespace BoMetDac
@@ -139,34 +139,34 @@ namespace BoMetDac
                 case LtdType.Voltage:
                     if (channelName.StartsWith("U1"))
                     {
-                        storeType = StoredValues.StoreType.Urms1;
+                        storeType = StoredValues.StoreType.VOLTAGE_U1;
                     }
                     else if (channelName.StartsWith("U2"))
                     {
-                        storeType = StoredValues.StoreType.Urms2;
+                        storeType = StoredValues.StoreType.VOLTAGE_U2;
                     }
                     else if (channelName.StartsWith("U3"))
                     {
-                        storeType = StoredValues.StoreType.Urms3;
+                        storeType = StoredValues.StoreType.VOLTAGE_U3;
                     }
                     break;
                 case LtdType.Current:
                     if (channelName.StartsWith("I1"))
                     {
-                        storeType = StoredValues.StoreType.Irms1;
+                        storeType = StoredValues.StoreType.CURRENT_I1;
                     }
                     else if (channelName.StartsWith("I2"))
                     {
-                        storeType = StoredValues.StoreType.Irms2;
+                        storeType = StoredValues.StoreType.CURRENT_I2;
                     }
                     else if (channelName.StartsWith("I3"))
                     {
-                        storeType = StoredValues.StoreType.Irms3;
+                        storeType = StoredValues.StoreType.CURRENT_I3;
                     }
                     else if (channelName.StartsWith("TOT"))
                     {
                         // A current channel starting with "TOT" is mapped to the neutral current.
-                        storeType = StoredValues.StoreType.Ineutral;
+                        storeType = StoredValues.StoreType.CURRENT_TOT;
                     }
                     break;
                 case LtdType.Powers:
@@ -174,30 +174,30 @@ namespace BoMetDac
                     // matches.
                     if (channelName.StartsWith("P"))
                     {
-                        storeType = StoredValues.StoreType.ActivePower;
+                        storeType = StoredValues.StoreType.POWER_PTOT;
                     }
                     else if (channelName.StartsWith("Q"))
                     {
-                        storeType = StoredValues.StoreType.ReactivePower;
+                        storeType = StoredValues.StoreType.POWER_QTOT;
                     }
                     else if (channelName.StartsWith("S"))
                     {
-                        storeType = StoredValues.StoreType.ApparentPower;
+                        storeType = StoredValues.StoreType.POWER_STOT;
                     }
                     break;
                 case LtdType.CosPhi:
                     // Matching is case-insensitive here, unlike the other channel groups.
                     if (channelName.ToLower().StartsWith("u1 cos"))
                     {
-                        storeType = StoredValues.StoreType.CosPhi1;
+                        storeType = StoredValues.StoreType.COS_PHI_U1;
                     }
                     else if (channelName.ToLower().StartsWith("u2 cos"))
                     {
-                        storeType = StoredValues.StoreType.CosPhi2;
+                        storeType = StoredValues.StoreType.COS_PHI_U2;
                     }
                     else if (channelName.ToLower().StartsWith("u3 cos"))
                     {
-                        storeType = StoredValues.StoreType.CosPhi3;
+                        storeType = StoredValues.StoreType.COS_PHI_U3;
                     }
                     break;
             }

@@ -59,14 +59,15 @@ namespace DaMetDac
             parameters.Add(new SqlParameter("@IpNumber", device.IpAddress));
             parameters.Add(new SqlParameter("@PortNumber", device.IpPort));
             parameters.Add(new SqlParameter("@Protocol", (int)device.Protocol));
+            parameters.Add(new SqlParameter("@Manufacturer", (int)device.Manufacturer));
 
             // New rows always start with Erased set to 'False', so they are visible to GetAll and
             // both Get overloads at once.
             string sql = @"
                 INSERT device
-                    ( [Name], SerNumber, MeasPlace, Medium, ComPort, PhoneNumber, Speed, IpNumber, PortNumber, Protocol, Erased)
+                    ( [Name], SerNumber, MeasPlace, Medium, ComPort, PhoneNumber, Speed, IpNumber, PortNumber, Protocol, Manufacturer, Erased)
                 VALUES
-                    ( @Name, @SerNumber, @MeasPlace, @Medium, @ComPort, @PhoneNumber, @Speed, @IpNumber, @PortNumber, @Protocol, 'False' )
+                    ( @Name, @SerNumber, @MeasPlace, @Medium, @ComPort, @PhoneNumber, @Speed, @IpNumber, @PortNumber, @Protocol, @Manufacturer, 'False' )
 ";
             try
             {
@@ -178,6 +179,7 @@ namespace DaMetDac
             parameters.Add(new SqlParameter("@IpNumber", device.IpAddress));
             parameters.Add(new SqlParameter("@PortNumber", device.IpPort));
             parameters.Add(new SqlParameter("@Protocol", (int)device.Protocol));
+            parameters.Add(new SqlParameter("@Manufacturer", (int)device.Manufacturer));
 
             // Erased is not part of the update, so updating a soft-deleted device changes its
             // fields but leaves it erased.
@@ -192,7 +194,8 @@ namespace DaMetDac
                     Speed = @Speed,
                     IpNumber = @IpNumber,
                     PortNumber = @PortNumber,
-                    Protocol = @Protocol
+                    Protocol = @Protocol,
+                    Manufacturer = @Manufacturer
                 WHERE
                     Id = @Id
 ";

@@ -328,7 +328,7 @@ namespace DaMetDac
 
                 // Only NEW_EVENT rows carry an event id; other types use the extra event time
                 // instead.
-                if (notification.Type == EmailNotification.NotificationType.NEW_EVENT)
+                if (notification.Type == EmailNotification.NotificationType.EVENT)
                 {
                     long dbEventId = reader.GetInt64("eventId");
                     notification.Event = DaEvent.GetEvent(dbEventId);
@@ -366,12 +366,12 @@ namespace DaMetDac
                         // The minimum DateTime passed here is raised to 1800-01-01 by the
                         // inserting overload before it is stored.
                         InsertNotification(
-                            EmailNotification.NotificationType.NEW_EVENT,
+                            EmailNotification.NotificationType.EVENT,
                             recipient.Address.ToString(),
                             deviceId,
                             dbEventId,
                             new DateTime(1,1,1,0,0,0),
-                            EmailNotification.NotificationStatus.PENDING
+                            EmailNotification.NotificationStatus.NOT_ATTEMPTED
                             );
                     }
                 }
@@ -425,7 +425,7 @@ namespace DaMetDac
                             deviceId,
                             -1,
                             DateTime.Now,
-                            EmailNotification.NotificationStatus.PENDING);
+                            EmailNotification.NotificationStatus.NOT_ATTEMPTED);
                     }
                 }
             }

@@ -29,7 +29,7 @@ namespace DaMetDac
                     LocationTreeList locationTree = GetLocations(conn, trans);
                     foreach (LocationNode location in locationTree)
                     {
-                        List<LocationMeterInfo> metersInNode = DaLocationMeterInfo.GetAllForNode(location.DbId, conn, trans);
+                        List<DbLocMeterInfo> metersInNode = DaLocationMeterInfo.GetAllForNode(location.DbId, conn, trans);
                         dbLocationTree.LocationMeterInfos.Add(location, metersInNode);
                     }
                     dbLocationTree.LocationTree = locationTree;

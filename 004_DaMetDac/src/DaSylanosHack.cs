@@ -188,11 +188,18 @@ namespace DaMetDac
 
                         if (createNew)
                         {
-                            // Positional INSERT: the serial, then value/date pairs seeded with 0
-                            // and 1800-01-01; the pair count must match the table's column order
-                            // and count.
+                            // The serial, then value/date pairs seeded with 0 and 1800-01-01;
+                            // Energy and Reports keep their column defaults.
                             string sqlString = @"
-INSERT [CalrevelData] VALUES
+INSERT [CalrevelData]
+(
+    Id,
+    UL1max, UL1maxDate, UL1min, UL1minDate, UL2max, UL2maxDate, UL2min, UL2minDate, UL3max, UL3maxDate,
+    UL3min, UL3minDate, IL1max, IL1maxDate, IL1min, IL1minDate, IL2max, IL2maxDate, IL2min, IL2minDate,
+    IL3max, IL3maxDate, IL3min, IL3minDate, IATHmax, IATHmaxDate, Pmax, PmaxDate, Pmin, PminDate,
+    Qmax, QmaxDate, Qmin, QminDate, Smax, SmaxDate, Smin, SminDate, CosfiL1max, CosfiL1maxDate,
+    CosfiL1min, CosfiL1minDate, CosfiL2max, CosfiL2maxDate, CosfiL2min, CosfiL2minDate, CosfiL3max, CosfiL3maxDate, CosfiL3min, CosfiL3minDate
+) VALUES
 (
     @Serial, 
     0,

@@ -19,7 +19,8 @@ namespace DomainEntities
       PARSE_ERROR,
       SYNCH_TIME_ERROR,
       ERASE_DATA_ERROR,
-      DSP_EVENT_ERROR
+      DSP_EVENT_ERROR,
+      NoData
     }
 
     ErrorType typeOfError;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 
-using ZalraNo.Model.Event.LongTimeData;
+using static ZalraNo.Model.Event.LongTimeData;
 using ZalraNo.Model;
 
 namespace DomainEntities
