@@ -13,11 +13,25 @@ namespace BoMetDac
         public static void StoreMPQ(Job job, MPQ mpq, List<string> ignoredEventTypes)
         {
             DaMPQ.StoreMPQ(job, mpq, ignoredEventTypes);
+            StoreConfiguration(job.Location.CurrentMeter.DeviceId, mpq);
         }
 
         public static void StoreMPQ(MPQ mpq, List<string> ignoreList)
         {
-            DaMPQ.StoreMPQ(mpq, ignoreList);
+            StoreConfiguration(DaMPQ.StoreMPQ(mpq, ignoreList), mpq);
+        }
+
+        /// <summary>
+        /// The MPQ's configuration is stored at the time of its current-settings event, unless
+        /// the device has one stored at that time already.
+        /// </summary>
+        private static void StoreConfiguration(int devId, MPQ mpq)
+        {
+            ConfigSavePoint config = BoConfiguration.GetConfigurationFromMPQ(mpq);
+            if (config != null)
+            {
+                DaConfiguration.StoreConfiguration(devId, config.ConfigString, config.ConfigTime);
+            }
         }
 
         /// <summary>
