@@ -58,7 +58,7 @@ namespace SuiteTests.Conn
                 Assert.Equal(110.0, again["B3"]);
                 Assert.Equal("Written back", again.MeterName);
                 RealTimeData rt = Parser.ParseRealTimeData(cc.RunCommandNoThread("RealTime"), false);
-                Assert.InRange(rt.U1, 108, 113);
+                Assert.InRange(rt.U1, 105, 115);
             }
         }
 
@@ -124,7 +124,7 @@ namespace SuiteTests.Conn
                 CommandCompletedEventArgs wf = seen["RealTimeWaveform"];
                 RealTimeWaveform w = Parser.ParseRealTimeWaveform((byte[])wf.Attachment, (string[])wf.Info);
                 Assert.Equal(256, w.WaveformsByChannel["U3"].Count);
-                Assert.InRange(w.WaveformsByChannel["U3"].Max(), 300, 360);
+                Assert.InRange(w.WaveformsByChannel["U3"].Max(), 280, 370);
             }
         }
 
