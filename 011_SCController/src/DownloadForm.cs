@@ -93,6 +93,16 @@ namespace SC_Controller
             Controls.Add(cancel);
         }
 
+        /// <summary>
+        /// The form is kept between downloads, so the range ends now each time it is shown.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            if (Visible)
+                dtpStop.Value = DateTime.Now;
+            base.OnVisibleChanged(e);
+        }
+
         protected override void OnClosing(CancelEventArgs e)
         {
             e.Cancel = true;

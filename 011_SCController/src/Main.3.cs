@@ -501,6 +501,7 @@ namespace SC_Controller {
         #region tab navigation
         private void buttonTrendGraphs_Click(object sender, EventArgs e)
         {
+            new TrendGraphs().Show(this);
         }
 
         #endregion

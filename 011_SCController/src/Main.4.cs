@@ -615,6 +615,7 @@ namespace SC_Controller
 							{
 								RealTimeData rtd = Parser.ParseRealTimeData((byte[])cea.Attachment, false);						
 								UpdateRealTimeData(rtd);
+								TrendGraphs.StoreValues(DateTime.Now, rtd.PowActive, rtd.PowReactive);
 							}
 							break;
 
@@ -881,13 +882,14 @@ namespace SC_Controller
 
 		private void Main_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			// Ctrl+Shift+F12 shows the speed selector and the reboot button and sets PQ_INCLUDED;
-			// nothing in this code hides them again.
+			// Ctrl+Shift+F12 shows the speed selector, the reboot button and the firmware update
+			// menu item and sets PQ_INCLUDED; nothing in this code hides them again.
 			if (e.Shift && e.Control && (e.KeyCode == Keys.F12))
 			{
 				labelSpeed.Visible = cbSpeed.Visible = true;
 				PQ_INCLUDED = true;
 				btnReboot.Visible = true;
+				updateFirmwareToolStripMenuItem.Visible = true;
 			}
 		}
 

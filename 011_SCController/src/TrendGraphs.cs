@@ -3,13 +3,76 @@ using ZedGraph;
 using SC_Controller.Utilities;
 using System.Windows.Forms;
 using System.Drawing;
+using ZalraNo;
 
 namespace SC_Controller
 {
-    class TrendGraphs
+    /// <summary>
+    /// The active and reactive power since the connection (State.AllValuesSinceConnection),
+    /// plotted over time and redrawn every few seconds while the window is open.
+    /// </summary>
+    class TrendGraphs : Form
     {
+        private readonly ZedGraphControl zed = new ZedGraphControl { Dock = DockStyle.Fill };
+        private readonly Timer timer = new Timer { Interval = 2000 };
+
         public TrendGraphs()
         {
+            Text = AppTexts_SC.TREND_GRAPHS;
+            Icon = Properties.Resources.CAIxralin;
+            ClientSize = new Size(700, 420);
+            GraphPane pane = zed.GraphPane;
+            pane.Title.Text = AppTexts_SC.TREND_GRAPHS;
+            pane.XAxis.Type = AxisType.Date;
+            pane.XAxis.Scale.Format = "HH:mm:ss";
+            pane.XAxis.Title.Text = AppTextsCalrevel.TIME;
+            pane.YAxis.Title.Text = AppTextsCalrevel.POWER;
+            Controls.Add(zed);
+            timer.Tick += delegate { Draw(); };
+            timer.Start();
+            Draw();
+        }
+
+        /// <summary>
+        /// Records one real-time reading: positive power as imported, negative as exported.
+        /// </summary>
+        public static void StoreValues(DateTime time, double p, double q)
+        {
+            lock (BoSC.State.MonitorAllValues)
+            {
+                BoSC.State.AllValuesSinceConnection.Add(new SC.DomainEntities.ValuesAtTime(time,
+                    Math.Max(p, 0), Math.Max(-p, 0), Math.Max(q, 0), Math.Max(-q, 0)));
+            }
+        }
+
+        private void Draw()
+        {
+            string[] names = { AppTextsCalrevel.ACTIVE_POWER + " +", AppTextsCalrevel.ACTIVE_POWER + " -", AppTextsCalrevel.REACTIVE_POWER + " +", AppTextsCalrevel.REACTIVE_POWER + " -" };
+            Color[] colors = { Color.Blue, Color.Red, Color.Green, Color.Orange };
+            PointPairList[] lists = { new PointPairList(), new PointPairList(), new PointPairList(), new PointPairList() };
+            lock (BoSC.State.MonitorAllValues)
+            {
+                foreach (SC.DomainEntities.ValuesAtTime v in BoSC.State.AllValuesSinceConnection)
+                {
+                    double x = new XDate(v.TimeNoMillisec);
+                    lists[0].Add(x, v.P_Imported);
+                    lists[1].Add(x, v.P_Exported);
+                    lists[2].Add(x, v.Q_Imported);
+                    lists[3].Add(x, v.Q_Exported);
+                }
+            }
+            GraphPane pane = zed.GraphPane;
+            pane.CurveList.Clear();
+            for (int i = 0; i < lists.Length; i++)
+                pane.AddCurve(names[i], lists[i], colors[i], SymbolType.None);
+            zed.AxisChange();
+            zed.Invalidate();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            timer.Dispose();
+            base.OnFormClosed(e);
         }
     }
 

@@ -111,7 +111,8 @@ namespace Instrument
 
         private TimeSpan Interval
         {
-            get { double s = ConfigNumber("B6", 600); return TimeSpan.FromSeconds(s >= 1 ? s : 600); }
+            // B6 is in minutes, as SC_Controller keeps it; whole seconds.
+            get { double s = Math.Round(ConfigNumber("B6", 10) * 60); return TimeSpan.FromSeconds(s >= 1 ? s : 600); }
         }
         #endregion
 
