@@ -657,7 +657,9 @@ class Session(socketserver.BaseRequestHandler):
             try:
                 out += self.statement(stmt, lits, params, proc)
             except (sqlite3.Error, SqlError) as e:
-                out += error_token(e if isinstance(e, SqlError) else sql_error(e))
+                e = e if isinstance(e, SqlError) else sql_error(e)
+                print("error %d: %s\n  in: %s" % (e.number, e, " ".join(restore(stmt, lits).split())), file=sys.stderr, flush=True)
+                out += error_token(e)
                 out += done(0x02 | 0x01, 0, 0, proc)
                 failed = True
                 break
