@@ -118,6 +118,7 @@ namespace ZalraNo.Connection
             switch (command)
             {
                 case "Download":
+                    abortDownload = false;
                     return Download(cd);
                 case "UploadAvrFile":
                 case "UploadDspFile":
@@ -166,19 +167,20 @@ namespace ZalraNo.Connection
         /// </summary>
         public void RunCommand(string command)
         {
-            Thread t = new Thread(() => RunAndReport(new CommandData() { Command = command }, null));
+            CommandData cd = new CommandData() { Command = command };
+            Thread t = new Thread(() => RunAndReport(cd.Command, () => RunCommandNoThread(cd), null));
             t.IsBackground = true;
             t.Start();
         }
 
-        private void RunAndReport(CommandData cd, string[] info)
+        private void RunAndReport(string method, Func<byte[]> run, string[] info)
         {
             CommandCompletedEventArgs e = new CommandCompletedEventArgs();
-            e.Method = cd.Command;
+            e.Method = method;
             e.Info = info;
             try
             {
-                e.Attachment = RunCommandNoThread(cd);
+                e.Attachment = run();
                 e.Success = true;
             }
             catch (Exception exc)
@@ -239,16 +241,16 @@ namespace ZalraNo.Connection
             {
                 if (UpdateRealTime)
                 {
-                    RunAndReport(new CommandData() { Command = "RealTime" }, null);
+                    RunAndReport("RealTime", () => RunCommandNoThread("RealTime"), null);
                     if (UpdateFlickerHarmonics && polling)
                     {
                         string[] ch = UpdateFlickerHarmonicsChannels ?? new string[0];
-                        RunAndReport(new CommandData() { Command = "RealTimeFlickerHarmonics", Arguments = ch }, ch);
+                        RunAndReport("RealTimeFlickerHarmonics", () => RunCommandNoThread("RealTimeFlickerHarmonics", ch), ch);
                     }
                     if (UpdateWaveform && polling)
                     {
                         string[] ch = UpdateWaveformChannels ?? new string[0];
-                        RunAndReport(new CommandData() { Command = "RealTimeWaveform", Arguments = ch }, ch);
+                        RunAndReport("RealTimeWaveform", () => RunCommandNoThread("RealTimeWaveform", ch), ch);
                     }
                 }
                 for (int waited = 0; waited < PollIntervalMs && polling && !disposed; waited += 100)
@@ -273,7 +275,8 @@ namespace ZalraNo.Connection
                 ReqFreq = reqFreq, ReqAllExceptEnergy = reqAllExceptEnergy, ReqEnergy = reqEnergy, From = from, To = to
             };
             abortDownload = false;
-            downloadThread = new Thread(() => RunAndReport(cd, null));
+            // The flag is cleared here, not in the worker, so an abort right after this call counts.
+            downloadThread = new Thread(() => RunAndReport(cd.Command, () => Download(cd), null));
             downloadThread.IsBackground = true;
             downloadThread.Start();
         }
