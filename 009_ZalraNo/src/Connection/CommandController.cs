@@ -34,7 +34,7 @@ namespace ZalraNo.Connection
         private volatile bool polling;
         private volatile bool disposed;
         private volatile bool abortDownload;
-        private Thread downloadThread;
+        private volatile bool downloading;
 
         public event CommandCompletedEventHandler CommandCompleted;
         public event PercentEventHandler DownloadedPercent;
@@ -267,18 +267,20 @@ namespace ZalraNo.Connection
         /// </summary>
         public void RunDownloadCommand(string filePath, bool reqMedMinMax, bool reqHarmonics, bool reqFreq, bool reqAllExceptEnergy, bool reqEnergy, DateTime from, DateTime to)
         {
-            if (downloadThread != null && downloadThread.IsAlive)
+            if (downloading)
                 throw new InvalidOperationException("A download is already running");
             CommandData cd = new CommandData()
             {
                 Command = "Download", FilePath = filePath, ReqMedMinMax = reqMedMinMax, ReqHarmonics = reqHarmonics,
                 ReqFreq = reqFreq, ReqAllExceptEnergy = reqAllExceptEnergy, ReqEnergy = reqEnergy, From = from, To = to
             };
+            // The flags are set here, not in the worker, so an abort right after this call counts;
+            // the worker ends "downloading" before it reports, so a handler may start the next one.
             abortDownload = false;
-            // The flag is cleared here, not in the worker, so an abort right after this call counts.
-            downloadThread = new Thread(() => RunAndReport(cd.Command, () => Download(cd), null));
-            downloadThread.IsBackground = true;
-            downloadThread.Start();
+            downloading = true;
+            Thread t = new Thread(() => RunAndReport(cd.Command, () => { try { return Download(cd); } finally { downloading = false; } }, null));
+            t.IsBackground = true;
+            t.Start();
         }
 
         /// <summary>

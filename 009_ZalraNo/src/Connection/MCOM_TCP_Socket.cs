@@ -131,8 +131,15 @@ namespace ZalraNo.Connection
             if (s == null)
                 return;
             byte[] sink = new byte[4096];
-            while (s.Available > 0)
-                s.Receive(sink, Math.Min(sink.Length, s.Available), SocketFlags.None);
+            try
+            {
+                while (s.Available > 0)
+                    s.Receive(sink, Math.Min(sink.Length, s.Available), SocketFlags.None);
+            }
+            catch (Exception exc)
+            {
+                throw LineDropped(exc);
+            }
         }
 
         public void Dispose()
