@@ -34,7 +34,7 @@ namespace ZalraNo.Connection
         private volatile bool polling;
         private volatile bool disposed;
         private volatile bool abortDownload;
-        private Thread downloadThread;
+        private volatile bool downloading;
 
         public event CommandCompletedEventHandler CommandCompleted;
         public event PercentEventHandler DownloadedPercent;
@@ -118,6 +118,7 @@ namespace ZalraNo.Connection
             switch (command)
             {
                 case "Download":
+                    abortDownload = false;
                     return Download(cd);
                 case "UploadAvrFile":
                 case "UploadDspFile":
@@ -166,19 +167,20 @@ namespace ZalraNo.Connection
         /// </summary>
         public void RunCommand(string command)
         {
-            Thread t = new Thread(() => RunAndReport(new CommandData() { Command = command }, null));
+            CommandData cd = new CommandData() { Command = command };
+            Thread t = new Thread(() => RunAndReport(cd.Command, () => RunCommandNoThread(cd), null));
             t.IsBackground = true;
             t.Start();
         }
 
-        private void RunAndReport(CommandData cd, string[] info)
+        private void RunAndReport(string method, Func<byte[]> run, string[] info)
         {
             CommandCompletedEventArgs e = new CommandCompletedEventArgs();
-            e.Method = cd.Command;
+            e.Method = method;
             e.Info = info;
             try
             {
-                e.Attachment = RunCommandNoThread(cd);
+                e.Attachment = run();
                 e.Success = true;
             }
             catch (Exception exc)
@@ -239,16 +241,16 @@ namespace ZalraNo.Connection
             {
                 if (UpdateRealTime)
                 {
-                    RunAndReport(new CommandData() { Command = "RealTime" }, null);
+                    RunAndReport("RealTime", () => RunCommandNoThread("RealTime"), null);
                     if (UpdateFlickerHarmonics && polling)
                     {
                         string[] ch = UpdateFlickerHarmonicsChannels ?? new string[0];
-                        RunAndReport(new CommandData() { Command = "RealTimeFlickerHarmonics", Arguments = ch }, ch);
+                        RunAndReport("RealTimeFlickerHarmonics", () => RunCommandNoThread("RealTimeFlickerHarmonics", ch), ch);
                     }
                     if (UpdateWaveform && polling)
                     {
                         string[] ch = UpdateWaveformChannels ?? new string[0];
-                        RunAndReport(new CommandData() { Command = "RealTimeWaveform", Arguments = ch }, ch);
+                        RunAndReport("RealTimeWaveform", () => RunCommandNoThread("RealTimeWaveform", ch), ch);
                     }
                 }
                 for (int waited = 0; waited < PollIntervalMs && polling && !disposed; waited += 100)
@@ -265,17 +267,20 @@ namespace ZalraNo.Connection
         /// </summary>
         public void RunDownloadCommand(string filePath, bool reqMedMinMax, bool reqHarmonics, bool reqFreq, bool reqAllExceptEnergy, bool reqEnergy, DateTime from, DateTime to)
         {
-            if (downloadThread != null && downloadThread.IsAlive)
+            if (downloading)
                 throw new InvalidOperationException("A download is already running");
             CommandData cd = new CommandData()
             {
                 Command = "Download", FilePath = filePath, ReqMedMinMax = reqMedMinMax, ReqHarmonics = reqHarmonics,
                 ReqFreq = reqFreq, ReqAllExceptEnergy = reqAllExceptEnergy, ReqEnergy = reqEnergy, From = from, To = to
             };
+            // The flags are set here, not in the worker, so an abort right after this call counts;
+            // the worker ends "downloading" before it reports, so a handler may start the next one.
             abortDownload = false;
-            downloadThread = new Thread(() => RunAndReport(cd, null));
-            downloadThread.IsBackground = true;
-            downloadThread.Start();
+            downloading = true;
+            Thread t = new Thread(() => RunAndReport(cd.Command, () => { try { return Download(cd); } finally { downloading = false; } }, null));
+            t.IsBackground = true;
+            t.Start();
         }
 
         /// <summary>
