@@ -13,17 +13,19 @@ namespace LabSerial
 {
     static class Program
     {
-        const int O_RDWR = 2, O_NOCTTY = 0x100, POLLIN = 1;
+        const int O_RDWR = 2, O_NOCTTY = 0x100, O_NONBLOCK = 0x800, POLLIN = 1, POLLHUP = 0x10, TCIFLUSH = 0;
 
         [DllImport("libc", SetLastError = true)] static extern int posix_openpt(int flags);
         [DllImport("libc", SetLastError = true)] static extern int grantpt(int fd);
         [DllImport("libc", SetLastError = true)] static extern int unlockpt(int fd);
         [DllImport("libc", SetLastError = true)] static extern IntPtr ptsname(int fd);
         [DllImport("libc", SetLastError = true)] static extern int open(string path, int flags);
+        [DllImport("libc", SetLastError = true)] static extern int close(int fd);
         [DllImport("libc", SetLastError = true)] static extern int symlink(string target, string link);
         [DllImport("libc", SetLastError = true)] static extern int unlink(string path);
         [DllImport("libc", SetLastError = true)] static extern IntPtr read(int fd, byte[] buf, IntPtr count);
         [DllImport("libc", SetLastError = true)] static extern IntPtr write(int fd, byte[] buf, IntPtr count);
+        [DllImport("libc", SetLastError = true)] static extern int tcflush(int fd, int queue);
         [DllImport("libc", SetLastError = true)] static extern int poll(PollFd[] fds, uint nfds, int timeout);
 
         [StructLayout(LayoutKind.Sequential)]
@@ -43,8 +45,6 @@ namespace LabSerial
                 return 1;
             }
             string slave = Marshal.PtrToStringAnsi(ptsname(master));
-            // Holding the slave open keeps the master readable while no script has the port open.
-            open(slave, O_RDWR | O_NOCTTY);
             unlink(args[0]);
             if (symlink(slave, args[0]) != 0)
             {
@@ -57,13 +57,28 @@ namespace LabSerial
             var pending = new StringBuilder();
             var buffer = new byte[4096];
             var fds = new PollFd[] { new PollFd { fd = master, events = POLLIN } };
+            bool closed = false;
             while (true)
             {
-                if (poll(fds, 1, 50) > 0)
+                int ready = poll(fds, 1, 50);
+                int n = ready > 0 && (fds[0].revents & POLLHUP) == 0 ? (int)read(master, buffer, (IntPtr)buffer.Length) : 0;
+                if (ready > 0 && n <= 0)
                 {
-                    int n = (int)read(master, buffer, (IntPtr)buffer.Length);
-                    if (n <= 0)
-                        continue;
+                    // No program has the port open: what it was sent, and what it had not read, is
+                    // lost, as on a real line.
+                    pending.Clear();
+                    if (!closed)
+                    {
+                        int fd = open(slave, O_RDWR | O_NOCTTY | O_NONBLOCK);
+                        tcflush(fd, TCIFLUSH);
+                        close(fd);
+                        closed = true;
+                    }
+                    System.Threading.Thread.Sleep(50);
+                }
+                else if (n > 0)
+                {
+                    closed = false;
                     pending.Append(Encoding.ASCII.GetString(buffer, 0, n));
                     string text = pending.ToString();
                     int end;
