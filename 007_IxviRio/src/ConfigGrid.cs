@@ -292,17 +292,6 @@ namespace IxviRio
             // special handling for report
             if (changedParameter is IParameterDescriptor && ((IParameterDescriptor)changedParameter).GetKey() == "C8")
             {
-                // If the chosen report is not in the library this collection starts empty, and
-                // only the configurations' existing parameters are carried over.
-                ParameterCollection configParameterCollection = new ParameterCollection();
-
-                // If we exist in the report library 
-                if (ParameterTree.ReportExists(e.Value.ToString()))
-                {
-                    // Get that report config
-                    configParameterCollection = ParameterTree.GetReportParameters(e.Value.ToString());
-                }
-
                 // Merge into existing config
 
                 List<ParameterPropertyGridAdapter> objects = new List<ParameterPropertyGridAdapter>();
@@ -311,6 +300,17 @@ namespace IxviRio
                 // their current values feed the merge.
                 foreach (ParameterCollection collection in GetParameterCollection())
                 {
+                    // If the chosen report is not in the library this collection starts empty, and
+                    // only the configuration's existing parameters are carried over.
+                    ParameterCollection configParameterCollection = new ParameterCollection();
+
+                    // If we exist in the report library 
+                    if (ParameterTree.ReportExists(e.Value.ToString()))
+                    {
+                        // Get that report config, afresh for each configuration
+                        configParameterCollection = ParameterTree.GetReportParameters(e.Value.ToString());
+                    }
+
                     // Need to add any parameters that existed in the configs that aren't included in the report definitions. These
                     // don't get displayed in the grid, but need to be preserved on write back down to the instruments.
 
@@ -320,8 +320,6 @@ namespace IxviRio
                         // only keys it lacks are copied from the configuration.
                         if (!configParameterCollection.ContainsKey(s))
                         {
-                            // The same collection instance is reused across the loop, so keys
-                            // added while processing one configuration remain for the next.
                             configParameterCollection.Add(s, collection[s]);
                         }
                     }

@@ -1608,6 +1608,15 @@ namespace IxviRio {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Zalvivo.
+        /// </summary>
+        public static string ZALVIVO {
+            get {
+                return ResourceManager.GetString("ZALVIVO", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Zero.
         /// </summary>
         public static string ZERO {

@@ -254,7 +254,6 @@ namespace IxviRio
                 {
                     case EditorTypes.Spin:
                         RepositoryItemSpinEdit spin = new RepositoryItemSpinEdit();
-                        try
                         {
                             if (ct.Max is decimal)
                             {
@@ -303,10 +302,6 @@ namespace IxviRio
                             }
 
                             reppie = spin;
-                        }
-                        finally
-                        {
-                            if (spin != null) { spin.Dispose(); }
                         }
                         break;
                     case EditorTypes.ComboBox:

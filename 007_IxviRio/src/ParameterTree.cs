@@ -765,6 +765,13 @@ namespace IxviRio
         /// <returns>List of IConfigParameter</returns>
         public static List<IConfigParameter> GetConfigParameters(ParameterCollection parameterValues)
         {
+            // The search below removes every key it places, so it works on a copy and the
+            // caller's collection stays whole.
+            ParameterCollection valuesToPlace = new ParameterCollection();
+            foreach (string key in parameterValues.Keys)
+                valuesToPlace.Add(key, parameterValues[key]);
+            parameterValues = valuesToPlace;
+
             // Get the whole parameter tree from this class
             ParameterTree pt = new ParameterTree();
             // A fresh instance is used so the category sort prefix starts again from 20 spaces.
@@ -834,7 +841,7 @@ namespace IxviRio
                         ConfigParameter cp = new ConfigParameter(key, parameterValues[key]);
 
                         //If report parameter and parameters are read only, set to read only. (report name exists)
-                        if (ParameterTree.IsReportParameter(cp))
+                        if (reportParameters.ContainsKey(key))
                         {
                             if (readOnly)
                             {
@@ -847,15 +854,15 @@ namespace IxviRio
                             {
                                 cp.ParameterAttributes |= ParameterAttributes.Differing;
                             }
-                            // setting category to report
-                            cp.Category = AppTextsCalrevel.REPORT;
+                            // setting category to report (the tree's padded reports category)
+                            cp.Category = parameterTree.Find(ParameterTree.IsReportParameter).Category;
                         }
 
                         // if report parameters contain key
                         if (reportParameters.ContainsKey(key))
                         {
-                            // Report-file keys that are not in the tree are collected here but are
-                            // not added to the result below.
+                            // Report-file keys that are not in the tree are shown, and written
+                            // back, in the reports category after the tree's own parameters.
                             reportKeys.Add(key);
                             listOfRemainingConfigParameters.Add(cp);
                         }
@@ -867,6 +874,7 @@ namespace IxviRio
                             unknownOrder.Add(cp.Key, cp);
                         }
                     }
+                    configParameters.AddRange(listOfRemainingConfigParameters);
                     // Unknown parameters are added last, in sorted key order.
                     configParameters.AddRange(unknownOrder.Values);
                     return configParameters;
@@ -1092,7 +1100,7 @@ namespace IxviRio
                 {
                     // Removes the directory and the last extension: "C:\\r\\Grid.v2.rpt" becomes
                     // "Grid.v2".
-                    reportFiles[i] = reportFiles[i].Substring(reportFiles[i].LastIndexOf('\\') + 1);
+                    reportFiles[i] = reportFiles[i].Substring(reportFiles[i].LastIndexOf(Path.DirectorySeparatorChar) + 1);
                     reportFiles[i] = reportFiles[i].Substring(0, reportFiles[i].LastIndexOf('.'));
                 }
                 retList.AddRange(reportFiles);
