@@ -1,7 +1,5 @@
 using System;
-using ZalraNo.Configure;
 using DomainEntities;
-using ZalraNo.DataTypes;
 
 namespace SC_Controller.ViewObjects
 {
@@ -74,7 +72,7 @@ namespace SC_Controller.ViewObjects
                         return "FTDIBUS (COM" + connection.ComPort + ")";
                     case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Network:
                     case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Custom:
-                        return DomainEntities.HelperGeneral.GetConnectionString(connection.MeterInfo, connection.Type);
+                        return SC_Controller.HelperGeneral.GetConnectionString(connection.MeterInfo, connection.Type);
                 }
             }
             catch { }
