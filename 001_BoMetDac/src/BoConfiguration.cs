@@ -170,7 +170,7 @@ namespace BoMetDac {
             // Port is appended as four hex digits, e.g. 502 gives "01F6".
             hex += ipPort.ToString("X4");
 
-            return configIP;
+            return hex;
         }
 
         /// <summary>
