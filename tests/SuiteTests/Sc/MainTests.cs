@@ -1,0 +1,121 @@
+using System;
+using System.Windows.Forms;
+using BoSC;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using SC.DomainEntities;
+using SC_Controller.ViewObjects;
+using SuiteTests.Conn;
+using Xunit;
+using ZalraNo.Model;
+
+namespace SuiteTests.Sc
+{
+    /// <summary>
+    /// SC_Controller's main window: its connection list, its connect and disconnect, and the
+    /// live values, through Main's own handlers against the instrument stand-in.
+    /// </summary>
+    public class MainTests : IClassFixture<MainWindow>
+    {
+        private readonly MainWindow w;
+
+        public MainTests(MainWindow w)
+        {
+            this.w = w;
+            Assert.True(w.WaitFor(() => w.Get<ImageComboBoxEdit>("cbComPort").Properties.Items.Count > 0 && w.GuiMode == "NOT_CONNECTED", 30000));
+        }
+
+        /// <summary>
+        /// Points the custom entry (the last one in the list) at the meter and selects it, as
+        /// the Edit dialog does on OK.
+        /// </summary>
+        private static void EditCustomEntry(MainWindow w, MeterInfoModel meter)
+        {
+            w.OnUi(() =>
+            {
+                ImageComboBoxEdit cb = w.Get<ImageComboBoxEdit>("cbComPort");
+                int last = cb.Properties.Items.Count - 1;
+                ((ViewConnection_MeterList)cb.Properties.Items[last].Value).Connection.MeterInfo = meter;
+                cb.SelectedIndex = last;
+                w.Call("UpdateConnectionInfo");
+                return null;
+            });
+        }
+
+        [Fact]
+        public void ConnectShowsLiveValuesAndDisconnectResetsState()
+        {
+            using (InstrumentProcess instrument = new InstrumentProcess())
+            {
+                MeterInfoModel meter = instrument.Meter();
+                meter.Protocol = MeterInfoModel.ProtocolType.NET;
+                EditCustomEntry(w, meter);
+
+                w.Call("btnConnect_Click", null, EventArgs.Empty);
+
+                Assert.True(w.WaitFor(() => w.GuiMode == "CONNECTED", 30000), "not connected");
+                Assert.NotNull(State.CurrentConfiguration);
+                TextBox u1 = w.Get<TextBox>("txtU1");
+                Assert.True(w.WaitFor(() => u1.Text != "0" && u1.Text != "", 15000), "no real-time value reached the view");
+
+                w.Call("btnConnect_Click", null, EventArgs.Empty);
+
+                Assert.True(w.WaitFor(() => w.GuiMode == "NOT_CONNECTED" && u1.Text == "0", 15000), "not disconnected");
+                Assert.Null(State.CurrentConfiguration);
+                Assert.Null(State.CurrentSystemInfo);
+            }
+        }
+
+        [Fact]
+        public void WrongSerialIsRefusedWithoutConnecting()
+        {
+            EditCustomEntry(w, new MeterInfoModel { SerialNumber = "123456789", ConnType = "TCP_SOCKET", IpAddress = "127.0.0.1", IpPort = "1" });
+            State.CurrentCommandController = null;
+
+            w.Call("btnConnect_Click", null, EventArgs.Empty);
+
+            Assert.True(w.WaitFor(() => w.Get<RichTextBox>("richTextBoxOutput").Text.Contains("Invalid serial"), 5000));
+            Assert.Equal("NOT_CONNECTED", w.GuiMode);
+            Assert.Null(State.CurrentCommandController);
+        }
+
+        [Fact]
+        public void ConnectionListPutsDetectedUnitsFirstAndTheCustomEntryLast()
+        {
+            w.OnUi(() =>
+            {
+                ImageComboBoxEdit cb = w.Get<ImageComboBoxEdit>("cbComPort");
+                cb.Properties.Items.Clear();
+                // A unit found on a USB port: AddSCUnit never sets its Type.
+                State.ValidatedConnections.Clear();
+                State.ValidatedConnections.Add(new ValidatedConnection
+                {
+                    ComPort = "7",
+                    MeterInfo = new MeterInfoModel(),
+                    UnitSystemInfo = new SystemInfo { SerialNumber = "0123456789" }
+                });
+                w.Call("bgwDetectUsb_RunWorkerCompleted", null, null);
+                return null;
+            });
+
+            ImageComboBoxEdit combo = w.Get<ImageComboBoxEdit>("cbComPort");
+            w.OnUi(() =>
+            {
+                Assert.Equal(2, combo.Properties.Items.Count);
+                ImageComboBoxItem usb = combo.Properties.Items[0];
+                ImageComboBoxItem custom = combo.Properties.Items[1];
+                Assert.Equal(0, usb.ImageIndex);
+                Assert.Equal("[0123456789]", usb.Value.ToString());
+                Assert.Equal(2, custom.ImageIndex);
+                Assert.Equal(MeterInfoModel.ProtocolType.NET, ((ViewConnection_MeterList)custom.Value).Connection.MeterInfo.Protocol);
+
+                // The USB unit is selected first; it can't be edited.
+                Assert.Equal("FTDIBUS (COM7)", w.Get<TextEdit>("txtMeterInfo").EditValue.ToString());
+                Assert.False(w.Get<Button>("btnEditCustom").Enabled);
+                combo.SelectedIndex = 1;
+                Assert.True(w.Get<Button>("btnEditCustom").Enabled);
+                return null;
+            });
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using SC_Controller;
+
+namespace SuiteTests.Sc
+{
+    /// <summary>
+    /// Runs SC_Controller's Main window on its own UI thread with a message loop, as the program
+    /// does, and reaches its private members the way its own designer and handlers do. One window
+    /// serves the tests of a class, as one serves the program.
+    /// </summary>
+    public sealed class MainWindow : IDisposable
+    {
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        private readonly Thread ui;
+        public Main Form { get; private set; }
+
+        public MainWindow()
+        {
+            Exception failure = null;
+            ManualResetEvent shown = new ManualResetEvent(false);
+            ui = new Thread(() =>
+            {
+                try
+                {
+                    Form = new Main();
+                    Form.Shown += (s, e) => shown.Set();
+                    Application.Run(Form);
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    shown.Set();
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            if (!shown.WaitOne(60000) || failure != null)
+                throw new Exception("Main did not start", failure);
+        }
+
+        public T Get<T>(string field)
+        {
+            return (T)OnUi(() => typeof(Main).GetField(field, Any).GetValue(Form));
+        }
+
+        public object Call(string method, params object[] args)
+        {
+            return OnUi(() => typeof(Main).GetMethod(method, Any).Invoke(Form, args));
+        }
+
+        public string GuiMode
+        {
+            get { return OnUi(() => typeof(Main).GetField("guiMode", Any).GetValue(Form).ToString()).ToString(); }
+        }
+
+        public object OnUi(Func<object> f)
+        {
+            return Form.Invoke(f);
+        }
+
+        /// <summary>
+        /// Waits until the condition, checked on the UI thread, holds.
+        /// </summary>
+        public bool WaitFor(Func<bool> condition, int ms)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms)
+            {
+                if ((bool)OnUi(() => condition()))
+                    return true;
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                OnUi(() => { Form.Close(); return null; });
+            }
+            catch (Exception)
+            {
+            }
+            ui.Join(10000);
+            // Main hands its trace listeners to the process-wide list and never takes them back.
+            for (int i = Trace.Listeners.Count - 1; i >= 0; i--)
+                if (Trace.Listeners[i] is RichTextboxTraceListener)
+                    Trace.Listeners.RemoveAt(i);
+        }
+    }
+}
