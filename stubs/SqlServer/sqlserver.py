@@ -12,7 +12,7 @@ ships with 004_DaMetDac (004_DaMetDac/sql/*.sql) unless --schema names another o
 
 It prints "listening on 127.0.0.1:<port>" once it accepts connections (--port 0 picks a free port).
 """
-import argparse, datetime, decimal, glob, os, re, signal, socketserver, sqlite3, stat, struct, sys, tempfile, threading, uuid
+import argparse, datetime, decimal, glob, os, re, shutil, signal, socketserver, sqlite3, stat, struct, sys, tempfile, threading, uuid
 
 BASE_DATE = datetime.datetime(1900, 1, 1)
 COLLATION = bytes([0x09, 0x04, 0xD0, 0x00, 0x34])  # Latin1_General_CI_AS
@@ -789,9 +789,7 @@ def main():
     except KeyboardInterrupt:
         pass
     finally:
-        for f in glob.glob(db.path + "*"):
-            os.remove(f)
-        os.rmdir(db.dir)
+        shutil.rmtree(db.dir, ignore_errors=True)
 
 
 if __name__ == "__main__":
