@@ -1676,7 +1676,8 @@ namespace DorviDor
                 }
                 string path = GetScriptfromTabIndex(tabControl_Scripts.SelectedIndex).ScriptPath;
                 FileInfo thisFileInfo = new FileInfo(path);
-                if (thisFileInfo.IsReadOnly)
+                // A file not yet written reports itself read-only; it goes to the save dialog below.
+                if (thisFileInfo.Exists && thisFileInfo.IsReadOnly)
                 {
                     MessageBox.Show("File is read only! Press F2 to open the script explorer.");
                     return;
