@@ -22,11 +22,15 @@ namespace BoMetDac
         }
 
         /// <summary>
-        /// The MPQ's configuration is stored at the time of its current-settings event, unless
-        /// the device has one stored at that time already.
+        /// The MPQ's configuration (when it holds one) is stored at the time of its
+        /// current-settings event, unless the device has one stored at that time already.
         /// </summary>
         private static void StoreConfiguration(int devId, MPQ mpq)
         {
+            if (mpq.Configuration.Count == 0)
+            {
+                return;
+            }
             ConfigSavePoint config = BoConfiguration.GetConfigurationFromMPQ(mpq);
             if (config != null)
             {
