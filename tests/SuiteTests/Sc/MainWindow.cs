@@ -27,6 +27,7 @@ namespace SuiteTests.Sc
                 try
                 {
                     Form = new Main();
+                    Form.Load += (s, e) => SynchronizationContext.SetSynchronizationContext(new FormContext(Form));
                     Form.Shown += (s, e) => shown.Set();
                     Application.Run(Form);
                 }
@@ -76,6 +77,36 @@ namespace SuiteTests.Sc
                 Thread.Sleep(100);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Mono's WindowsFormsSynchronizationContext posts to the thread that made the first one in
+        /// the process, which is gone when another test's form made it. Main's BackgroundWorkers
+        /// report through the context of its own thread, as they do in the program.
+        /// </summary>
+        private sealed class FormContext : SynchronizationContext
+        {
+            private readonly Control control;
+
+            public FormContext(Control control)
+            {
+                this.control = control;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                control.BeginInvoke(d, state);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                control.Invoke(d, state);
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
+            }
         }
 
         public void Dispose()
