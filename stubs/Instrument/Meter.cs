@@ -2,7 +2,8 @@
 // clock, recorded data and calibration tables, and the measured values, which it computes from
 // its configuration (nominal voltage B3, PT constants E0-E2, CT constants E3-E6, storage interval
 // B6, general-input scale AL-AO and offset AP-AS) as slowly varying three-phase sinusoids with
-// harmonics. Commands arrive as (code, payload) from Program.cs.
+// harmonics. Units: V, A (mA in the snapshot), degrees, W and var (kW and kvar in "RealTime"),
+// kWh and kvarh. Commands arrive as (code, payload) from Program.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -64,6 +65,13 @@ namespace Instrument
             DateTime now = Now;
             dataStart = new DateTime(now.Ticks - now.Ticks % Interval.Ticks).AddHours(-24);
             energyLast = now;
+            // The counters hold the energy of the day the recorded data covers.
+            Values v = Compute(now);
+            for (int k = 0; k < 3; k++)
+            {
+                energyActive[k] = v.Pk[k] * 24 / 1000;
+                energyReactive[k] = v.Qk[k] * 24 / 1000;
+            }
             events.Add(Event(dataStart.AddMinutes(197), "SAG", 78.5, 120));
             events.Add(Event(dataStart.AddMinutes(662), "SWELL", 111.2, 60));
             events.Add(Event(dataStart.AddMinutes(1201), "TRANSIENT", 145.0, 1));
@@ -212,8 +220,8 @@ namespace Instrument
             energyLast = v.Time;
             for (int k = 0; k < 3; k++)
             {
-                energyActive[k] += v.Pk[k] * hours;
-                energyReactive[k] += v.Qk[k] * hours;
+                energyActive[k] += v.Pk[k] * hours / 1000;
+                energyReactive[k] += v.Qk[k] * hours / 1000;
             }
             return v;
         }
@@ -269,7 +277,7 @@ namespace Instrument
                     cols.Add(v.Frequency.ToString("0.####", Inv));
                 if (energy)
                 {
-                    wa += v.P * Interval.TotalHours;
+                    wa += v.P * Interval.TotalHours / 1000;
                     cols.Add(wa.ToString("0.#", Inv));
                 }
                 sb.Append(string.Join(";", cols) + "\r\n");
@@ -314,7 +322,7 @@ namespace Instrument
             foreach (double x in v.U.Concat(v.I).Concat(v.PhU).Concat(v.PhI))
                 bw.Write((float)x);
             double memory = Math.Min(1.0, (records.Count + events.Count) * RecordBytes / MemoryBytes);
-            foreach (double x in new[] { v.P, v.Q, v.S, v.Frequency, v.Unbalance, memory })
+            foreach (double x in new[] { v.P / 1000, v.Q / 1000, v.S / 1000, v.Frequency, v.Unbalance, memory })
                 bw.Write((float)x);
             bw.Write(energyActive.Sum());
             bw.Write(energyReactive.Sum());

@@ -3,8 +3,9 @@ using System;
 namespace ZalraNo.Model
 {
     /// <summary>
-    /// One "RealTime" reading: RMS values, phase angles in degrees, power, energy, frequency,
-    /// unbalance, memory use (a fraction 0..1) and the unit's clock and stored data range.
+    /// One "RealTime" reading: RMS values (V, A), phase angles in degrees, power (kW, kvar, kVA),
+    /// energy (kWh, kvarh), frequency, unbalance (%), memory use (a fraction 0..1) and the unit's
+    /// clock and stored data range.
     /// </summary>
     public partial class RealTimeData
     {
