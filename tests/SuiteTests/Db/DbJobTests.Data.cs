@@ -123,13 +123,17 @@ namespace SuiteTests.Db
         {
             MeterWithData mwd = NewMeter("0508000011");
             LocationNode loc = StorePoint("Pier", mwd).Single();
-            BoMPQ.StoreMPQ(MakeMpq("0508000011"), new List<string>());
+            MPQ mpq = MakeMpq("0508000011");
+            mpq.LongTimeData[0].ChannelNumber = "01";   // 8-byte values
+            mpq.LongTimeData[0].ChannelData[0].Values[5] = 1.0 / 3;
+            BoMPQ.StoreMPQ(mpq, new List<string>());
             BoLtd.GetEmptyDataAndSplit(new List<LocationNode> { loc }, new List<string> { "A" }, T0, T0.AddDays(1));
             BoLtd.FillAllAvailable(new List<IMeasurementPoint> { loc.CurrentMeter }, new List<string> { "A" });
             LtdFractionList part = loc.CurrentMeter.GetLtdFractions("A").Single();
             Assert.True(part.FilledWithData);
             Assert.Same(loc, part.Location);
             Assert.Equal(T0.AddMinutes(50), part.Stop);
+            Assert.Equal(1.0 / 3, part.ToLongTimeData().ChannelData[0].Values[5]);
 
             BoLtd.DeleteData(T0, T0.AddDays(1));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM recordedDataHeader")));
