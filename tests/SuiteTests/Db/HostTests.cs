@@ -52,8 +52,13 @@ namespace SuiteTests.Db
                     Trace.Listeners.Remove(toFiles);
                     toFiles.Close();
                 }
+                // Other tests' trace lines may arrive too.
                 IPEndPoint from = null;
-                Assert.EndsWith(" 0508000019> download started\r\n", Encoding.Unicode.GetString(udp.Receive(ref from)));
+                string text;
+                do
+                    text = Encoding.Unicode.GetString(udp.Receive(ref from));
+                while (!text.Contains("download started"));
+                Assert.EndsWith(" 0508000019> download started\r\n", text);
             }
             string date = DateTime.Now.ToString("yyyy-MM-dd");
             Assert.Contains("> download started", File.ReadAllText(Path.Combine(root, "log", "0508000019", "trace." + date + ".txt")));
