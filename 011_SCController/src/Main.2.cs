@@ -449,6 +449,9 @@ namespace SC_Controller
 
                 UpdateConnectionInfo();
             }
+            // A dialog is not disposed by closing it. Undisposed, Mono's finalizer later lays out
+            // its owner from the finalizer thread and ends the program.
+            nform.Dispose();
         }
 
         #region DetectUsb

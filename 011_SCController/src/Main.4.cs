@@ -1029,7 +1029,8 @@ namespace SC_Controller
                 int[] verPQ200 = new int[4] { 0, 2, 4, 67 };
                 int[] verPQ200_82 = new int[4] { 0, 2, 4, 82 };
 
-                int[] versions = Parser.VersionStringToIntArray(State.CurrentSystemInfo.AvrVersion);
+                // Only a USB unit has its system info read; the other connections have none.
+                int[] versions = State.USB ? Parser.VersionStringToIntArray(State.CurrentSystemInfo.AvrVersion) : null;
 
                 if (State.USB && CommandsUtil.IsVersionHigherOrEqualTo(versions, verPQ200) && !CommandsUtil.IsVersionHigherOrEqualTo(versions, verPQ200_82))
                 {

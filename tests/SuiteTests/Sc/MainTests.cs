@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using BoSC;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraGauges.Core.Model;
 using SC.DomainEntities;
 using SC_Controller.ViewObjects;
 using SuiteTests.Conn;
@@ -57,6 +58,16 @@ namespace SuiteTests.Sc
                 Assert.NotNull(State.CurrentConfiguration);
                 TextBox u1 = w.Get<TextBox>("txtU1");
                 Assert.True(w.WaitFor(() => u1.Text != "0" && u1.Text != "", 15000), "no real-time value reached the view");
+
+                // Pause and resume: the play/pause picture toggles the live values and the lamp.
+                IStateIndicator lamp = w.Get<IStateIndicator>("stateIndicatorComponent1");
+                Assert.Equal(3, lamp.StateIndex);
+                w.Call("pictureBox1_Click", null, EventArgs.Empty);
+                Assert.False(State.CurrentCommandController.UpdateRealTime);
+                Assert.Equal(1, lamp.StateIndex);
+                w.Call("pictureBox1_Click", null, EventArgs.Empty);
+                Assert.True(State.CurrentCommandController.UpdateRealTime);
+                Assert.Equal(3, lamp.StateIndex);
 
                 w.Call("btnConnect_Click", null, EventArgs.Empty);
 
