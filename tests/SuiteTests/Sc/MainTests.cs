@@ -13,9 +13,19 @@ using ZalraNo.Model;
 namespace SuiteTests.Sc
 {
     /// <summary>
+    /// The window draws text and charts through libgdiplus, which other tests' forms must not use
+    /// at the same time: this collection runs alone.
+    /// </summary>
+    [CollectionDefinition("SC_Controller main window", DisableParallelization = true)]
+    public class MainWindowCollection
+    {
+    }
+
+    /// <summary>
     /// SC_Controller's main window: its connection list, its connect and disconnect, and the
     /// live values, through Main's own handlers against the instrument stand-in.
     /// </summary>
+    [Collection("SC_Controller main window")]
     public class MainTests : IClassFixture<MainWindow>
     {
         private readonly MainWindow w;
