@@ -15,7 +15,8 @@ namespace SuiteTests.Sc
     /// SC_Controller's main window: its connection list, its connect and disconnect, and the
     /// live values, through Main's own handlers against the instrument stand-in.
     /// </summary>
-    public class MainTests : IClassFixture<MainWindow>
+    [Collection("SC_Controller")]
+    public class MainTests
     {
         private readonly MainWindow w;
 
