@@ -107,17 +107,33 @@ namespace SuiteTests.Db
         }
 
         [Fact]
+        public void J9_ReportReadAsKeysAndValues()
+        {
+            MeterWithData mwd = NewMeter("0508000020");
+            long id = BoEvent.StoreEvent(mwd.DeviceId, new Event { EventType = Event.REPORT_EVENT_TYPE, Time = T0, S0 = 7 });
+            Scalar("INSERT eventDataHeader (evId, dataType, [dataLength], nrOfChannels, preTrigTime, postTrigTime, sampleRate) VALUES (" + id + ", 'RP', '0', '0', '0', '0', '0')");
+            Scalar("INSERT eventReportData (evDataHeaderId, reportData) VALUES (@@IDENTITY, 'CT67639508|U1230')");
+            Assert.Equal("CT67639508|U1230", BoReport.GetReportAsRawString(id));
+            Assert.Equal("230", BoReport.GetReportAsRawHash(id)["U1"]);
+            Assert.True(BoEvent.GetEvents(mwd, T0, T0).Single().IsReport);
+        }
+
+        [Fact]
         public void J10_LongTimeDataAtAPointAndDeleted()
         {
             MeterWithData mwd = NewMeter("0508000011");
             LocationNode loc = StorePoint("Pier", mwd).Single();
-            BoMPQ.StoreMPQ(MakeMpq("0508000011"), new List<string>());
+            MPQ mpq = MakeMpq("0508000011");
+            mpq.LongTimeData[0].ChannelNumber = "01";   // 8-byte values
+            mpq.LongTimeData[0].ChannelData[0].Values[5] = 1.0 / 3;
+            BoMPQ.StoreMPQ(mpq, new List<string>());
             BoLtd.GetEmptyDataAndSplit(new List<LocationNode> { loc }, new List<string> { "A" }, T0, T0.AddDays(1));
             BoLtd.FillAllAvailable(new List<IMeasurementPoint> { loc.CurrentMeter }, new List<string> { "A" });
             LtdFractionList part = loc.CurrentMeter.GetLtdFractions("A").Single();
             Assert.True(part.FilledWithData);
             Assert.Same(loc, part.Location);
             Assert.Equal(T0.AddMinutes(50), part.Stop);
+            Assert.Equal(1.0 / 3, part.ToLongTimeData().ChannelData[0].Values[5]);
 
             BoLtd.DeleteData(T0, T0.AddDays(1));
             Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM recordedDataHeader")));

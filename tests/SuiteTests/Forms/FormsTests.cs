@@ -61,19 +61,10 @@ namespace SuiteTests.Forms
     }
 
     /// <summary>
-    /// SC_Controller's tests share one Main window: Mono's Windows Forms runs one program's
-    /// window thread a process, as the program does.
-    /// </summary>
-    [CollectionDefinition("SC_Controller")]
-    public class ScControllerCollection : ICollectionFixture<MainWindow>
-    {
-    }
-
-    /// <summary>
     /// The rules the configuration form rests on: tags filled and read back with the storage
     /// intervals in seconds, the report norm applied over the configuration, failures reported.
     /// </summary>
-    [Collection("SC_Controller")]
+    [Collection("SC_Controller main window")]
     public class ConfigurationRulesTests
     {
         private readonly MainWindow w;
@@ -177,7 +168,7 @@ namespace SuiteTests.Forms
     /// The jobs behind SC_Controller's forms, through Main's handlers against the instrument
     /// stand-in.
     /// </summary>
-    [Collection("SC_Controller")]
+    [Collection("SC_Controller main window")]
     public class FormJobsTests
     {
         private readonly MainWindow w;

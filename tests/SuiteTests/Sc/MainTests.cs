@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using BoSC;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraGauges.Core.Model;
 using SC.DomainEntities;
 using SC_Controller.ViewObjects;
 using SuiteTests.Conn;
@@ -12,10 +13,20 @@ using ZalraNo.Model;
 namespace SuiteTests.Sc
 {
     /// <summary>
+    /// The window draws text and charts through libgdiplus, which other tests' forms must not use
+    /// at the same time: this collection runs alone. Its classes share one window: Mono's Windows
+    /// Forms serves one program window thread a process, as the program has.
+    /// </summary>
+    [CollectionDefinition("SC_Controller main window", DisableParallelization = true)]
+    public class MainWindowCollection : ICollectionFixture<MainWindow>
+    {
+    }
+
+    /// <summary>
     /// SC_Controller's main window: its connection list, its connect and disconnect, and the
     /// live values, through Main's own handlers against the instrument stand-in.
     /// </summary>
-    [Collection("SC_Controller")]
+    [Collection("SC_Controller main window")]
     public class MainTests
     {
         private readonly MainWindow w;
@@ -58,6 +69,16 @@ namespace SuiteTests.Sc
                 Assert.NotNull(State.CurrentConfiguration);
                 TextBox u1 = w.Get<TextBox>("txtU1");
                 Assert.True(w.WaitFor(() => u1.Text != "0" && u1.Text != "", 15000), "no real-time value reached the view");
+
+                // Pause and resume: the play/pause picture toggles the live values and the lamp.
+                IStateIndicator lamp = w.Get<IStateIndicator>("stateIndicatorComponent1");
+                Assert.Equal(3, lamp.StateIndex);
+                w.Call("pictureBox1_Click", null, EventArgs.Empty);
+                Assert.False(State.CurrentCommandController.UpdateRealTime);
+                Assert.Equal(1, lamp.StateIndex);
+                w.Call("pictureBox1_Click", null, EventArgs.Empty);
+                Assert.True(State.CurrentCommandController.UpdateRealTime);
+                Assert.Equal(3, lamp.StateIndex);
 
                 w.Call("btnConnect_Click", null, EventArgs.Empty);
 
