@@ -15,10 +15,11 @@ namespace SuiteTests.Audit1
     /// <summary>
     /// SC_Controller's database meter list: with the database turned on in its settings, a refresh
     /// lists the measurement points and then the meters without one, read through BoLocMwd from the
-    /// SQL Server stand-in; a stopped server gives the program's own trace and no entries.
+    /// SQL Server stand-in; a stopped server gives the program's own trace and no entries. The
+    /// collection's one window is left with only the custom entry.
     /// </summary>
     [Collection("SC_Controller main window")]
-    public class DbMeterListTests : IClassFixture<MainWindow>
+    public class DbMeterListTests
     {
         private readonly MainWindow w;
 
