@@ -76,11 +76,13 @@ namespace SuiteTests.Db
         {
             MeterWithData mwd = NewMeter("0508000008");
             Job job = StoreJob(StorePoint("Dam", mwd).Single());
+            job.StoreSuccessTime = DateTime.Now.AddHours(-1);   // an earlier run succeeded
             BoMPQ.StoreMPQ(job, MakeMpq("0508000008"), new List<string>());
             LocationTreeList tree = BoLocMwd.GetLocationTree(null);
             BoJob.GetJobs(tree);
             Job read = tree.Single().Jobs.Single();
             Assert.Equal(T0.AddMinutes(50), read.EarliestEndPoint);   // the long-time data ends before the events
+            Assert.True(BoJob.GetAllSchemas().Single().StartDate > DateTime.Now);   // next start after now
             Assert.Equal(3, BoEvent.GetEvents(mwd, T0, T0.AddDays(1)).Count);
 
             int devId = DaMPQ.StoreMPQ(MakeMpq("0508000009"), null);

@@ -30,6 +30,9 @@ namespace SuiteTests.Db
 
         public void Dispose()
         {
+            // The settings the jobs hold for the library (e-mail on, parameters) stay with this test.
+            Common.EventMailSettings = null;
+            Common.CurrentSettings = null;
             server.Dispose();
         }
 
