@@ -143,8 +143,8 @@ namespace SC_Controller
 
         /// <summary>
         /// Fills the controls from the current configuration before the form is shown: the norm
-        /// combo from the report norms, the controls whose key the meter does not have greyed
-        /// (they are neither shown nor written). Keys that fail to show are reported.
+        /// combo from the report norms, the controls whose key the meter does not have (all of
+        /// them when no meter is connected) greyed, so they are neither shown nor written. Keys that fail to show are reported.
         /// </summary>
         public void EnableDisable()
         {
@@ -154,10 +154,10 @@ namespace SC_Controller
 
             List<string> failedTags = new List<string>();
             ParameterCollection config = State.CurrentConfiguration;
+            foreach (Control c in TaggedControls(this))
+                c.Enabled = config != null && config.ContainsKey((string)c.Tag);
             if (config != null)
             {
-                foreach (Control c in TaggedControls(this))
-                    c.Enabled = config.ContainsKey((string)c.Tag);
                 foreach (Control c in Controls)
                     Utilities.Utilities.UpdateControlAndChildren(failedTags, c);
                 advanced.Reset();
