@@ -290,6 +290,79 @@ namespace SuiteTests.Forms
             }
         }
 
+        /// <summary>
+        /// Download, then OK in the download form; the save dialog is answered from inside its
+        /// modal loop as the user would. Records each value the progress bar is given.
+        /// </summary>
+        private List<int> StartDownload(string path, Action<int> onProgress)
+        {
+            List<int> progress = new List<int>();
+            w.OnUi(() =>
+            {
+                SmoothProgressBar.SmoothProgressBar bar = w.Get<SmoothProgressBar.SmoothProgressBar>("smoothProgressBarDownloadErase");
+                bar.Invalidated += delegate
+                {
+                    progress.Add(bar.Value);
+                    onProgress(bar.Value);
+                };
+                Timer answer = new Timer { Interval = 200 };
+                answer.Tick += delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.AcceptButton != null && f.Controls.OfType<ComboBox>().Any(c => c.Text.EndsWith(".mpq")));
+                    if (dialog == null)
+                        return;
+                    answer.Dispose();
+                    dialog.Controls.OfType<ComboBox>().First(c => c.Text.EndsWith(".mpq")).Text = path;
+                    dialog.AcceptButton.PerformClick();
+                };
+                answer.Start();
+                w.Call("buttonDownload_Click", null, EventArgs.Empty);
+                DownloadForm df = w.Get<DownloadForm>("df");
+                df.Controls.OfType<Button>().First(b => b.Text == ZalraNo.AppTextsCalrevel.OK).PerformClick();
+                return null;
+            });
+            return progress;
+        }
+
+        [Fact]
+        public void DownloadWritesTheFileWithProgress()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mpq");
+            using (Connect())
+            {
+                List<int> progress = StartDownload(path, p => { });
+                Assert.True(w.WaitFor(() => w.Get<RichTextBox>("richTextBoxOutput").Text.Contains(ZalraNo.AppTextsCalrevel.DOWNLOAD_COMPLETE) && w.GuiMode == "CONNECTED", 20000), "not downloaded");
+                Assert.StartsWith("MPQ;" + InstrumentProcess.Serial, File.ReadAllText(path));
+                Assert.Contains(progress, p => p > 0 && p < 100);
+                Assert.Contains(100, progress);
+                Assert.True(w.WaitFor(() => progress.Last() == 0, 5000), "progress not reset");
+                Disconnect();
+            }
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void AbortStopsTheDownloadAndLeavesNoFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mpq");
+            using (Connect())
+            {
+                bool aborted = false;
+                // Abort as soon as the bar moves, as the user would with the same button.
+                StartDownload(path, p =>
+                {
+                    if (p > 0 && !aborted)
+                    {
+                        aborted = true;
+                        w.Call("buttonDownload_Click", null, EventArgs.Empty);
+                    }
+                });
+                Assert.True(w.WaitFor(() => w.Get<RichTextBox>("richTextBoxOutput").Text.Contains(ZalraNo.AppTextsCalrevel.DOWNLOAD_ABORTED) && w.GuiMode == "CONNECTED", 20000), "not aborted");
+                Assert.False(File.Exists(path));
+                Disconnect();
+            }
+        }
+
         [Fact]
         public void TrendGraphsPlotThePowerSinceConnection()
         {
