@@ -33,6 +33,7 @@ namespace SC_Controller
         }
 
         private bool doUpdate;
+        private readonly LabelTraceListener listener;
 
         public UpdateFirmwareProgress()
         {
@@ -48,9 +49,16 @@ namespace SC_Controller
                 Icon = null;
             }
 
-            // Trace.Listeners is process-wide, so after this every Trace write in the program
-            // reaches label1.
-            Trace.Listeners.Add(new LabelTraceListener(label1));
+            // Trace.Listeners is process-wide, so while the form is open every Trace write in the
+            // program reaches label1.
+            listener = new LabelTraceListener(label1);
+            Trace.Listeners.Add(listener);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            Trace.Listeners.Remove(listener);
+            base.OnFormClosed(e);
         }
 
         public void StartShowingUpdate(int noOfSeconds)
