@@ -395,6 +395,30 @@ namespace SuiteTests.Forms
         }
 
         [Fact]
+        public void ClosedFirmwareProgressTakesNoMoreTraceOutput()
+        {
+            // Main closes and disposes the progress window after an update; the next connect
+            // traces from its worker.
+            w.OnUi(() =>
+            {
+                UpdateFirmwareProgress ufp = new UpdateFirmwareProgress();
+                ufp.Show(w.Form);
+                ufp.Close();
+                ufp.Dispose();
+                return null;
+            });
+            Exception thrown = null;
+            System.Threading.Thread worker = new System.Threading.Thread(() =>
+            {
+                try { System.Diagnostics.Trace.WriteLine(ZalraNo.AppTextsCalrevel.CONNECTED, "I"); }
+                catch (Exception ex) { thrown = ex; }
+            });
+            worker.Start();
+            worker.Join();
+            Assert.Null(thrown);
+        }
+
+        [Fact]
         public void ProgramSettingsAndLanguageAreSaved()
         {
             System.Configuration.ApplicationSettingsBase settings = (System.Configuration.ApplicationSettingsBase)typeof(Main).Assembly
