@@ -143,6 +143,31 @@ namespace SuiteTests.Forms
         }
 
         [Fact]
+        public void AdvancedSettingsAreMergedIntoTheConfiguration()
+        {
+            w.OnUi(() =>
+            {
+                using (ConfigurationForm form = Form("B3230\nVI1\nVN1\nC8USER_DEFINED"))
+                {
+                    form.Show();
+                    Reach.Field<Button>(form, "btnAdvanced").PerformClick();
+                    AdvancedRMSWave advanced = Reach.Field<AdvancedRMSWave>(form, "advanced");
+                    Assert.True(advanced.Visible);
+                    Assert.Equal(1m, Reach.Tagged<NumericUpDown>(advanced, "VN").Value);
+                    Reach.Tagged<NumericUpDown>(advanced, "VN").Value = 3;
+                    Reach.Field<Button>(advanced, "btnOKConfig").PerformClick();
+
+                    List<string> failed = new List<string>();
+                    ParameterCollection config = Read(form, failed);
+                    Assert.Empty(failed);
+                    Assert.Equal(3.0, Convert.ToDouble(config["VN"]));
+                    advanced.Dispose();
+                }
+                return null;
+            });
+        }
+
+        [Fact]
         public void UnknownNormAndNonNumericValueAreReportedAsFailedTags()
         {
             w.OnUi(() =>
