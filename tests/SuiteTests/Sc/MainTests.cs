@@ -14,10 +14,11 @@ namespace SuiteTests.Sc
 {
     /// <summary>
     /// The window draws text and charts through libgdiplus, which other tests' forms must not use
-    /// at the same time: this collection runs alone.
+    /// at the same time: this collection runs alone. Its classes share one window: Mono's Windows
+    /// Forms serves one program window thread a process, as the program has.
     /// </summary>
     [CollectionDefinition("SC_Controller main window", DisableParallelization = true)]
-    public class MainWindowCollection
+    public class MainWindowCollection : ICollectionFixture<MainWindow>
     {
     }
 
@@ -26,7 +27,7 @@ namespace SuiteTests.Sc
     /// live values, through Main's own handlers against the instrument stand-in.
     /// </summary>
     [Collection("SC_Controller main window")]
-    public class MainTests : IClassFixture<MainWindow>
+    public class MainTests
     {
         private readonly MainWindow w;
 
