@@ -151,7 +151,6 @@ namespace BoMetDac {
         // Converts IP settings to config string for parameter Qa
         // Throws if IP settings are wrong
         private static string IPSettingsToConfigString(string ipAddress, int ipPort) {
-            string configIP = "";
             // Parse only validates the address; the parsed value is not used further.
             IPAddress ip = IPAddress.Parse(ipAddress); // Check Ip settings are OK
             if (ipPort <= 0) {

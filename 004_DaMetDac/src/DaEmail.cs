@@ -326,7 +326,7 @@ namespace DaMetDac
                 // number of notifications.
                 notification.Device = DaDevice.Get(deviceId);
 
-                // Only NEW_EVENT rows carry an event id; other types use the extra event time
+                // Only EVENT rows carry an event id; other types use the extra event time
                 // instead.
                 if (notification.Type == EmailNotification.NotificationType.EVENT)
                 {

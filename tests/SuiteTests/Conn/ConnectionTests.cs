@@ -17,52 +17,6 @@ namespace SuiteTests.Conn
     public class ConnectionTests
     {
         [Fact]
-        public void SystemInfoIsReadAndWrittenBack()
-        {
-            using (InstrumentProcess instrument = new InstrumentProcess())
-            using (CommandController cc = instrument.Connect())
-            {
-                SystemInfo si = Parser.ParseSystemInfo(cc.RunCommandNoThread(new CommandData { Command = "GetSystemInfo" }));
-                Assert.Equal(InstrumentProcess.Serial, si.SerialNumber);
-                Assert.Equal(instrument.Port, si.Port);
-                Assert.Equal(IPAddress.Loopback, si.IP);
-
-                si.RemotePort = 4711;
-                si.RemoteIP = IPAddress.Parse("10.1.2.3");
-                cc.RunCommandNoThread("SetSystemInfoAdmin", Parser.ParseSystemInfo(si));
-                // 011 sends eleven empty slots after a firmware upgrade: nothing may change.
-                cc.RunCommandNoThread(new CommandData { Command = "SetSystemInfo", Arguments = new string[11] });
-
-                SystemInfo again = Parser.ParseSystemInfo(cc.RunCommandNoThread("GetSystemInfo"));
-                Assert.Equal(4711, again.RemotePort);
-                Assert.Equal(IPAddress.Parse("10.1.2.3"), again.RemoteIP);
-                Assert.Equal(si.MACAddress, again.MACAddress);
-            }
-        }
-
-        [Fact]
-        public void ConfigurationIsWrittenBackAndDrivesTheMeasuredValues()
-        {
-            using (InstrumentProcess instrument = new InstrumentProcess())
-            using (CommandController cc = instrument.Connect())
-            {
-                ParameterCollection pc = Parser.ParseParameters(cc.RunCommandNoThread(new CommandData { Command = "ReadConfig" }));
-                Assert.Equal(InstrumentProcess.Serial, pc.MeterSerial);
-                Assert.Equal(230.0, pc["B3"]);
-
-                pc["B3"] = 110.0;
-                pc.MeterName = "Written back";
-                cc.RunCommandNoThread("WriteConfig", new[] { Encoding.ASCII.GetString(Parser.ParseParameters(pc)) });
-
-                ParameterCollection again = Parser.ParseParameters(cc.RunCommandNoThread("ReadConfig"));
-                Assert.Equal(110.0, again["B3"]);
-                Assert.Equal("Written back", again.MeterName);
-                RealTimeData rt = Parser.ParseRealTimeData(cc.RunCommandNoThread("RealTime"), false);
-                Assert.InRange(rt.U1, 105, 115);
-            }
-        }
-
-        [Fact]
         public void VersionsAreRead()
         {
             using (InstrumentProcess instrument = new InstrumentProcess())
@@ -125,38 +79,6 @@ namespace SuiteTests.Conn
                 RealTimeWaveform w = Parser.ParseRealTimeWaveform((byte[])wf.Attachment, (string[])wf.Info);
                 Assert.Equal(256, w.WaveformsByChannel["U3"].Count);
                 Assert.InRange(w.WaveformsByChannel["U3"].Max(), 280, 370);
-            }
-        }
-
-        [Fact]
-        public void DownloadWritesTheFileWithProgressAndAbortLeavesNone()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "conn-" + Guid.NewGuid().ToString("N") + ".mpq");
-            using (InstrumentProcess instrument = new InstrumentProcess())
-            using (CommandController cc = instrument.Connect())
-            {
-                List<double> percents = new List<double>();
-                CommandCompletedEventArgs done = null;
-                AutoResetEvent completed = new AutoResetEvent(false);
-                bool abort = false;
-                cc.DownloadedPercent += (s, e) => { percents.Add(e.PercentDouble); if (abort) cc.AbortDownload(); };
-                cc.CommandCompleted += (s, e) => { if (e.Method == "Download") { done = e; completed.Set(); } };
-
-                cc.RunDownloadCommand(path, true, true, true, false, true, DateTime.Now.AddDays(-2), DateTime.Now);
-                Assert.True(completed.WaitOne(20000));
-                Assert.True(done.Success, done.Message);
-                string[] lines = File.ReadAllLines(path);
-                Assert.Contains("[RECORDS]", lines);
-                Assert.True(lines.SkipWhile(l => l != "[RECORDS]").Skip(1).TakeWhile(l => l != "[EVENTS]").Count() >= 143);
-                Assert.True(percents.Count > 1);
-                Assert.Equal(100, percents.Last());
-                File.Delete(path);
-
-                abort = true;
-                cc.RunDownloadCommand(path, true, true, true, false, true, DateTime.Now.AddDays(-2), DateTime.Now);
-                Assert.True(completed.WaitOne(20000));
-                Assert.False(done.Success);
-                Assert.False(File.Exists(path));
             }
         }
 

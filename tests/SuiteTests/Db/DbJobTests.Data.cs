@@ -113,7 +113,7 @@ namespace SuiteTests.Db
         {
             MeterWithData mwd = NewMeter("0508000020");
             long id = BoEvent.StoreEvent(mwd.DeviceId, new Event { EventType = Event.REPORT_EVENT_TYPE, Time = T0, S0 = 7 });
-            Scalar("INSERT eventDataHeader (evId, dataType, [dataLength], nrOfChannels, preTrigTime, postTrigTime, sampleRate) VALUES (" + id + ", 'RP', '0', '0', '0', '0', '0')");
+            Scalar("INSERT eventDataHeader (evId, dataType, [dataLength], nrOfChannels, preTrigTime, postTrigTime, sampleRate) VALUES (@p0, 'RP', '0', '0', '0', '0', '0')", id);
             Scalar("INSERT eventReportData (evDataHeaderId, reportData) VALUES (@@IDENTITY, 'CT67639508|U1230')");
             Assert.Equal("CT67639508|U1230", BoReport.GetReportAsRawString(id));
             Assert.Equal("230", BoReport.GetReportAsRawHash(id)["U1"]);

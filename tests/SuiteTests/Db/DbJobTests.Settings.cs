@@ -73,7 +73,7 @@ namespace SuiteTests.Db
             Assert.Equal(new[] { "a", "b" }, read.Meters.Single().InfoSplit);
 
             Assert.True(DaMactor.MactorTablesExist());
-            Scalar("INSERT mactorFloats (devId, [time], parameter, value) VALUES (" + mwd.DeviceId + ", '2021-03-01 01:00', 'P', 1.5)");
+            Scalar("INSERT mactorFloats (devId, [time], parameter, value) VALUES (@p0, '2021-03-01 01:00', 'P', 1.5)", mwd.DeviceId);
             DaMactor.GetMactorData(T0, T0.AddDays(1), ref mwd);
             Assert.True(mwd.MactorExportData.HasData);
         }

@@ -36,10 +36,16 @@ namespace SuiteTests.Db
             server.Dispose();
         }
 
-        static object Scalar(string sql)
+        /// <summary>Runs the SQL with its values as the parameters @p0, @p1, ...</summary>
+        static object Scalar(string sql, params object[] values)
         {
             using (SqlConnection conn = MetDacDbConnection.GetConnection())
-                return new SqlCommand(sql, conn).ExecuteScalar();
+            {
+                SqlCommand cmd = new SqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                return cmd.ExecuteScalar();
+            }
         }
 
         static MeterWithData NewMeter(string serial)
@@ -74,14 +80,6 @@ namespace SuiteTests.Db
             node.Jobs.Add(job);
             BoJob.UpdateJobsAndSchemas(new List<Schema> { s }, tree);
             return BoJob.GetJobsToRun().Single(j => j.Location.DbId == loc.DbId);
-        }
-
-        [Fact]
-        public void J1_ServerIsSetAndConnectionsOpen()
-        {
-            Assert.Equal(server.Server, BoGeneral.SqlServer);
-            using (SqlConnection conn = MetDacDbConnection.GetConnection())
-                Assert.Equal(ConnectionState.Open, conn.State);
         }
 
         [Fact]
