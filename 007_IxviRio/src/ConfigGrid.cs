@@ -292,6 +292,17 @@ namespace IxviRio
             // special handling for report
             if (changedParameter is IParameterDescriptor && ((IParameterDescriptor)changedParameter).GetKey() == "C8")
             {
+                // If the chosen report is not in the library this collection starts empty, and
+                // only the configurations' existing parameters are carried over.
+                ParameterCollection reportParameterCollection = new ParameterCollection();
+
+                // If we exist in the report library 
+                if (ParameterTree.ReportExists(e.Value.ToString()))
+                {
+                    // Get that report config
+                    reportParameterCollection = ParameterTree.GetReportParameters(e.Value.ToString());
+                }
+
                 // Merge into existing config
 
                 List<ParameterPropertyGridAdapter> objects = new List<ParameterPropertyGridAdapter>();
@@ -300,16 +311,8 @@ namespace IxviRio
                 // their current values feed the merge.
                 foreach (ParameterCollection collection in GetParameterCollection())
                 {
-                    // If the chosen report is not in the library this collection starts empty, and
-                    // only the configuration's existing parameters are carried over.
-                    ParameterCollection configParameterCollection = new ParameterCollection();
-
-                    // If we exist in the report library 
-                    if (ParameterTree.ReportExists(e.Value.ToString()))
-                    {
-                        // Get that report config, afresh for each configuration
-                        configParameterCollection = ParameterTree.GetReportParameters(e.Value.ToString());
-                    }
+                    // Each configuration merges into its own copy of the report config
+                    ParameterCollection configParameterCollection = new ParameterCollection(reportParameterCollection);
 
                     // Need to add any parameters that existed in the configs that aren't included in the report definitions. These
                     // don't get displayed in the grid, but need to be preserved on write back down to the instruments.

@@ -767,10 +767,7 @@ namespace IxviRio
         {
             // The search below removes every key it places, so it works on a copy and the
             // caller's collection stays whole.
-            ParameterCollection valuesToPlace = new ParameterCollection();
-            foreach (string key in parameterValues.Keys)
-                valuesToPlace.Add(key, parameterValues[key]);
-            parameterValues = valuesToPlace;
+            parameterValues = new ParameterCollection(parameterValues);
 
             // Get the whole parameter tree from this class
             ParameterTree pt = new ParameterTree();
@@ -832,6 +829,8 @@ namespace IxviRio
                     // Leftover keys are ordered with the invariant culture, so the unknown list
                     // has the same order on every machine.
                     SortedDictionary<string, IConfigParameter> unknownOrder = new SortedDictionary<string, IConfigParameter>(StringComparer.InvariantCulture);
+                    // The tree's padded reports category
+                    string reportCategory = parameterTree.Find(ParameterTree.IsReportParameter).Category;
 
                     //Display all config parameters
                     foreach (string key in parameterValues.Keys)
@@ -854,13 +853,8 @@ namespace IxviRio
                             {
                                 cp.ParameterAttributes |= ParameterAttributes.Differing;
                             }
-                            // setting category to report (the tree's padded reports category)
-                            cp.Category = parameterTree.Find(ParameterTree.IsReportParameter).Category;
-                        }
-
-                        // if report parameters contain key
-                        if (reportParameters.ContainsKey(key))
-                        {
+                            // setting category to report
+                            cp.Category = reportCategory;
                             // Report-file keys that are not in the tree are shown, and written
                             // back, in the reports category after the tree's own parameters.
                             reportKeys.Add(key);

@@ -198,9 +198,7 @@ namespace SC_Controller
             foreach (string tag in advanced.SubConfig.Keys)
                 edited[tag] = advanced.SubConfig[tag];
 
-            ParameterCollection config = new ParameterCollection();
-            foreach (KeyValuePair<string, object> kv in State.CurrentConfiguration)
-                config[kv.Key] = kv.Value;
+            ParameterCollection config = new ParameterCollection(State.CurrentConfiguration);
             foreach (KeyValuePair<string, object> kv in edited)
                 config[kv.Key] = kv.Value;
             ViewReportNorm norm = cbNorm.SelectedItem as ViewReportNorm;

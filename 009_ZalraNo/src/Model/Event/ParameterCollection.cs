@@ -28,6 +28,11 @@ namespace ZalraNo.Model.Event
         {
         }
 
+        public ParameterCollection(IDictionary<string, object> other)
+            : base(other)
+        {
+        }
+
         protected ParameterCollection(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
         {
