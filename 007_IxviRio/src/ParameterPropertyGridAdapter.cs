@@ -254,7 +254,6 @@ namespace IxviRio
                 {
                     case EditorTypes.Spin:
                         RepositoryItemSpinEdit spin = new RepositoryItemSpinEdit();
-                        {
                             if (ct.Max is decimal)
                             {
                                 spin.MaxValue = (decimal)ct.Max;
@@ -302,7 +301,6 @@ namespace IxviRio
                             }
 
                             reppie = spin;
-                        }
                         break;
                     case EditorTypes.ComboBox:
                         reppie = new RepositoryItemComboBox();

@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.XtraEditors.Repository (DevExpress WinForms, not available here): the
 // editor settings ("repository items") that the property grid and the editors use. Each item knows
-// how its value is shown and which editor edits it. Disposing an item leaves it usable.
+// how its value is shown and which editor edits it.
 using System;
 using System.Collections;
 using System.ComponentModel;
