@@ -8,14 +8,9 @@ namespace SC.DomainEntities
     {
         /// <summary>
         /// A detected USB unit is the first member, so a connection whose Type is never set
-        /// counts as USB. The other names are the ones the program uses for the same three kinds.
+        /// counts as USB.
         /// </summary>
-        public enum ValidConnectionType
-        {
-            USB, DeviceConnection = USB, FTDI = USB, SERIAL = USB,
-            DB, DatabaseConnection_ScUnit = DB, Network = DB,
-            CUSTOM, CustomConnection = CUSTOM, Custom = CUSTOM, SerialNumber = CUSTOM
-        };
+        public enum ValidConnectionType { USB, DB, CUSTOM };
 
         /// <summary>
         /// This is static, so switching it changes how every connection in the process labels

@@ -63,7 +63,7 @@ namespace SC_Controller
                 }
 
                 //SerialNumber
-                if(vcType == SC.DomainEntities.ValidatedConnection.ValidConnectionType.SerialNumber)
+                if(vcType == SC.DomainEntities.ValidatedConnection.ValidConnectionType.CUSTOM)
                     result = "[" + m.SerialNumber + "] " + result;
             }
             catch

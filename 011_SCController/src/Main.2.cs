@@ -469,7 +469,7 @@ namespace SC_Controller
             {
                 // Image index 0 is the USB icon and 1 the server icon. This matches the order of
                 // images added in DetectSelectUsbPort; the custom entry uses 2.
-                int index = conn.Type == ValidatedConnection.ValidConnectionType.DeviceConnection ? 0 : 1;
+                int index = conn.Type == ValidatedConnection.ValidConnectionType.USB ? 0 : 1;
                 cbComPort.Properties.Items.Add(new ImageComboBoxItem(
                        new ViewConnection_MeterList(conn), index));
             }
@@ -479,7 +479,7 @@ namespace SC_Controller
 
             // Blank entry for user
             ValidatedConnection c = new ValidatedConnection();
-            c.Type = ValidatedConnection.ValidConnectionType.CustomConnection;
+            c.Type = ValidatedConnection.ValidConnectionType.CUSTOM;
             c.MeterInfo = new MeterInfoModel();
             c.MeterInfo.Protocol = MeterInfoModel.ProtocolType.NET;
 
@@ -572,7 +572,7 @@ namespace SC_Controller
             // an item being selected.
             ViewConnection_ConnectionInfo info = UpdateConnectionInfo();
 
-            if (info.Connection.Type == ValidatedConnection.ValidConnectionType.DeviceConnection)
+            if (info.Connection.Type == ValidatedConnection.ValidConnectionType.USB)
             {
                 btnEditCustom.Enabled = false;
             }
@@ -771,7 +771,7 @@ namespace SC_Controller
                 ValidatedConnection c = new ValidatedConnection();
                 c.SetMeter(mwd);
                 c.SetLocation(loc);
-                c.Type = ValidatedConnection.ValidConnectionType.DatabaseConnection_ScUnit;
+                c.Type = ValidatedConnection.ValidConnectionType.DB;
 
                 State.ValidatedConnections.Add(c);
             }

@@ -221,7 +221,7 @@ namespace SC_Controller {
                 InvokeHelper.SetEnabledValue(buttonTrendGraphs, true);
                 // The USB refresh button is disabled only for serial connections. For other
                 // connection types it keeps whatever state it had before.
-                if (((ViewConnection_ConnectionInfo)txtMeterInfo.EditValue).Connection.Type == ValidatedConnection.ValidConnectionType.SERIAL) {
+                if (((ViewConnection_ConnectionInfo)txtMeterInfo.EditValue).Connection.Type == ValidatedConnection.ValidConnectionType.USB) {
                     InvokeHelper.SetEnabledValue(buttonRefreshUsb, false);
                 }
 

@@ -28,13 +28,13 @@ namespace SC_Controller.ViewObjects
             {
                 switch (connection.Type)
                 {
-                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.FTDI:
+                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.USB:
                         // A USB serial meter is labelled by its unit serial number in square
                         // brackets, for example "[12345]".
                         return "[" + connection.UnitSystemInfo.SerialNumber + "]";
-                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Network:
+                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.DB:
                         return connection.ToString();
-                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Custom:
+                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.CUSTOM:
                         return "<" + AppTexts_SC.CUSTOM + ">";
                 }
             }
@@ -67,11 +67,11 @@ namespace SC_Controller.ViewObjects
             {
                 switch (connection.Type)
                 {
-                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.FTDI:
+                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.USB:
                         // For example, port 3 renders as "FTDIBUS (COM3)".
                         return "FTDIBUS (COM" + connection.ComPort + ")";
-                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Network:
-                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.Custom:
+                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.DB:
+                    case SC.DomainEntities.ValidatedConnection.ValidConnectionType.CUSTOM:
                         return SC_Controller.HelperGeneral.GetConnectionString(connection.MeterInfo, connection.Type);
                 }
             }
