@@ -154,6 +154,12 @@ namespace SC_Controller
                 {
                     Utilities.Utilities.HandleException(new Exception("Command SetSystemInfo failed", ex));
                 }
+                finally
+                {
+                    // Write comes back on here too, not only when the read-back succeeds.
+                    if (!IsDisposed)
+                        BeginInvoke(new MethodInvoker(UpdateView));
+                }
                 cc.RunCommand("GetSystemInfo");
             });
             t.IsBackground = true;

@@ -211,16 +211,8 @@ namespace SuiteTests.Forms
             InstrumentProcess instrument = new InstrumentProcess();
             MeterInfoModel meter = instrument.Meter();
             meter.Protocol = MeterInfoModel.ProtocolType.NET;
-            w.OnUi(() =>
-            {
-                ImageComboBoxEdit cb = w.Get<ImageComboBoxEdit>("cbComPort");
-                int last = cb.Properties.Items.Count - 1;
-                ((ViewConnection_MeterList)cb.Properties.Items[last].Value).Connection.MeterInfo = meter;
-                cb.SelectedIndex = last;
-                w.Call("UpdateConnectionInfo");
-                w.Call("btnConnect_Click", null, EventArgs.Empty);
-                return null;
-            });
+            w.EditCustomEntry(meter);
+            w.Call("btnConnect_Click", null, EventArgs.Empty);
             Assert.True(w.WaitFor(() => w.GuiMode == "CONNECTED", 30000), "not connected");
             return instrument;
         }

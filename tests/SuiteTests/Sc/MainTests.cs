@@ -37,23 +37,6 @@ namespace SuiteTests.Sc
             Assert.True(w.WaitFor(() => w.Get<ImageComboBoxEdit>("cbComPort").Properties.Items.Count > 0 && w.GuiMode == "NOT_CONNECTED", 30000));
         }
 
-        /// <summary>
-        /// Points the custom entry (the last one in the list) at the meter and selects it, as
-        /// the Edit dialog does on OK.
-        /// </summary>
-        private static void EditCustomEntry(MainWindow w, MeterInfoModel meter)
-        {
-            w.OnUi(() =>
-            {
-                ImageComboBoxEdit cb = w.Get<ImageComboBoxEdit>("cbComPort");
-                int last = cb.Properties.Items.Count - 1;
-                ((ViewConnection_MeterList)cb.Properties.Items[last].Value).Connection.MeterInfo = meter;
-                cb.SelectedIndex = last;
-                w.Call("UpdateConnectionInfo");
-                return null;
-            });
-        }
-
         [Fact]
         public void ConnectShowsLiveValuesAndDisconnectResetsState()
         {
@@ -61,7 +44,7 @@ namespace SuiteTests.Sc
             {
                 MeterInfoModel meter = instrument.Meter();
                 meter.Protocol = MeterInfoModel.ProtocolType.NET;
-                EditCustomEntry(w, meter);
+                w.EditCustomEntry(meter);
 
                 w.Call("btnConnect_Click", null, EventArgs.Empty);
 
@@ -91,7 +74,7 @@ namespace SuiteTests.Sc
         [Fact]
         public void WrongSerialIsRefusedWithoutConnecting()
         {
-            EditCustomEntry(w, new MeterInfoModel { SerialNumber = "123456789", ConnType = "TCP_SOCKET", IpAddress = "127.0.0.1", IpPort = "1" });
+            w.EditCustomEntry(new MeterInfoModel { SerialNumber = "123456789", ConnType = "TCP_SOCKET", IpAddress = "127.0.0.1", IpPort = "1" });
             State.CurrentCommandController = null;
 
             w.Call("btnConnect_Click", null, EventArgs.Empty);

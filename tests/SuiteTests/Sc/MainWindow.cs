@@ -3,7 +3,10 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using SC_Controller;
+using SC_Controller.ViewObjects;
+using ZalraNo.Model;
 
 namespace SuiteTests.Sc
 {
@@ -57,6 +60,23 @@ namespace SuiteTests.Sc
         public string GuiMode
         {
             get { return OnUi(() => typeof(Main).GetField("guiMode", Any).GetValue(Form).ToString()).ToString(); }
+        }
+
+        /// <summary>
+        /// Points the custom entry (the last one in the list) at the meter and selects it, as
+        /// the Edit dialog does on OK.
+        /// </summary>
+        public void EditCustomEntry(MeterInfoModel meter)
+        {
+            OnUi(() =>
+            {
+                ImageComboBoxEdit cb = Get<ImageComboBoxEdit>("cbComPort");
+                int last = cb.Properties.Items.Count - 1;
+                ((ViewConnection_MeterList)cb.Properties.Items[last].Value).Connection.MeterInfo = meter;
+                cb.SelectedIndex = last;
+                Call("UpdateConnectionInfo");
+                return null;
+            });
         }
 
         public object OnUi(Func<object> f)
