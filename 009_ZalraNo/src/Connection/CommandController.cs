@@ -376,11 +376,8 @@ namespace ZalraNo.Connection
         {
             if (disposed)
                 return;
-            polling = false;
             abortDownload = true;
-            Thread t = pollThread;
-            if (t != null && t != Thread.CurrentThread)
-                t.Join(ReplyTimeoutMs * 3);
+            StopUpdate();
             lock (linkLock)
             {
                 disposed = true;
