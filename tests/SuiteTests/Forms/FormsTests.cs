@@ -143,6 +143,31 @@ namespace SuiteTests.Forms
         }
 
         [Fact]
+        public void AdvancedSettingsAreMergedIntoTheConfiguration()
+        {
+            w.OnUi(() =>
+            {
+                using (ConfigurationForm form = Form("B3230\nVI1\nVN1\nC8USER_DEFINED"))
+                {
+                    form.Show();
+                    Reach.Field<Button>(form, "btnAdvanced").PerformClick();
+                    AdvancedRMSWave advanced = Reach.Field<AdvancedRMSWave>(form, "advanced");
+                    Assert.True(advanced.Visible);
+                    Assert.Equal(1m, Reach.Tagged<NumericUpDown>(advanced, "VN").Value);
+                    Reach.Tagged<NumericUpDown>(advanced, "VN").Value = 3;
+                    Reach.Field<Button>(advanced, "btnOKConfig").PerformClick();
+
+                    List<string> failed = new List<string>();
+                    ParameterCollection config = Read(form, failed);
+                    Assert.Empty(failed);
+                    Assert.Equal(3.0, Convert.ToDouble(config["VN"]));
+                    advanced.Dispose();
+                }
+                return null;
+            });
+        }
+
+        [Fact]
         public void UnknownNormAndNonNumericValueAreReportedAsFailedTags()
         {
             w.OnUi(() =>
@@ -186,16 +211,8 @@ namespace SuiteTests.Forms
             InstrumentProcess instrument = new InstrumentProcess();
             MeterInfoModel meter = instrument.Meter();
             meter.Protocol = MeterInfoModel.ProtocolType.NET;
-            w.OnUi(() =>
-            {
-                ImageComboBoxEdit cb = w.Get<ImageComboBoxEdit>("cbComPort");
-                int last = cb.Properties.Items.Count - 1;
-                ((ViewConnection_MeterList)cb.Properties.Items[last].Value).Connection.MeterInfo = meter;
-                cb.SelectedIndex = last;
-                w.Call("UpdateConnectionInfo");
-                w.Call("btnConnect_Click", null, EventArgs.Empty);
-                return null;
-            });
+            w.EditCustomEntry(meter);
+            w.Call("btnConnect_Click", null, EventArgs.Empty);
             Assert.True(w.WaitFor(() => w.GuiMode == "CONNECTED", 30000), "not connected");
             return instrument;
         }
@@ -290,6 +307,79 @@ namespace SuiteTests.Forms
             }
         }
 
+        /// <summary>
+        /// Download, then OK in the download form; the save dialog is answered from inside its
+        /// modal loop as the user would. Records each value the progress bar is given.
+        /// </summary>
+        private List<int> StartDownload(string path, Action<int> onProgress)
+        {
+            List<int> progress = new List<int>();
+            w.OnUi(() =>
+            {
+                SmoothProgressBar.SmoothProgressBar bar = w.Get<SmoothProgressBar.SmoothProgressBar>("smoothProgressBarDownloadErase");
+                bar.Invalidated += delegate
+                {
+                    progress.Add(bar.Value);
+                    onProgress(bar.Value);
+                };
+                Timer answer = new Timer { Interval = 200 };
+                answer.Tick += delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.AcceptButton != null && f.Controls.OfType<ComboBox>().Any(c => c.Text.EndsWith(".mpq")));
+                    if (dialog == null)
+                        return;
+                    answer.Dispose();
+                    dialog.Controls.OfType<ComboBox>().First(c => c.Text.EndsWith(".mpq")).Text = path;
+                    dialog.AcceptButton.PerformClick();
+                };
+                answer.Start();
+                w.Call("buttonDownload_Click", null, EventArgs.Empty);
+                DownloadForm df = w.Get<DownloadForm>("df");
+                df.Controls.OfType<Button>().First(b => b.Text == ZalraNo.AppTextsCalrevel.OK).PerformClick();
+                return null;
+            });
+            return progress;
+        }
+
+        [Fact]
+        public void DownloadWritesTheFileWithProgress()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mpq");
+            using (Connect())
+            {
+                List<int> progress = StartDownload(path, p => { });
+                Assert.True(w.WaitFor(() => w.Get<RichTextBox>("richTextBoxOutput").Text.Contains(ZalraNo.AppTextsCalrevel.DOWNLOAD_COMPLETE) && w.GuiMode == "CONNECTED", 20000), "not downloaded");
+                Assert.StartsWith("MPQ;" + InstrumentProcess.Serial, File.ReadAllText(path));
+                Assert.Contains(progress, p => p > 0 && p < 100);
+                Assert.Contains(100, progress);
+                Assert.True(w.WaitFor(() => progress.Last() == 0, 5000), "progress not reset");
+                Disconnect();
+            }
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void AbortStopsTheDownloadAndLeavesNoFile()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mpq");
+            using (Connect())
+            {
+                bool aborted = false;
+                // Abort as soon as the bar moves, as the user would with the same button.
+                StartDownload(path, p =>
+                {
+                    if (p > 0 && !aborted)
+                    {
+                        aborted = true;
+                        w.Call("buttonDownload_Click", null, EventArgs.Empty);
+                    }
+                });
+                Assert.True(w.WaitFor(() => w.Get<RichTextBox>("richTextBoxOutput").Text.Contains(ZalraNo.AppTextsCalrevel.DOWNLOAD_ABORTED) && w.GuiMode == "CONNECTED", 20000), "not aborted");
+                Assert.False(File.Exists(path));
+                Disconnect();
+            }
+        }
+
         [Fact]
         public void TrendGraphsPlotThePowerSinceConnection()
         {
@@ -319,6 +409,30 @@ namespace SuiteTests.Forms
             Assert.False((bool)w.OnUi(() => item.Available));
             w.Call("Main_KeyDown", null, new KeyEventArgs(Keys.F12 | Keys.Control | Keys.Shift));
             Assert.True((bool)w.OnUi(() => item.Available));
+        }
+
+        [Fact]
+        public void ClosedFirmwareProgressTakesNoMoreTraceOutput()
+        {
+            // Main closes and disposes the progress window after an update; the next connect
+            // traces from its worker.
+            w.OnUi(() =>
+            {
+                UpdateFirmwareProgress ufp = new UpdateFirmwareProgress();
+                ufp.Show(w.Form);
+                ufp.Close();
+                ufp.Dispose();
+                return null;
+            });
+            Exception thrown = null;
+            System.Threading.Thread worker = new System.Threading.Thread(() =>
+            {
+                try { System.Diagnostics.Trace.WriteLine(ZalraNo.AppTextsCalrevel.CONNECTED, "I"); }
+                catch (Exception ex) { thrown = ex; }
+            });
+            worker.Start();
+            worker.Join();
+            Assert.Null(thrown);
         }
 
         [Fact]
