@@ -15,12 +15,10 @@ namespace BoMetDac {
         // the latest configuration for the device.
         public static void StoreConfigurationIfNewer(MeterWithData mwd, ParameterCollection config,
             DateTime configTime) {
-            // Precondition: ConfigHistory must hold at least one save point, or indexing Count - 1
-            // throws.
-            ConfigSavePoint latest = mwd.ConfigHistory[mwd.ConfigHistory.Count - 1];
+            // An empty history counts as older than any configuration given.
             // Equal times are also rejected, so storing the same configuration time twice is a
             // no-op.
-            if (latest.ConfigTime >= configTime) {
+            if (mwd.ConfigHistory.Count > 0 && mwd.ConfigHistory[mwd.ConfigHistory.Count - 1].ConfigTime >= configTime) {
                 return;
             }
             DaConfiguration.StoreConfiguration(mwd.DeviceId, ParamCollectionToString(config), configTime);

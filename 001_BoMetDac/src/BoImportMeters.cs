@@ -200,7 +200,10 @@ namespace BoMetDac
                 xmlReader.ReadStartElement("MetersLocations");
 
                 bool end = false;
-                while (!end && xmlReader.Read()) { //Checks if there are content to be read
+                // ReadStartElement and the element reads below leave the reader on the next node.
+                bool onNextNode = true;
+                while (!end && (onNextNode || xmlReader.Read())) { //Checks if there are content to be read
+                    onNextNode = false;
                     // Each MeterLocation starts a new entry, added to the result right away so
                     // later elements fill it in.
                     if (xmlReader.IsStartElement("MeterLocation")) {
@@ -223,6 +226,7 @@ namespace BoMetDac
                         }
                     }
                     else {
+                        onNextNode = true;
                         if (xmlReader.Name.ToString().Equals("SerialNumber")) {
                             string serNo = ReadTrimElement(xmlReader);
                             if (!String.IsNullOrEmpty(serNo) && serNo.Length == 9 && serNo.StartsWith("508")) {

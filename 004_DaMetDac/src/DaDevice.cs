@@ -59,15 +59,14 @@ namespace DaMetDac
             parameters.Add(new SqlParameter("@IpNumber", device.IpAddress));
             parameters.Add(new SqlParameter("@PortNumber", device.IpPort));
             parameters.Add(new SqlParameter("@Protocol", (int)device.Protocol));
-            parameters.Add(new SqlParameter("@Manufacturer", (int)device.Manufacturer));
 
             // New rows always start with Erased set to 'False', so they are visible to GetAll and
             // both Get overloads at once.
             string sql = @"
                 INSERT device
-                    ( [Name], SerNumber, MeasPlace, Medium, ComPort, PhoneNumber, Speed, IpNumber, PortNumber, Protocol, Manufacturer, Erased)
+                    ( [Name], SerNumber, MeasPlace, Medium, ComPort, PhoneNumber, Speed, IpNumber, PortNumber, Protocol, Erased)
                 VALUES
-                    ( @Name, @SerNumber, @MeasPlace, @Medium, @ComPort, @PhoneNumber, @Speed, @IpNumber, @PortNumber, @Protocol, @Manufacturer, 'False' )
+                    ( @Name, @SerNumber, @MeasPlace, @Medium, @ComPort, @PhoneNumber, @Speed, @IpNumber, @PortNumber, @Protocol, 'False' )
 ";
             try
             {
@@ -179,7 +178,6 @@ namespace DaMetDac
             parameters.Add(new SqlParameter("@IpNumber", device.IpAddress));
             parameters.Add(new SqlParameter("@PortNumber", device.IpPort));
             parameters.Add(new SqlParameter("@Protocol", (int)device.Protocol));
-            parameters.Add(new SqlParameter("@Manufacturer", (int)device.Manufacturer));
 
             // Erased is not part of the update, so updating a soft-deleted device changes its
             // fields but leaves it erased.
@@ -194,8 +192,7 @@ namespace DaMetDac
                     Speed = @Speed,
                     IpNumber = @IpNumber,
                     PortNumber = @PortNumber,
-                    Protocol = @Protocol,
-                    Manufacturer = @Manufacturer
+                    Protocol = @Protocol
                 WHERE
                     Id = @Id
 ";

@@ -171,5 +171,19 @@ namespace SuiteTests.Db
             Assert.Equal(T0.AddDays(1), latest.ConfigTime);
             Assert.Equal("New", BoConfiguration.StringToParamCollection(latest.ConfigString)["AH"]);
         }
+
+        [Fact]
+        public void J12_FirstConfigurationOfANewMeterIsStored()
+        {
+            MeterWithData mwd = NewMeter("0508000014");
+            ParameterCollection p = new ParameterCollection();
+            p["AH"] = "First";
+            BoConfiguration.StoreConfigurationIfNewer(mwd, p, T0);
+
+            Assert.Single(mwd.ConfigHistory);
+            ConfigSavePoint latest = BoConfiguration.GetLatest()[mwd.DeviceId];
+            Assert.Equal(T0, latest.ConfigTime);
+            Assert.Equal("First", BoConfiguration.StringToParamCollection(latest.ConfigString)["AH"]);
+        }
     }
 }

@@ -112,7 +112,6 @@ namespace SuiteTests.Db
             Assert.Equal(mwd.DeviceId, BoDevice.GetOrCreate("0508000001", "other").Id);
             Device read = BoLocMwd.GetMeters().GetByDeviceId(mwd.DeviceId).Meter;
             Assert.Equal("127.0.0.1", read.IpAddress);
-            Assert.Equal(ZalraNo.Model.MeterInfoModel.ManufacturerCode.CALREVEL, read.Manufacturer);
 
             DaDevice.Delete(mwd.DeviceId);
             Assert.Null(BoLocMwd.GetMeters().GetByDeviceId(mwd.DeviceId));

@@ -108,5 +108,23 @@ namespace SuiteTests.Db
             Assert.Equal(MeterInfoModel.ProtocolType.DNP3, read[1].Meter.Meter.Protocol);
             Assert.Equal(502, read[1].Meter.Meter.IpPort);
         }
+
+        [Fact]
+        public void XmlImportWithoutWhitespace()
+        {
+            string xml = "<MetersLocations><MeterLocation><SerialNumber>0508300001</SerialNumber><Name>A</Name>"
+                + "<IpAddress>10.1.1.1</IpAddress><IpPort>4001</IpPort><MeasurementPointUniqueName>Farm</MeasurementPointUniqueName>"
+                + "</MeterLocation><MeterLocation><SerialNumber>0508300002</SerialNumber><ComPort>COM4</ComPort>"
+                + "<BaudRate>9600</BaudRate></MeterLocation></MetersLocations>";
+            List<LocationMeterInfo> read = BoImportMeters.ImportMetersMPointsXml(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+            Assert.Equal(2, read.Count);
+            Assert.Equal("0508300001", read[0].Meter.MeterSerial);
+            Assert.Equal("10.1.1.1", read[0].Meter.Meter.IpAddress);
+            Assert.Equal(4001, read[0].Meter.Meter.IpPort);
+            Assert.Equal("Farm", read[0].Location.Name);
+            Assert.Equal("0508300002", read[1].Meter.MeterSerial);
+            Assert.Equal(Device.CONN_TYPE_SERIAL, read[1].Meter.Meter.ConnectionType);
+            Assert.Equal("9600", read[1].Meter.Meter.Speed);
+        }
     }
 }
