@@ -14,8 +14,6 @@ namespace BoSC
         /// </summary>
         public static VersionsInfo ParseVersionsInfo(byte[] data)
         {
-            if (data == null || data.Length < 16)
-                throw new ArgumentException("Not a version reply: " + (data == null ? 0 : data.Length) + " bytes");
             VersionsInfo vi = new VersionsInfo();
             vi.AvrVersion = new int[4];
             vi.DspVersion = new int[4];

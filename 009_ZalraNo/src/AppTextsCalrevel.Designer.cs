@@ -1254,7 +1254,7 @@ namespace ZalraNo {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to U, % of fundamental.
+        ///   Looks up a localized string similar to , % of fundamental.
         /// </summary>
         public static string VOLTAGE_PERC_OF_FUNDAMENTAL {
             get {

@@ -62,7 +62,7 @@ namespace SC_Controller
                     break;
                 }
 
-                //SerialNumber
+                //Custom entry: the serial number goes first
                 if(vcType == SC.DomainEntities.ValidatedConnection.ValidConnectionType.CUSTOM)
                     result = "[" + m.SerialNumber + "] " + result;
             }

@@ -219,7 +219,7 @@ namespace SC_Controller {
                 InvokeHelper.SetText(btnConnect, ZalraNo.AppTextsCalrevel.DISCONNECT);
                 InvokeHelper.SetText(buttonDownload, AppTextsCalrevel.DOWNLOAD);
                 InvokeHelper.SetEnabledValue(buttonTrendGraphs, true);
-                // The USB refresh button is disabled only for serial connections. For other
+                // The USB refresh button is disabled only for USB connections. For other
                 // connection types it keeps whatever state it had before.
                 if (((ViewConnection_ConnectionInfo)txtMeterInfo.EditValue).Connection.Type == ValidatedConnection.ValidConnectionType.USB) {
                     InvokeHelper.SetEnabledValue(buttonRefreshUsb, false);

@@ -6,7 +6,7 @@ namespace ZalraNo.Connection
     /// The outcome of a port-level operation (connect, close, PQ100 login/logout). Failures are
     /// returned, not thrown: Success is false, Message says why and Exception holds the cause.
     /// </summary>
-    public partial class COMEventArgs : EventArgs
+    public class COMEventArgs : EventArgs
     {
         public COMEventArgs(bool success, string message, Exception exception)
         {

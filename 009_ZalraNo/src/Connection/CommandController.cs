@@ -14,7 +14,7 @@ namespace ZalraNo.Connection
     /// real-time values between StartUpdate and StopUpdate, downloads recorded data to a file and
     /// uploads firmware files. Commands from several threads take turns on the link.
     /// </summary>
-    public partial class CommandController : IDisposable
+    public class CommandController : IDisposable
     {
         public delegate void CommandCompletedEventHandler(object sender, CommandCompletedEventArgs e);
         public delegate void PercentEventHandler(object sender, PercentEventArgs e);

@@ -6,7 +6,7 @@ namespace ZalraNo.Connection
     /// One request for CommandController.RunCommandNoThread: a command name with its text
     /// arguments or bytes, and for "Download" the kinds of data, the time range and the file.
     /// </summary>
-    public partial class CommandData
+    public class CommandData
     {
         public string Command { get; set; }
         public string[] Arguments { get; set; }

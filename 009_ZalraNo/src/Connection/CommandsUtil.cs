@@ -1,6 +1,6 @@
 namespace ZalraNo.Connection
 {
-    public static partial class CommandsUtil
+    public static class CommandsUtil
     {
         /// <summary>
         /// Compares versions part by part from the first; a missing part counts as 0.

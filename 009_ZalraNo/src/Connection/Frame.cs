@@ -17,7 +17,7 @@ namespace ZalraNo.Connection
     /// Arguments travel as ASCII separated by 0x00 bytes (a null argument is an empty slot).
     /// Numbers in binary payloads are little-endian; floats are IEEE single/double.
     /// </summary>
-    internal static partial class Frame
+    internal static class Frame
     {
         public const byte Start = 0xAC;
         public const byte End = 0xBC;

@@ -6,7 +6,7 @@ namespace ZalraNo.Connection
     /// A link to a meter (serial line, USB serial, modem or TCP socket) that carries the frames
     /// of the meter protocol (see Frame).
     /// </summary>
-    public partial interface IMCOM_PortWrapperInterface
+    public interface IMCOM_PortWrapperInterface
     {
         /// <summary>
         /// Opens the link the meter's settings describe. Failure is returned, not thrown.

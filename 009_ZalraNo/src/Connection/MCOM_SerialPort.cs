@@ -13,7 +13,7 @@ namespace ZalraNo.Connection
     /// MeterInfoModel.ComPort, with or without "COM" ("5", "COM3 "); a device path such as
     /// "/dev/ttyUSB0" is used as given.
     /// </summary>
-    public partial class MCOM_SerialPort : IMCOM_PortWrapperInterface, IDisposable
+    public class MCOM_SerialPort : IMCOM_PortWrapperInterface, IDisposable
     {
         private const int DialTimeoutMs = 60000;
         private const int ReplyTimeoutMs = 5000;

@@ -9,7 +9,7 @@ namespace ZalraNo.Connection
     /// <summary>
     /// A TCP link (TCP_SOCKET, GPRS) to the meter at MeterInfoModel.IpAddress:IpPort.
     /// </summary>
-    public partial class MCOM_TCP_Socket : IMCOM_PortWrapperInterface, IDisposable
+    public class MCOM_TCP_Socket : IMCOM_PortWrapperInterface, IDisposable
     {
         private const int ConnectTimeoutMs = 20000;
         private const int ReplyTimeoutMs = 10000;

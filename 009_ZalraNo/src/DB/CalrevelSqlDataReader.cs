@@ -10,7 +10,7 @@ namespace ZalraNo.DB
     /// integers, NaN for floating point, false for booleans, DateTime.MinValue for times, null for
     /// blobs.
     /// </summary>
-    public partial class CalrevelSqlDataReader : IDisposable
+    public class CalrevelSqlDataReader : IDisposable
     {
         private readonly SqlDataReader reader;
 

@@ -8,7 +8,7 @@ namespace ZalraNo.Model
     /// values. A parameter may be registered without values so that its column still appears.
     /// </summary>
     [Serializable]
-    public partial class MactorData
+    public class MactorData
     {
         private readonly SortedDictionary<string, SortedDictionary<DateTime, object>> parameters =
             new SortedDictionary<string, SortedDictionary<DateTime, object>>(StringComparer.Ordinal);

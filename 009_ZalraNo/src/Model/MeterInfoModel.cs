@@ -7,7 +7,7 @@ namespace ZalraNo.Model
     /// number, or IP address and port) and which protocol it speaks. The string settings start
     /// empty rather than null, so they can be stored and shown without null checks.
     /// </summary>
-    public partial class MeterInfoModel : ICloneable
+    public class MeterInfoModel : ICloneable
     {
         /// <summary>
         /// The numbers are stored in the database's device.Protocol column; NET is 0, the

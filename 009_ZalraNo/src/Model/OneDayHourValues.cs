@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ZalraNo.Model
 {
     /// <summary>The 24 hour values of one day.</summary>
-    public partial class OneDayHourValues
+    public class OneDayHourValues
     {
         private readonly DateTime day;
         private readonly List<HourValue> hourValues = new List<HourValue>(24);
@@ -32,7 +32,7 @@ namespace ZalraNo.Model
     /// One hour's value: a value, the energy of four channels (NaN when missing) and a status
     /// telling whether the value was read or inserted.
     /// </summary>
-    public partial class HourValue
+    public class HourValue
     {
         public enum StatusCode { READ, INSERTED, MISSING }
 

@@ -7,7 +7,7 @@ namespace ZalraNo.Model
     /// energy (kWh, kvarh), frequency, unbalance (%), memory use (a fraction 0..1) and the unit's
     /// clock and stored data range.
     /// </summary>
-    public partial class RealTimeData
+    public class RealTimeData
     {
         public double U1 { get; set; }
         public double U2 { get; set; }

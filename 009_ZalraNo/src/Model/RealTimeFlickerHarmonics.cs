@@ -6,7 +6,7 @@ namespace ZalraNo.Model
     /// Flicker and THD values, and the individual harmonics (element 0 is order 1) of the asked
     /// channels, as read with "RealTimeFlickerHarmonics".
     /// </summary>
-    public partial class RealTimeFlickerHarmonics
+    public class RealTimeFlickerHarmonics
     {
         public Dictionary<string, List<double>> IndHarmsByChannel { get; } = new Dictionary<string, List<double>>();
 

@@ -3,7 +3,7 @@ namespace ZalraNo.Model
     /// <summary>
     /// The test reading of the "?1A" user command: voltages, currents, G and HV channels.
     /// </summary>
-    public partial class RealTimeTestData
+    public class RealTimeTestData
     {
         public double U1_Data { get; set; }
         public double U2_Data { get; set; }

@@ -8,7 +8,7 @@ namespace ZalraNo.Model
     /// The meter's identity and communication settings, as read with "GetSystemInfo" and written
     /// back with "SetSystemInfoAdmin".
     /// </summary>
-    public partial class SystemInfo
+    public class SystemInfo
     {
         public string SerialNumber { get; set; } = "";
         public string ModelName { get; set; } = "";

@@ -3,7 +3,7 @@ namespace ZalraNo.Model
     /// <summary>
     /// Firmware versions of an SC meter, as read with "GetVersionsSC". Versions are "a.b.c.d".
     /// </summary>
-    public partial class Versions_SC
+    public class Versions_SC
     {
         public string SerialNumber { get; set; } = "";
         public string ModelName { get; set; } = "";

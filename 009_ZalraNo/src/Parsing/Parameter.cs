@@ -3,7 +3,7 @@ namespace ZalraNo.Parsing
     /// <summary>
     /// A system parameter: a configuration key the instrument knows, and the type of its value.
     /// </summary>
-    public partial class Parameter
+    public class Parameter
     {
         /// <summary>
         /// How a parameter's value is written in the configuration text and held in a

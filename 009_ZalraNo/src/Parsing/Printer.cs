@@ -5,7 +5,7 @@ using ZalraNo.Model.Event;
 namespace ZalraNo.Parsing
 {
     /// <summary>Builds instrument data files (MPQ) from data held elsewhere.</summary>
-    public static partial class Printer
+    public static class Printer
     {
         /// <summary>
         /// An MPQ holding the events in time order (numbered from 0), the data recorded with each

@@ -8,7 +8,7 @@ namespace ZalraNo.Parsing
     /// The catalogue of the system parameters (key to Parameter), read from the
     /// SystemParameters.txt document embedded in this library.
     /// </summary>
-    public partial class SystemParameters : Dictionary<string, Parameter>
+    public class SystemParameters : Dictionary<string, Parameter>
     {
         private const string RESOURCE_NAME = "ZalraNo.Parsing.SystemParameters.txt";
 

@@ -3,7 +3,7 @@ using Microsoft.Win32;
 
 namespace ZalraNo.Utils
 {
-    public static partial class CalrevelAppInfoHelper
+    public static class CalrevelAppInfoHelper
     {
         /// <summary>
         /// The folder an installed program lives in, from the registry's App Paths entry of its

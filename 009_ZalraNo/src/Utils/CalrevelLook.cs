@@ -5,7 +5,7 @@ using System.Drawing;
 namespace ZalraNo.Utils
 {
     /// <summary>The colours of the Calrevel look: a light background and one colour per channel.</summary>
-    public static partial class CalrevelLook
+    public static class CalrevelLook
     {
         private static readonly Dictionary<string, Color> colorsByTag = new Dictionary<string, Color>
         {

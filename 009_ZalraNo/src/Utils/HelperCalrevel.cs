@@ -1,6 +1,6 @@
 namespace ZalraNo.Utils
 {
-    public static partial class HelperCalrevel
+    public static class HelperCalrevel
     {
         /// <summary>Calrevel instruments have serial numbers of exactly ten digits.</summary>
         public static bool IsProbablyCalrevelDevice(string serial)

@@ -7,7 +7,7 @@ namespace ZalraNo.Utils
     /// Sets control properties from any thread: called off the control's thread, the call is
     /// marshalled onto it and waits until done; called on it, it runs directly.
     /// </summary>
-    public static partial class InvokeHelper
+    public static class InvokeHelper
     {
         private delegate void SetTextDelegate(Control c, string text);
         public static void SetText(Control c, string text)

@@ -11,7 +11,7 @@ namespace ZalraNo.Utils
     /// %LOCALAPPDATA%\ZalraNo\log.txt. A failure to write is swallowed: logging never stops the
     /// caller.
     /// </summary>
-    public static partial class Logger
+    public static class Logger
     {
         private static readonly object fileLock = new object();
         private static string logFilePath = Path.Combine(

@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 namespace ZalraNo.Utils
 {
-    public static partial class Miscellaneous
+    public static class Miscellaneous
     {
         /// <summary>Opens a file or folder with the program the system associates with it.</summary>
         public static void StartDefaultProcess(string path)

@@ -9,7 +9,7 @@ namespace ZalraNo.Utils
     /// centred: left-aligned images from the left edge, right-aligned ones from the right edge, in
     /// the order added, with a small gap between them.
     /// </summary>
-    public partial class PicturePanel : Panel
+    public class PicturePanel : Panel
     {
         public enum PicturePanelAlign { Left, Right }
 

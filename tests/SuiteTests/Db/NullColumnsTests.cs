@@ -6,7 +6,7 @@ using DomainEntities;
 using SuiteTests.Tds;
 using Xunit;
 
-namespace SuiteTests.Audit1
+namespace SuiteTests.Db
 {
     /// <summary>
     /// What the library stores as NULL (a location without parent, position or nominal voltage, a

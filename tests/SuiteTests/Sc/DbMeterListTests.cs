@@ -6,11 +6,10 @@ using System.Linq;
 using BoMetDac;
 using DevExpress.XtraEditors;
 using DomainEntities;
-using SuiteTests.Sc;
 using SuiteTests.Tds;
 using Xunit;
 
-namespace SuiteTests.Audit1
+namespace SuiteTests.Sc
 {
     /// <summary>
     /// SC_Controller's database meter list: with the database turned on in its settings, a refresh

@@ -33,11 +33,5 @@ namespace SuiteTests.Zalra
             Assert.Equal(2.0, (double)norms["USER_DEFINED"]["A7"]);
             Assert.Throws<KeyNotFoundException>(() => norms["FOL_2014_230V_35KV"]);
         }
-
-        [Fact]
-        public void MissingFolderThrows()
-        {
-            Assert.Throws<DirectoryNotFoundException>(() => new ReportNormsCollection().LoadFromDirectory(Path.Combine(dir, "none")));
-        }
     }
 }

@@ -8,7 +8,7 @@ namespace ZalraNo.Model.Event
     /// flag (set when the instrument marked the value, e.g. during an interruption).
     /// </summary>
     [Serializable]
-    public partial class ChannelDataModel
+    public class ChannelDataModel
     {
         private readonly List<double> values = new List<double>();
         private readonly List<bool> flags = new List<bool>();
@@ -31,16 +31,6 @@ namespace ZalraNo.Model.Event
         public bool IsIndexFlagged(int index)
         {
             return index >= 0 && index < flags.Count && flags[index];
-        }
-
-        /// <summary>Keeps the first count values and flags.</summary>
-        internal void Truncate(int count)
-        {
-            if (count < values.Count)
-            {
-                values.RemoveRange(count, values.Count - count);
-                flags.RemoveRange(count, flags.Count - count);
-            }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace ZalraNo.Model.Event
     /// ten measured values F0..F9 and three status values S0..S2 the instrument stores with it.
     /// </summary>
     [Serializable]
-    public partial class Event
+    public class Event
     {
         /// <summary>Event type code of a report (a report header event; S0 holds the days it covers).</summary>
         public const string REPORT_EVENT_TYPE = "200";

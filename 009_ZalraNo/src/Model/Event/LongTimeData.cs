@@ -11,7 +11,7 @@ namespace ZalraNo.Model.Event
     /// 
     /// </summary>
     [Serializable]
-    public partial class LongTimeData
+    public class LongTimeData
     {
         public enum LtdType { Voltage, Current, Powers, CosPhi, Maximum, MinGated }
 

@@ -9,7 +9,7 @@ namespace ZalraNo.Model.Event
     /// names and serial numbers of the meters it comes from (';'-separated).
     /// </summary>
     [Serializable]
-    public partial class MPQ
+    public class MPQ
     {
         private readonly Dictionary<int, Event> events = new Dictionary<int, Event>();
         private readonly Dictionary<int, RecordedEventData> eventData = new Dictionary<int, RecordedEventData>();

@@ -9,7 +9,7 @@ namespace ZalraNo.Model.Event
     /// (see Parser.ParseParam). Reading a key that is not there gives null.
     /// </summary>
     [Serializable]
-    public partial class ParameterCollection : Dictionary<string, object>
+    public class ParameterCollection : Dictionary<string, object>
     {
         /// <summary>Key of the unit name.</summary>
         public const string KEY_METER_NAME = "AH";

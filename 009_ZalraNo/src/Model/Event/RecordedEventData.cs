@@ -7,7 +7,7 @@ namespace ZalraNo.Model.Event
     /// The data an instrument recorded with one event (waveforms, RMS traces), by data type.
     /// </summary>
     [Serializable]
-    public partial class RecordedEventData : Dictionary<string, RecordDataModel>
+    public class RecordedEventData : Dictionary<string, RecordDataModel>
     {
         public RecordedEventData()
         {
@@ -24,7 +24,7 @@ namespace ZalraNo.Model.Event
     /// pre- and post-trigger times, sample rate, and the channels by key ("0", "1", ...).
     /// </summary>
     [Serializable]
-    public partial class RecordDataModel
+    public class RecordDataModel
     {
         private readonly Dictionary<string, ChannelDataModel> channels = new Dictionary<string, ChannelDataModel>();
         private string dataType = "";

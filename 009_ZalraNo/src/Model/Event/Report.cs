@@ -7,7 +7,7 @@ namespace ZalraNo.Model.Event
     /// (see ReportHeaderAndData) is known.
     /// </summary>
     [Serializable]
-    public partial class Report
+    public class Report
     {
         private readonly bool dataLoaded;
 
@@ -21,7 +21,7 @@ namespace ZalraNo.Model.Event
     /// A report event together with its report.
     /// </summary>
     [Serializable]
-    public partial class ReportHeaderAndData
+    public class ReportHeaderAndData
     {
         /// <summary>Days a complete weekly report covers.</summary>
         public const int DAYS_IN_COMPLETE_REPORT = 7;

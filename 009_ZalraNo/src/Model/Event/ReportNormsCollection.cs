@@ -11,7 +11,7 @@ namespace ZalraNo.Model.Event
     /// norm. The norm name is the file's C8 value, or the file name without extension when the
     /// file holds no C8.
     /// </summary>
-    public partial class ReportNormsCollection : Dictionary<string, ParameterCollection>
+    public class ReportNormsCollection : Dictionary<string, ParameterCollection>
     {
         public ReportNormsCollection()
         {
@@ -19,14 +19,10 @@ namespace ZalraNo.Model.Event
 
         /// <summary>
         /// Reads every norm file of the directory (*.rpt and *.txt), replacing norms of the same
-        /// name. A missing directory throws DirectoryNotFoundException; a file that does not parse
-        /// throws CalrevelParsingException naming the file.
+        /// name. A file that does not parse throws CalrevelParsingException naming the file.
         /// </summary>
         public void LoadFromDirectory(string directory)
         {
-            if (!Directory.Exists(directory))
-                throw new DirectoryNotFoundException("Report norm directory not found: " + directory);
-
             List<string> files = new List<string>(Directory.GetFiles(directory, "*.rpt"));
             files.AddRange(Directory.GetFiles(directory, "*.txt"));
             files.Sort(StringComparer.OrdinalIgnoreCase);
