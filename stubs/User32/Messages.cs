@@ -34,12 +34,13 @@ namespace User32Stand
             return IntPtr.Zero;
         }
 
-        // Mono's text boxes scroll through their vertical scroll bar, whose value is in pixels.
+        // Mono's text boxes scroll through their vertical scroll bar, whose value is in pixels. While
+        // the text fits the box the bar is hidden and its range is stale: there is nothing to scroll.
         static void Scroll(TextBoxBase box, int pixels)
         {
             var field = typeof(TextBoxBase).GetField("vscroll", BindingFlags.Instance | BindingFlags.NonPublic);
             var bar = field == null ? null : field.GetValue(box) as ScrollBar;
-            if (bar == null)
+            if (bar == null || !bar.Visible)
                 return;
             long value = (long)bar.Value + pixels;
             int max = Math.Max(bar.Minimum, bar.Maximum - bar.LargeChange + 1);
