@@ -10,6 +10,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Instrument
 {
@@ -470,13 +471,28 @@ namespace Instrument
             return Text(name + " upload: " + got + "/" + file.Length + " bytes, checksum 0x" + x.ToString("X2") + (got == file.Length ? ", complete" : ", incomplete"));
         }
 
-        private byte[] Upgrade(byte uploadCode, string module)
+        /// <summary>
+        /// Programs the module with the uploaded file. The module then reports the version that its
+        /// image holds (the first "a.b.c.d" text in the data of the Intel HEX file), if any.
+        /// </summary>
+        private byte[] Upgrade(byte uploadCode, string module, Action<string> setVersion)
         {
             byte[] file;
             if (!uploads.TryGetValue(uploadCode, out file) || uploaded[uploadCode] != file.Length)
                 throw new InvalidOperationException("No complete file uploaded for " + module);
             uploads.Remove(uploadCode);
-            return Text(module + " programmed with " + file.Length + " bytes");
+            List<byte> image = new List<byte>();
+            foreach (string record in Encoding.ASCII.GetString(file).Split('\n').Select(l => l.Trim()))
+            {
+                // ":", byte count, address (2 bytes), record type (00: data), data, checksum
+                if (record.Length >= 11 && record[0] == ':' && record.Substring(7, 2) == "00")
+                    for (int i = 0; i < Convert.ToInt32(record.Substring(1, 2), 16); i++)
+                        image.Add(Convert.ToByte(record.Substring(9 + 2 * i, 2), 16));
+            }
+            Match version = Regex.Match(Encoding.ASCII.GetString(image.ToArray()), @"\d+\.\d+\.\d+\.\d+");
+            if (version.Success)
+                setVersion(version.Value);
+            return Text(module + " programmed with " + file.Length + " bytes" + (version.Success ? ", version " + version.Value : ""));
         }
 
         /// <summary>
@@ -614,10 +630,11 @@ namespace Instrument
                             uploaded[code] = offset + payload.Length - 8;
                             return Text("Received " + uploaded[code] + "/" + total);
                         }
-                    case 0x48: return Upgrade(0x40, "Top AVR");
-                    case 0x49: return Upgrade(0x40, "Motherboard AVR");
-                    case 0x4A: return Upgrade(0x41, "DSP");
-                    case 0x4B: return Upgrade(0x40, "PQX1 AVR");
+                    case 0x48: return Upgrade(0x40, "Top AVR", v => VersionTopAVR = v);
+                    case 0x49: return Upgrade(0x40, "Motherboard AVR", v => VersionMotherBoardAVR = v);
+                    case 0x4A: return Upgrade(0x41, "DSP", v => VersionDSP = v);
+                    // The USB unit's AVR: the version its system info reports.
+                    case 0x4B: return Upgrade(0x40, "PQX1 AVR", v => VersionMotherBoardAVR = v);
                     case 0x4C: return Text("Rebooting");
                     case 0x50:
                     case 0x51:

@@ -1,7 +1,8 @@
 // Stand-in for the WMI event classes of System.Management (Mono's throw NotImplementedException):
 // a ManagementEventWatcher for "__InstanceOperationEvent WITHIN n ... ISA 'Win32_USBHub'" that polls
-// this machine's USB device list every n seconds (2 when the query names none) and raises
-// EventArrived, on its own thread as WMI does, whenever a device appears or goes away.
+// this machine's USB device list and the USB units' lines (ManagementObjectSearcher.UsbSerialLines)
+// every n seconds (2 when the query names none) and raises EventArrived, on its own thread as WMI
+// does, whenever a device or line appears or goes away.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -102,10 +103,10 @@ namespace System.Management
         {
             try
             {
-                if (!Directory.Exists(UsbDevicesDir)) return "";
-                List<string> names = new List<string>();
-                foreach (string d in Directory.GetFileSystemEntries(UsbDevicesDir))
-                    names.Add(Path.GetFileName(d));
+                List<string> names = ManagementObjectSearcher.UsbSerialLines();
+                if (Directory.Exists(UsbDevicesDir))
+                    foreach (string d in Directory.GetFileSystemEntries(UsbDevicesDir))
+                        names.Add(Path.GetFileName(d));
                 names.Sort(StringComparer.Ordinal);
                 return string.Join("\n", names.ToArray());
             }

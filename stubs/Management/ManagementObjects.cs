@@ -1,11 +1,13 @@
 // Stand-in for the WMI classes of System.Management (Mono's throw NotImplementedException): a
 // ManagementObjectSearcher that answers the "MSSerial_PortName" query from this machine's serial
-// ports, with the objects and collection it returns. Other WMI classes are refused with a
-// ManagementException, as WMI refuses an unknown class.
+// ports and the USB units' lines (UsbSerialLines), with the objects and collection it returns.
+// Other WMI classes are refused with a ManagementException, as WMI refuses an unknown class.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace System.Management
@@ -95,7 +97,38 @@ namespace System.Management
                 p["InstanceName"] = InstanceName(port);
                 result.Add(new ManagementObject("MSSerial_PortName", p));
             }
+            foreach (string port in UsbSerialLines())
+            {
+                Dictionary<string, object> p = new Dictionary<string, object>();
+                p["PortName"] = port;
+                p["InstanceName"] = "FTDIBUS\\" + port + "_0";
+                result.Add(new ManagementObject("MSSerial_PortName", p));
+            }
             return new ManagementObjectCollection(result);
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        static extern IntPtr readlink(string path, byte[] buffer, IntPtr size);
+
+        /// <summary>
+        /// The USB units' FTDI serial ports, named as Windows names them: the links named COM&lt;n&gt;
+        /// in the working folder that lead to a pseudo-terminal that exists (stubs/Instrument's
+        /// --line). The program opens COM&lt;n&gt; there.
+        /// </summary>
+        internal static List<string> UsbSerialLines()
+        {
+            List<string> lines = new List<string>();
+            foreach (string path in Directory.GetFiles(Environment.CurrentDirectory, "COM*"))
+            {
+                string name = Path.GetFileName(path);
+                byte[] target = new byte[256];
+                int n = (int)readlink(path, target, (IntPtr)target.Length);
+                string device = n > 0 ? Encoding.ASCII.GetString(target, 0, n) : "";
+                if (Regex.IsMatch(name, @"^COM\d+$") && device.StartsWith("/dev/pts/") && File.Exists(device))
+                    lines.Add(name);
+            }
+            lines.Sort(StringComparer.Ordinal);
+            return lines;
         }
 
         /// <summary>

@@ -8,8 +8,8 @@ using ZalraNo.Model;
 namespace SuiteTests.Conn
 {
     /// <summary>
-    /// Runs stubs/Instrument on a free loopback port for one test, and opens controllers to it
-    /// over MCOM_TCP_Socket.
+    /// Runs stubs/Instrument on a free loopback port for one test (with its further options, e.g.
+    /// a serial line), and opens controllers to it over MCOM_TCP_Socket.
     /// </summary>
     internal sealed class InstrumentProcess : IDisposable
     {
@@ -17,11 +17,11 @@ namespace SuiteTests.Conn
         private readonly Process process;
         public int Port { get; }
 
-        public InstrumentProcess()
+        public InstrumentProcess(string options = "")
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Instrument.exe");
             bool mono = Type.GetType("Mono.Runtime") != null;
-            ProcessStartInfo psi = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + "0 " + Serial)
+            ProcessStartInfo psi = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + "0 " + Serial + " " + options)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,

@@ -1,14 +1,17 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using BoSC;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGauges.Core.Model;
-using SC.DomainEntities;
-using SC_Controller.ViewObjects;
 using SuiteTests.Conn;
 using Xunit;
+using ZalraNo;
+using ZalraNo.Connection;
 using ZalraNo.Model;
+using ZalraNo.Parsing;
 
 namespace SuiteTests.Sc
 {
@@ -84,43 +87,75 @@ namespace SuiteTests.Sc
             Assert.Null(State.CurrentCommandController);
         }
 
-        [Fact]
-        public void ConnectionListPutsDetectedUnitsFirstAndTheCustomEntryLast()
+        /// <summary>
+        /// A USB unit: the instrument stand-in on a serial line that the WMI stand-in reports as an
+        /// FTDI port (a link named COM&lt;n&gt; in the working folder). Main's watcher sees it come
+        /// and go, and scans again.
+        /// </summary>
+        private static InstrumentProcess UsbUnit(string options)
         {
-            w.OnUi(() =>
-            {
-                ImageComboBoxEdit cb = w.Get<ImageComboBoxEdit>("cbComPort");
-                cb.Properties.Items.Clear();
-                // A unit found on a USB port: AddSCUnit never sets its Type.
-                State.ValidatedConnections.Clear();
-                State.ValidatedConnections.Add(new ValidatedConnection
-                {
-                    ComPort = "7",
-                    MeterInfo = new MeterInfoModel(),
-                    UnitSystemInfo = new SystemInfo { SerialNumber = "0123456789" }
-                });
-                w.Call("bgwDetectUsb_RunWorkerCompleted", null, null);
-                return null;
-            });
+            return new InstrumentProcess("--line \"" + Path.Combine(Environment.CurrentDirectory, "COM41") + "\" " + options);
+        }
 
+        private bool Listed(int count)
+        {
             ImageComboBoxEdit combo = w.Get<ImageComboBoxEdit>("cbComPort");
-            w.OnUi(() =>
-            {
-                Assert.Equal(2, combo.Properties.Items.Count);
-                ImageComboBoxItem usb = combo.Properties.Items[0];
-                ImageComboBoxItem custom = combo.Properties.Items[1];
-                Assert.Equal(0, usb.ImageIndex);
-                Assert.Equal("[0123456789]", usb.Value.ToString());
-                Assert.Equal(2, custom.ImageIndex);
-                Assert.Equal(MeterInfoModel.ProtocolType.NET, ((ViewConnection_MeterList)custom.Value).Connection.MeterInfo.Protocol);
+            return w.WaitFor(() => combo.Enabled && combo.Properties.Items.Count == count, 30000);
+        }
 
-                // The USB unit is selected first; it can't be edited.
-                Assert.Equal("FTDIBUS (COM7)", w.Get<TextEdit>("txtMeterInfo").EditValue.ToString());
-                Assert.False(w.Get<Button>("btnEditCustom").Enabled);
-                combo.SelectedIndex = 1;
-                Assert.True(w.Get<Button>("btnEditCustom").Enabled);
-                return null;
-            });
+        [Fact]
+        public void UsbUnitIsListedFirstAndConnects()
+        {
+            using (UsbUnit(""))
+            {
+                Assert.True(Listed(2), "unit not listed");
+                w.OnUi(() =>
+                {
+                    ImageComboBoxEdit combo = w.Get<ImageComboBoxEdit>("cbComPort");
+                    Assert.Equal(0, combo.Properties.Items[0].ImageIndex);
+                    Assert.Equal("[" + InstrumentProcess.Serial + "]", combo.Properties.Items[0].Value.ToString());
+                    Assert.Equal(2, combo.Properties.Items[1].ImageIndex);
+                    // The USB unit is selected first; it can't be edited.
+                    Assert.Equal("FTDIBUS (COM41)", w.Get<TextEdit>("txtMeterInfo").EditValue.ToString());
+                    Assert.False(w.Get<Button>("btnEditCustom").Enabled);
+                    return null;
+                });
+
+                w.Call("btnConnect_Click", null, EventArgs.Empty);
+
+                Assert.True(w.WaitFor(() => w.GuiMode == "CONNECTED", 30000), "not connected");
+                Assert.Equal("SC-200", w.Get<LabelControl>("lblModel").Text);
+                Assert.Equal(InstrumentProcess.Serial, w.Get<LabelControl>("lblSerialConnected").Text);
+                w.Call("btnConnect_Click", null, EventArgs.Empty);
+                Assert.True(w.WaitFor(() => w.GuiMode == "NOT_CONNECTED", 15000), "not disconnected");
+            }
+            Assert.True(Listed(1), "unit still listed after its line went");
+        }
+
+        [Fact]
+        public void OldAvrIsUpgradedByScript()
+        {
+            // The script takes its firmware file from the program's folder, here the test host's.
+            string firmware = Path.Combine(Application.StartupPath, "0000.0002.0004.0082.hex");
+            File.Copy(Path.Combine(Environment.CurrentDirectory, "0000.0002.0004.0082.hex"), firmware, true);
+            using (InstrumentProcess unit = UsbUnit("--avr 0.2.4.70"))
+            {
+                Assert.True(Listed(2), "unit not listed");
+                w.Call("btnConnect_Click", null, EventArgs.Empty);
+
+                // The question comes from the connect worker; OK, as the user would.
+                Form question = null;
+                Assert.True(SpinWait.SpinUntil(() => (question = Application.OpenForms.OfType<Form>()
+                    .FirstOrDefault(f => f.Text == AppTextsCalrevel.UPDATING_FIRMWARE)) != null, 30000), "no upgrade offered");
+                question.Invoke((Action)(() => question.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick()));
+
+                RichTextBox output = w.Get<RichTextBox>("richTextBoxOutput");
+                Assert.True(w.WaitFor(() => output.Text.Contains("Script execution completed with no errors") && w.Form.Enabled, 60000), output.Text);
+                using (CommandController c = unit.Connect())
+                    Assert.Equal("0.2.4.82", Parser.ParseSystemInfo(c.RunCommandNoThread(new CommandData { Command = "GetSystemInfo" })).AvrVersion);
+            }
+            File.Delete(firmware);
+            Assert.True(Listed(1), "unit still listed after its line went");
         }
     }
 }
