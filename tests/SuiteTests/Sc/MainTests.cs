@@ -143,10 +143,21 @@ namespace SuiteTests.Sc
                 Assert.True(Listed(2), "unit not listed");
                 w.Call("btnConnect_Click", null, EventArgs.Empty);
 
-                // The question comes from the connect worker; OK, as the user would.
+                // The question comes from the connect worker; OK, as the user would. A walk that
+                // a form opening or closing on another thread interrupts is tried again.
                 Form question = null;
-                Assert.True(SpinWait.SpinUntil(() => (question = Application.OpenForms.OfType<Form>()
-                    .FirstOrDefault(f => f.Text == AppTextsCalrevel.UPDATING_FIRMWARE)) != null, 30000), "no upgrade offered");
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    try
+                    {
+                        return (question = Application.OpenForms.OfType<Form>()
+                            .FirstOrDefault(f => f.Text == AppTextsCalrevel.UPDATING_FIRMWARE)) != null;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return false;
+                    }
+                }, 30000), "no upgrade offered");
                 question.Invoke((Action)(() => question.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick()));
 
                 RichTextBox output = w.Get<RichTextBox>("richTextBoxOutput");
