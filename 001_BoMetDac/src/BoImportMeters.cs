@@ -73,8 +73,9 @@ namespace BoMetDac
                                 throw new Exception("Serial " + locMeter1.Meter.MeterSerial + " appears twice");
                             }
                             // A row without a measuring point name column leaves Location null,
-                            // and this line then throws.
-                            if (locMeter1.Location.Name.Equals(locMeter2.Location.Name))
+                            // and such rows are not compared by name.
+                            if (locMeter1.Location != null && locMeter2.Location != null &&
+                                locMeter1.Location.Name.Equals(locMeter2.Location.Name))
                             {
                                 throw new Exception("Location name " + locMeter1.Location.Name + " appears twice");
                             }

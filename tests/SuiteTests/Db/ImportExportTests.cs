@@ -73,6 +73,13 @@ namespace SuiteTests.Db
                     new object[] { "IpAddress", "SerialNumber" }, new object[] { "1.2.3.4", "0508000004" } });
                 BoExcel.SaveXlsxFile(file, wb);
                 Assert.Contains("First column", Assert.Throws<Exception>(() => BoImportMeters.ImportMetersMPointsXlsx(file)).Message);
+
+                // Without a measurement point column the rows have no point to compare.
+                wb = BoExcel.CreateWorkBook();
+                BoExcel.WriteFirstRows(BoExcel.CreateWorkSheet(wb, "Meters"), new List<object[]> {
+                    new object[] { "SerialNumber" }, new object[] { "0508000005" }, new object[] { "0508000006" } });
+                BoExcel.SaveXlsxFile(file, wb);
+                Assert.Equal(2, BoImportMeters.ImportMetersMPointsXlsx(file).Count);
             }
             finally
             {
