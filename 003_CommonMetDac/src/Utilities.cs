@@ -160,8 +160,8 @@ namespace CommonMetDac
 
         /// <summary>
         /// Always rewrites both values, so setting one property also saves the other's current
-        /// field. That field may still be null if it was never loaded. Write failures reach the
-        /// caller.
+        /// field, which each setter loads from the file first if it is still null. Write failures
+        /// reach the caller.
         /// </summary>
         private static void SaveProps()
         {
@@ -203,7 +203,7 @@ namespace CommonMetDac
         {
             // The new value is saved at once. If the save throws, the field already holds the new
             // value.
-            set { serverName = value; SaveProps(); }
+            set { if (language == null) LoadProps(); serverName = value; SaveProps(); }
             // Loading replaces both fields, so reading here can also fill Language.
             get { if (serverName == null) LoadProps(); return serverName; }
         }
@@ -241,7 +241,7 @@ namespace CommonMetDac
 
         public static string Language
         {
-            set { language = value; SaveProps(); }
+            set { if (serverName == null) LoadProps(); language = value; SaveProps(); }
             // Null triggers a reload from the file on every read until a value is found.
             get { if (language == null) LoadProps(); return language; }
         }
