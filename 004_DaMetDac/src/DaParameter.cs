@@ -117,8 +117,6 @@ namespace DaMetDac
                 p.MetDacUdpAddress = (string)reader.GetString("MetDacUdpAddress");
                 p.MetDacUdpPort = (int)reader.GetInt32("MetDacUdpPort");
 
-                p.MetdacTcpIpAddress = p.MetDacUdpAddress = "127.0.0.1";
-
                 p.IgnoreList = (string)reader.GetString("IgnoreList");
                 p.LogAndDownloadPath = (string)reader.GetString("LogAndDownloadPath");
 

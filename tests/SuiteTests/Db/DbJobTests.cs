@@ -96,10 +96,12 @@ namespace SuiteTests.Db
             Parameters p = BoGeneral.GetParameters();
             p.LogVerbosity = 5;
             p.IgnoreList = "010;011";
+            p.MetDacUdpAddress = "localhost";
             BoGeneral.SetParameters(p);
             Parameters back = BoGeneral.GetParameters();
             Assert.Equal(5, back.LogVerbosity);
             Assert.Equal("010;011", back.IgnoreList);
+            Assert.Equal("localhost", back.MetDacUdpAddress);
             Assert.Same(back, Common.CurrentSettings);
         }
 
