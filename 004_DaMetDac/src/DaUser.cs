@@ -18,6 +18,7 @@ namespace DaMetDac
     {
 
 
+        [ThreadStatic]
         static User hackLatestUser;
         /// <summary>
         /// Gets all the users from the database
