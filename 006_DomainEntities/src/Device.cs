@@ -26,6 +26,11 @@ namespace DomainEntities
 			: this(id)
 		{
 			this._meterInfoModel = meter;
+			Int32 port;
+			if (Int32.TryParse(meter.IpPort, out port))
+			{
+				_ipPort = port;
+			}
 		}
 
         private MeterInfoModel _meterInfoModel = new MeterInfoModel();
@@ -82,7 +87,8 @@ namespace DomainEntities
 		}
 
 		/// <summary>
-		/// Kept beside the model's string form; only this setter keeps the two in step.
+		/// Kept beside the model's string form; only this setter and the constructor that takes a
+		/// model keep the two in step.
 		/// </summary>
 		private Int32 _ipPort = 5000;
 		public Int32 IpPort

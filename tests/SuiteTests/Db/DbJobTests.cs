@@ -159,9 +159,12 @@ namespace SuiteTests.Db
         public void J6_JobRunsAndEnds()
         {
             MeterWithData mwd = NewMeter("0508000005");
+            mwd.Meter.IpPort = 4001;
+            DaDevice.Update(mwd.Meter);
             LocationNode loc = StorePoint("Plant", mwd).Single();
             Job job = StoreJob(loc);
             Assert.Equal("0508000005", job.Location.CurrentMeter.MeterSerial);
+            Assert.Equal(4001, job.Location.CurrentMeter.Meter.IpPort);
             Assert.Empty(BoJob.GetJobsToRun());   // enqueued now
 
             BoJob.UpdateStoreSuccess(job);
