@@ -97,7 +97,7 @@ namespace DorviDor
         public delegate void DrawStringDelegate(string text);
         /// <summary>
         /// Moves the popup to the parent's position and paints the text straight onto the window.
-        /// OnPaint does not draw m_CurrentMessage.
+        /// OnPaint redraws m_CurrentMessage.
         /// </summary>
         public void DrawString(string text)
         {
@@ -110,9 +110,9 @@ namespace DorviDor
             {
                 this.Location =m_parent.GetNotificationLocation();
                 m_CurrentMessage = text;
-                // Relative path, so it resolves against the current working directory. A missing
+                // Resolved against the application's startup folder. A missing
                 // file throws here on the UI thread.
-                Bitmap b = new Bitmap("Background.bmp");
+                Bitmap b = new Bitmap(System.IO.Path.Combine(Application.StartupPath, "Background.bmp"));
                 // The top-left pixel's colour becomes the transparent colour of the bitmap.
                 Color backgroundColor = b.GetPixel(0, 0);
                 b.MakeTransparent(backgroundColor);
@@ -144,6 +144,9 @@ namespace DorviDor
             // Every repaint re-reads the position from the parent, so the popup follows it.
             this.Location =m_parent.GetNotificationLocation();
             base.OnPaint(e);
+            using (Font f = new Font("Arial", 16, FontStyle.Bold))
+            using (SolidBrush br = new SolidBrush(Color.Red))
+                e.Graphics.DrawString(m_CurrentMessage, f, br, 10.0F, 10.0F);
         }
         private DorviDor m_parent;
 
