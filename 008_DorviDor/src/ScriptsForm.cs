@@ -560,7 +560,7 @@ namespace DorviDor
                 TreeNode tn = treeView1.SelectedNode;
                 if (treeView1.SelectedNode.Tag != null)
                 {
-                    p.StartInfo.Arguments = (String)tn.Tag;
+                    p.StartInfo.Arguments = "\"" + (String)tn.Tag + "\"";
                     p.StartInfo.FileName = "Wordpad.exe";
                     p.Start();
                 }
