@@ -38,6 +38,7 @@ namespace SC_Controller
         private object guiMonitor = new object();
         private bool openFileOnCompleteDownload = true;
         private string filePathDownload = "";
+        private bool detectUsbAgain = false;
 
         public Main()
         {
@@ -465,6 +466,13 @@ namespace SC_Controller
 
         private void bgwDetectUsb_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (detectUsbAgain)
+            {
+                detectUsbAgain = false;
+                DetectSelectUsbPort();
+                return;
+            }
+
             foreach (var conn in State.ValidatedConnections)
             {
                 // Image index 0 is the USB icon and 1 the server icon. This matches the order of
@@ -595,7 +603,8 @@ namespace SC_Controller
         /// <summary>
         /// Can be reached from the WMI thread, so it reposts itself to the UI thread without
         /// waiting. It clears the combo box and State.ValidatedConnections before the worker
-        /// refills the list, so both always start empty.
+        /// refills the list, so both always start empty. A call while the worker runs is kept
+        /// and made again when the worker ends.
         /// </summary>
         private void DetectSelectUsbPort()
         {
@@ -604,6 +613,12 @@ namespace SC_Controller
                 if (this.InvokeRequired)
                 {
                     this.BeginInvoke(new NoArgsDelegate(DetectSelectUsbPort));
+                    return;
+                }
+
+                if (bgwDetectUsb.IsBusy)
+                {
+                    detectUsbAgain = true;
                     return;
                 }
 
