@@ -286,7 +286,7 @@ namespace SC_Controller
             // Norm reports
             try 
             { 
-                State.ReportNorms.LoadFromDirectory("norm_reports");
+                State.ReportNorms.LoadFromDirectory(System.IO.Path.Combine(Application.StartupPath, "norm_reports"));
             }
             catch (Exception ex)
             {

@@ -1042,10 +1042,9 @@ namespace SC_Controller
                         Disconnect();
                         ZalraNo.Utils.InvokeHelper.SetEnabledValue(this, false);
 
-                        // The path is relative, so script.mps is read from the current working
-                        // directory, while the script's own files are taken from the startup
-                        // folder.
-                        using (StreamReader sr = new StreamReader("script.mps"))
+                        // script.mps is read from the startup folder, the same folder the
+                        // script's own files are taken from.
+                        using (StreamReader sr = new StreamReader(Path.Combine(Application.StartupPath, "script.mps")))
                         {
                             RunCommandString(sr.ReadToEnd());
                         }

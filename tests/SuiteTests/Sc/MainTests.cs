@@ -135,7 +135,10 @@ namespace SuiteTests.Sc
         [Fact]
         public void OldAvrIsUpgradedByScript()
         {
-            // The script takes its firmware file from the program's folder, here the test host's.
+            // The script and its firmware file are taken from the program's folder, here the test
+            // host's.
+            string script = Path.Combine(Application.StartupPath, "script.mps");
+            File.Copy(Path.Combine(Environment.CurrentDirectory, "script.mps"), script, true);
             string firmware = Path.Combine(Application.StartupPath, "0000.0002.0004.0082.hex");
             File.Copy(Path.Combine(Environment.CurrentDirectory, "0000.0002.0004.0082.hex"), firmware, true);
             using (InstrumentProcess unit = UsbUnit("--avr 0.2.4.70"))
@@ -165,6 +168,7 @@ namespace SuiteTests.Sc
                 using (CommandController c = unit.Connect())
                     Assert.Equal("0.2.4.82", Parser.ParseSystemInfo(c.RunCommandNoThread(new CommandData { Command = "GetSystemInfo" })).AvrVersion);
             }
+            File.Delete(script);
             File.Delete(firmware);
             Assert.True(Listed(1), "unit still listed after its line went");
         }
