@@ -751,15 +751,15 @@ namespace SC_Controller
                     // x = n + 1.
                     int i = 1;
                     // In percent-of-fundamental mode every bar is divided by element 0, the
-                    // fundamental. If it is zero, harmonic bars become infinity or NaN, and an
-                    // empty list throws here. The throw is swallowed by the catch in
+                    // fundamental, and a zero fundamental draws them as zero. An empty list
+                    // throws here. The throw is swallowed by the catch in
                     // DrawHarmonics, so that pane simply stays blank.
                     double firstHarm = rt.IndHarmsByChannel[key][0];
 
                     foreach (object o in rt.IndHarmsByChannel[key])
                     {
                         double harm = (double)o;
-                        double value = usingPercenFund ? harm / firstHarm * 100 : harm;
+                        double value = usingPercenFund ? (firstHarm != 0 ? harm / firstHarm * 100 : 0) : harm;
 
                         // In percent mode the fundamental itself is skipped, because it would
                         // always read 100% and dwarf the other bars. In absolute mode every order,
