@@ -42,7 +42,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J8_MpqStoredOnceAndReadBack()
+        public void MpqStoredOnceAndReadBack()
         {
             MeterWithData mwd = NewMeter("0508000007");
             BoMPQ.StoreMPQ(MakeMpq("0508000007"), new List<string> { "011" });
@@ -72,7 +72,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J8_JobStoreStampsTheJobAndNewMeterIsCreated()
+        public void JobStoreStampsTheJobAndNewMeterIsCreated()
         {
             MeterWithData mwd = NewMeter("0508000008");
             Job job = StoreJob(StorePoint("Dam", mwd).Single());
@@ -91,7 +91,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J9_EventsEditedAndDeleted()
+        public void EventsEditedAndDeleted()
         {
             MeterWithData mwd = NewMeter("0508000010");
             LocationNode loc = StorePoint("Quay", mwd).Single();
@@ -109,7 +109,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J9_ReportReadAsKeysAndValues()
+        public void ReportReadAsKeysAndValues()
         {
             MeterWithData mwd = NewMeter("0508000020");
             long id = BoEvent.StoreEvent(mwd.DeviceId, new Event { EventType = Event.REPORT_EVENT_TYPE, Time = T0, S0 = 7 });
@@ -121,7 +121,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J10_LongTimeDataAtAPointAndDeleted()
+        public void LongTimeDataAtAPointAndDeleted()
         {
             MeterWithData mwd = NewMeter("0508000011");
             LocationNode loc = StorePoint("Pier", mwd).Single();
@@ -142,7 +142,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J11_MpqMadeFromStoredData()
+        public void MpqMadeFromStoredData()
         {
             MeterWithData mwd = NewMeter("0508000012");
             BoMPQ.StoreMPQ(MakeMpq("0508000012"), new List<string>());
@@ -155,7 +155,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J12_ConfigurationHistory()
+        public void ConfigurationHistory()
         {
             MeterWithData mwd = NewMeter("0508000013");
             ParameterCollection p = new ParameterCollection();
@@ -173,7 +173,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J12_FirstConfigurationOfANewMeterIsStored()
+        public void FirstConfigurationOfANewMeterIsStored()
         {
             MeterWithData mwd = NewMeter("0508000014");
             ParameterCollection p = new ParameterCollection();

@@ -15,7 +15,7 @@ namespace SuiteTests.Db
     public partial class DbJobTests
     {
         [Fact]
-        public void J13_EventMailQueued()
+        public void EventMailQueued()
         {
             MeterWithData mwd = NewMeter("0508000014");
             EmailSettings s = BoEmail.GetSettings();
@@ -36,7 +36,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J14_StoredAndTimeStampedValues()
+        public void StoredAndTimeStampedValues()
         {
             MeterWithData mwd = NewMeter("0508000015");
             Assert.Equal(StoredValues.StoreType.VOLTAGE_U2, BoStoredValues.ConvertLtdChannelToStoreType(LongTimeData.LtdType.Voltage, "U2 rms"));
@@ -59,7 +59,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J15_MetExSettingsAndMactorData()
+        public void MetExSettingsAndMactorData()
         {
             MeterWithData mwd = NewMeter("0508000016");
             MetExSettings mactor = BoMetEx.Get().Single(m => m.Type == MetExSettings.MetExType.MACTOR);
@@ -79,7 +79,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J16_StatisticsAndHourEnergyTables()
+        public void StatisticsAndHourEnergyTables()
         {
             MeterWithData mwd = NewMeter("0508000017");
             MeterStats stats = new MeterStats { Meter = mwd.Meter.GetMeterInfoModel() };
@@ -97,7 +97,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J17_UsersWithTheirMeters()
+        public void UsersWithTheirMeters()
         {
             MeterWithData mwd = NewMeter("0508000018");
             BoUser.SetAll(new List<User> { new User { UserName = "anna", Psswd = "x", DeviceIds = new List<int> { mwd.DeviceId } }, new User { UserName = "bo", Psswd = "y" } });

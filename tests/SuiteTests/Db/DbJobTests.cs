@@ -14,7 +14,7 @@ using ZalraNo.Model.Event;
 namespace SuiteTests.Db
 {
     /// <summary>
-    /// The database jobs (J1-J21) through BoMetDac/DaMetDac against the SQL Server stand-in, a fresh
+    /// The database jobs through BoMetDac/DaMetDac against the SQL Server stand-in, a fresh
     /// database for each test.
     /// </summary>
     [Collection("Database")]
@@ -83,7 +83,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J1_MissingServerNameIsReported()
+        public void MissingServerNameIsReported()
         {
             BoGeneral.SetServer("");
             MetDacDbException e = Assert.Throws<MetDacDbException>(() => BoLocMwd.GetMeters());
@@ -91,7 +91,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J2_ParametersStoredAndHeld()
+        public void ParametersStoredAndHeld()
         {
             Parameters p = BoGeneral.GetParameters();
             p.LogVerbosity = 5;
@@ -106,7 +106,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J3_MetersCreatedUpdatedAndDeleted()
+        public void MetersCreatedUpdatedAndDeleted()
         {
             MeterWithData mwd = NewMeter("0508000001");
             mwd.Meter.IpAddress = "127.0.0.1";
@@ -120,7 +120,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J4_LocationTreeWithHistoryStoredAndRead()
+        public void LocationTreeWithHistoryStoredAndRead()
         {
             MeterWithData a = NewMeter("0508000002"), b = NewMeter("0508000003");
             LocationTreeList tree = StorePoint("Substation", a);
@@ -146,7 +146,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J5_MetersMigratedToMeasurementPoints()
+        public void MetersMigratedToMeasurementPoints()
         {
             MeterWithData mwd = NewMeter("0508000004");
             BoImportMeters.MigrateMetersToMPoints(BoLocMwd.GetMeters());
@@ -156,7 +156,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J6_JobRunsAndEnds()
+        public void JobRunsAndEnds()
         {
             MeterWithData mwd = NewMeter("0508000005");
             mwd.Meter.IpPort = 4001;
@@ -179,7 +179,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J7_ErrorsLoggedAndRead()
+        public void ErrorsLoggedAndRead()
         {
             MeterWithData mwd = NewMeter("0508000006");
             LocationNode loc = StorePoint("Mill", mwd).Single();

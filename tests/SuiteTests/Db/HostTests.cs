@@ -12,7 +12,7 @@ using ZalraNo.Model;
 namespace SuiteTests.Db
 {
     /// <summary>
-    /// The library's own host side: log listeners (J19), log housekeeping (J20), local settings (J21).
+    /// The library's own host side: log listeners, log housekeeping, local settings.
     /// </summary>
     [Collection("Database")]
     public class HostTests : IDisposable
@@ -32,7 +32,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J19_LogReachesFilesAndUdp()
+        public void LogReachesFilesAndUdp()
         {
             using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
@@ -66,7 +66,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J20_OldLogsZippedByWeekThenDeleted()
+        public void OldLogsZippedByWeekThenDeleted()
         {
             string log = Path.Combine(root, "log");
             Directory.CreateDirectory(log);
@@ -88,7 +88,7 @@ namespace SuiteTests.Db
         }
 
         [Fact]
-        public void J21_ServerPathAndLanguageKeptInPropertiesXml()
+        public void ServerPathAndLanguageKeptInPropertiesXml()
         {
             Utilities.ServerPath = "127.0.0.1,14330";
             Utilities.Language = "sv";
