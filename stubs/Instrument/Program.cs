@@ -1,7 +1,7 @@
 // Stands in for the power-quality instrument (an SC/PQ meter reached over USB, serial line, modem
 // or TCP/IP) that ZalraNo.Connection talks to. It listens on 127.0.0.1 at the port given on its
 // command line and speaks the meter protocol's frames (described in
-// 009_ZalraNo/src/Connection/Frame.cs); Meter.cs holds the instrument's state and computes its
+// ZalraNo/src/Connection/Frame.cs); Meter.cs holds the instrument's state and computes its
 // values. Start: mono Instrument.exe <port> [serial] [--line <path>] [--avr <version>]
 // (port 0 picks a free port; the first line printed says which: "Instrument <serial> listening on
 // 127.0.0.1:<port>"). --line also serves the meter on a serial line, a pseudo-terminal linked at

@@ -1,12 +1,12 @@
 #!/usr/bin/env python3
-"""Stand-in for Microsoft SQL Server (the metdab2 database the database library 001/004/005 talks to).
+"""Stand-in for Microsoft SQL Server (the metdab2 database the database library BoMetDac/DaMetDac/DaSC talks to).
 
 SQL Server can't be had on these machines. This server speaks enough of SQL Server's wire protocol
 (TDS 7.4) for System.Data.SqlClient: pre-login without encryption, any login accepted, SQL batches,
 RPC calls of sp_executesql, result sets, row counts, errors (SqlException) and transactions begun,
 committed and rolled back through SqlTransaction. Statements run on SQLite (Python's sqlite3), after
 the few translations the library's T-SQL needs. The database is made from the schema script that
-ships with 004_DaMetDac (004_DaMetDac/sql/*.sql) unless --schema names another one.
+ships with DaMetDac (DaMetDac/sql/*.sql) unless --schema names another one.
 
     python3 stubs/SqlServer/sqlserver.py --port 14330 [--schema file.sql]
 
@@ -772,10 +772,10 @@ class Server(socketserver.ThreadingTCPServer):
 def main():
     ap = argparse.ArgumentParser(description="Stand-in for SQL Server (TDS) on SQLite")
     ap.add_argument("--port", type=int, required=True)
-    ap.add_argument("--schema", action="append", help="T-SQL schema script (default: 004_DaMetDac/sql/*.sql)")
+    ap.add_argument("--schema", action="append", help="T-SQL schema script (default: DaMetDac/sql/*.sql)")
     a = ap.parse_args()
     root = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "..")
-    schema = a.schema or sorted(glob.glob(os.path.join(root, "004_DaMetDac", "sql", "*.sql")))
+    schema = a.schema or sorted(glob.glob(os.path.join(root, "DaMetDac", "sql", "*.sql")))
     db = Database(schema)
     server = Server(("127.0.0.1", a.port), Session)
     server.db = db

@@ -17,7 +17,7 @@ namespace SuiteTests.Ixvi
     /// <summary>
     /// The configuration grid as TestCategoryRowImage and callers use it: built from
     /// configurations, edited, read back, and switched to another report definition (the .rpt
-    /// files shipped in 007_IxviRio/Reports, copied to Reports beside the program).
+    /// files shipped in IxviRio/Reports, copied to Reports beside the program).
     /// </summary>
     public class ConfigGridTests
     {

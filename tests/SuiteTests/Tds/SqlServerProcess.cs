@@ -6,7 +6,7 @@ namespace SuiteTests.Tds
 {
     /// <summary>
     /// Runs stubs/SqlServer (the SQL Server stand-in) on a free loopback port for one test, with the
-    /// database made from the given schema script (null: the one that ships with 004_DaMetDac).
+    /// database made from the given schema script (null: the one that ships with DaMetDac).
     /// </summary>
     internal sealed class SqlServerProcess : IDisposable
     {

@@ -1,4 +1,4 @@
--- Database metdab2: the tables, keys and seed rows the database library (001_BoMetDac, 004_DaMetDac, 005_DaSC) reads and
+-- Database metdab2: the tables, keys and seed rows the database library (BoMetDac, DaMetDac, DaSC) reads and
 -- writes. Run once against a SQL Server (e.g. sqlcmd -i metdab2.sql). The collation must be case-insensitive: the code
 -- spells table and column names in mixed case. Constraint names are fixed; DaLocation switches
 -- FK_LocationNode_LocationNode1 off and on by name. No triggers: the code reads new ids with @@IDENTITY.
