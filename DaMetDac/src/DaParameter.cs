@@ -112,22 +112,22 @@ namespace DaMetDac
             try
             {
                 Parameters p = new Parameters();
-                p.MetdacTcpIpAddress = (string)reader.GetString("MetdacTcpIpAddress");
-                p.MetDacTcpIpPort = (int)reader.GetInt32("MetDacTcpIpPort");
-                p.MetDacUdpAddress = (string)reader.GetString("MetDacUdpAddress");
-                p.MetDacUdpPort = (int)reader.GetInt32("MetDacUdpPort");
+                p.MetdacTcpIpAddress = reader.GetString("MetdacTcpIpAddress");
+                p.MetDacTcpIpPort = reader.GetInt32("MetDacTcpIpPort");
+                p.MetDacUdpAddress = reader.GetString("MetDacUdpAddress");
+                p.MetDacUdpPort = reader.GetInt32("MetDacUdpPort");
 
-                p.IgnoreList = (string)reader.GetString("IgnoreList");
-                p.LogAndDownloadPath = (string)reader.GetString("LogAndDownloadPath");
+                p.IgnoreList = reader.GetString("IgnoreList");
+                p.LogAndDownloadPath = reader.GetString("LogAndDownloadPath");
 
-                p.MaxNoOfProcessThreads = (int)reader.GetInt32("MaxNoOfProcessThreads");
-                p.NoOfConnectionAttempts = (int)reader.GetInt32("NoOfConnectionAttempts");
-                p.SleepTimeBetweenGettingJobs = (int)reader.GetInt32("SleepTimeBetweenGettingJobs");
-                p.SleepTimeOnFailedConnection = (int)reader.GetInt32("SleepTimeOnFailedConnection");
-                p.LogVerbosity = (int)reader.GetInt32("LogVerbosity");
+                p.MaxNoOfProcessThreads = reader.GetInt32("MaxNoOfProcessThreads");
+                p.NoOfConnectionAttempts = reader.GetInt32("NoOfConnectionAttempts");
+                p.SleepTimeBetweenGettingJobs = reader.GetInt32("SleepTimeBetweenGettingJobs");
+                p.SleepTimeOnFailedConnection = reader.GetInt32("SleepTimeOnFailedConnection");
+                p.LogVerbosity = reader.GetInt32("LogVerbosity");
 
-                p.NoOfDaysBeforeArchiving = (int)reader.GetInt32("DaysBeforeArchive");
-                p.NoOfDaysBeforeDeletingDownloads = (int)reader.GetInt32("DaysBeforeDeleteDownloads");
+                p.NoOfDaysBeforeArchiving = reader.GetInt32("DaysBeforeArchive");
+                p.NoOfDaysBeforeDeletingDownloads = reader.GetInt32("DaysBeforeDeleteDownloads");
 
                 if (p.NoOfDaysBeforeDeletingDownloads < 0)
                 {

@@ -18,8 +18,8 @@ namespace DaMetDac
             try
             {
                 StoredValues stored = new StoredValues();
-                stored.DbTimeStampedValId = (long)reader.GetInt64("TimeStampedValuesId");
-                stored.DbDeviceId = (int)reader.GetInt32("DeviceId");
+                stored.DbTimeStampedValId = reader.GetInt64("TimeStampedValuesId");
+                stored.DbDeviceId = reader.GetInt32("DeviceId");
                 stored.Type = (StoredValues.StoreType)reader.GetInt32("StoreType");
                 stored.Value1 = reader.GetDouble("Value1");
                 stored.Value2 = reader.GetDouble("Value2");

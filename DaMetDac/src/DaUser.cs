@@ -65,8 +65,8 @@ namespace DaMetDac
             {
                 u = new User();
                 u.UserId = userId;
-                u.UserName = (string)reader.GetString("username");
-                u.Psswd =(string)reader.GetString("psswd");
+                u.UserName = reader.GetString("username");
+                u.Psswd =reader.GetString("psswd");
                 userList.Add(u);
                 hackLatestUser = u;
             }
