@@ -14,8 +14,7 @@ namespace BoMetDac
     {
         public static XLWorkbook CreateWorkBook()
         {
-            XLWorkbook wb = new XLWorkbook();
-            return wb;
+            return new XLWorkbook();
         }
 
         /// <summary>
@@ -28,8 +27,7 @@ namespace BoMetDac
             {
                 sheetName = sheetName.Substring(0, 31);
             }
-            IXLWorksheet sheet = wb.Worksheets.Add(sheetName);
-            return sheet;
+            return wb.Worksheets.Add(sheetName);
         }
 
         public static void SaveXlsxFile(string filePath, XLWorkbook wb)

@@ -339,8 +339,7 @@ namespace BoMetDac
         }
 
         private static string ReadTrimElement(XmlReader xmlReader) {
-            string val = xmlReader.ReadElementString().Trim();
-            return val;
+            return xmlReader.ReadElementString().Trim();
         }
         
         /**

@@ -96,8 +96,7 @@ namespace BoMetDac
             {
                 var mwdList = DaDevice.GetAll();
 
-                var meters = GetMwdList(mwdList);
-                return meters;
+                return GetMwdList(mwdList);
             }
             catch
             {

@@ -28,8 +28,7 @@ namespace BoMetDac
 
         public static List<StoredValues> GetAll()
         {
-            var vals = DaTimeStampedValues.GetAll();
-            return vals;
+            return DaTimeStampedValues.GetAll();
         }
 
         /// <summary>

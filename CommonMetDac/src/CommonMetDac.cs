@@ -293,8 +293,7 @@ namespace CommonMetDac
             // The start stamp is the first 13 characters, the length of "yyMMdd_HHmmss". A leading
             // "log_" is removed first. A name shorter than this or in another format throws here.
             string dateStr = archiveFile.Name.Replace("log_", "").Substring(0, 13);
-            DateTime date = DateTime.ParseExact(dateStr, timeFormatString, CultureInfo.InvariantCulture);
-            return date;
+            return DateTime.ParseExact(dateStr, timeFormatString, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -194,8 +194,7 @@ namespace CommonMetDac
         {
             get
             {
-                string s = CAMode ? @"CADac Multiple Port" : @"Calrevel MetDac Multiple Port";
-                return s;
+                return CAMode ? @"CADac Multiple Port" : @"Calrevel MetDac Multiple Port";
             }
         }
 

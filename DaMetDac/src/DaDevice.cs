@@ -85,8 +85,7 @@ namespace DaMetDac
 
                 // The identity is read on the same connection and transaction as the insert, so it
                 // refers to the row just written.
-                int newDeviceID = (int)MetDacDbConnection.GetLatestIdentity(conn, trans);
-                return newDeviceID;
+                return (int)MetDacDbConnection.GetLatestIdentity(conn, trans);
             }
             catch (Exception ex) { throw; }
         }

@@ -129,10 +129,9 @@ namespace DomainEntities
 			// stored type unchanged.
 			set
 			{
-				String x = value;
 				try
 				{
-					Device.ConnectionTypeToString(x);
+					Device.ConnectionTypeToString(value);
 					_meterInfoModel.ConnType = value;
 				}
 

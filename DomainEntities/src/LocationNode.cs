@@ -353,8 +353,7 @@ namespace DomainEntities
 		}
 		public override string ToString()
 		{
-			String s = name;
-			return s;
+			return name;
 		}
 
 		/// <summary>

@@ -147,8 +147,7 @@ namespace DomainEntities
 
     public override string ToString()
     {
-      string result = string.Format("{0} {1} {2}-{3}", Location, DisplayMeter, Start, Stop);
-      return result;
+      return string.Format("{0} {1} {2}-{3}", Location, DisplayMeter, Start, Stop);
     }
 
     /// <summary>

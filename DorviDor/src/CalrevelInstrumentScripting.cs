@@ -2132,8 +2132,7 @@ namespace DorviDor
         /// </summary>
         private string AutoCreateFileName(string path, string prefix)
         {
-            string fileName = Path.Combine(path, prefix + m_mim.SerialNumber + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss"));
-            return fileName;
+            return Path.Combine(path, prefix + m_mim.SerialNumber + "_" + DateTime.Now.ToString("yyyyMMdd_HHmmss"));
         }
 
         /// <summary>
