@@ -681,9 +681,8 @@ namespace DorviDor
                 {
                     this.richTextBox_CommandResults.AppendText(p);
                     this.richTextBox_CommandResults.AppendText("\r\n");
-                    // WM_VSCROLL (277) with SB_BOTTOM (7) scrolls the results box to its last
-                    // line.
-                    SendMessage(richTextBox_CommandResults.Handle, 277, 7, 0);
+                    // Scrolls the results box to its last line.
+                    SendMessage(richTextBox_CommandResults.Handle, WM_VSCROLL, SB_BOTTOM, 0);
                 }
                 m_LastMessageWasAWait = true;
 
@@ -882,7 +881,7 @@ namespace DorviDor
                         }
                             richTextBox_CommandResults.AppendText(text);
                         m_LastMessageWasAWait = false;
-                        SendMessage(richTextBox_CommandResults.Handle, 277, 7, 0);
+                        SendMessage(richTextBox_CommandResults.Handle, WM_VSCROLL, SB_BOTTOM, 0);
                     }
                 }
                 catch
