@@ -1028,10 +1028,10 @@ namespace DorviDor
             }
 
             int noOfLines = (int)SendMessage(richTextBox_CommandEditor.Handle, EM_GETLINECOUNT, 0, 0);
-            int fistLine = (int)SendMessage(richTextBox_CommandEditor.Handle, EM_GETFIRSTVISIBLELINE, 0, 0);
+            int firstLine = (int)SendMessage(richTextBox_CommandEditor.Handle, EM_GETFIRSTVISIBLELINE, 0, 0);
             richTextBox_LineNumbers.Text = "";
             richTextBox_LineNumbers.SelectionBackColor = richTextBox_LineNumbers.BackColor;
-            for (int i = fistLine + 1; i < noOfLines + 1; i++)
+            for (int i = firstLine + 1; i < noOfLines + 1; i++)
             {
                 if (ParseErrorLines.Contains(i))
                 {
@@ -1098,10 +1098,10 @@ namespace DorviDor
 
                 m_CurrentlyExecutingLineNumber = executingLine;
                 int noOfLines = (int)SendMessage(richTextBox_CommandEditor.Handle, EM_GETLINECOUNT, 0, 0);
-                int fistLine = (int)SendMessage(richTextBox_CommandEditor.Handle, EM_GETFIRSTVISIBLELINE, 0, 0);
+                int firstLine = (int)SendMessage(richTextBox_CommandEditor.Handle, EM_GETFIRSTVISIBLELINE, 0, 0);
                 richTextBox_LineNumbers.Text = "";
                 richTextBox_LineNumbers.SelectionBackColor = richTextBox_LineNumbers.BackColor;
-                for (int i = fistLine + 1; i < noOfLines; i++)
+                for (int i = firstLine + 1; i < noOfLines; i++)
                 {
                     if (i == m_CurrentlyExecutingLineNumber)
                     {
