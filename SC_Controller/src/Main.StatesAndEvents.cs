@@ -145,7 +145,7 @@ namespace SC_Controller {
             try {
                 double factor = 1;
                 string unit = "k";
-                double max = Math.Max(rtd.PhU4, Math.Max(rtd.EnergyActive, rtd.EnergyReactive));
+                double max = Math.Max(rtd.EnergyApparent, Math.Max(rtd.EnergyActive, rtd.EnergyReactive));
                 if (max > 999) {
                     factor = 1000;
                     unit = "M";
@@ -161,7 +161,7 @@ namespace SC_Controller {
                 InvokeHelper.SetText(lbl_kWh, unit + "Wh");
                 InvokeHelper.SetText(txtEAct, (rtd.EnergyActive / factor).ToString("N", nfi));
                 InvokeHelper.SetText(txtERe, (rtd.EnergyReactive / factor).ToString("N", nfi));
-                InvokeHelper.SetText(txtEApp, (rtd.PhU4 / factor).ToString("N", nfi));
+                InvokeHelper.SetText(txtEApp, (rtd.EnergyApparent / factor).ToString("N", nfi));
             } catch { throw; }
         }
 

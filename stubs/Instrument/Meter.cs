@@ -3,7 +3,7 @@
 // its configuration (nominal voltage B3, PT constants E0-E2, CT constants E3-E6, storage interval
 // B6, general-input scale AL-AO and offset AP-AS) as slowly varying three-phase sinusoids with
 // harmonics. Units: V, A (mA in the snapshot), degrees, W and var (kW and kvar in "RealTime"),
-// kWh and kvarh. Commands arrive as (code, payload) from Program.cs.
+// kWh, kvarh and kVAh. Commands arrive as (code, payload) from Program.cs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,7 +32,7 @@ namespace Instrument
         private TimeSpan clockOffset = TimeSpan.Zero;
         private DateTime dataStart;
         private readonly List<string> events = new List<string>();
-        private readonly double[] energyActive = new double[4], energyReactive = new double[4];
+        private readonly double[] energyActive = new double[4], energyReactive = new double[4], energyApparent = new double[4];
         private DateTime energyLast;
         private readonly Dictionary<string, string> systemInfo = new Dictionary<string, string>();
         private readonly Dictionary<byte, byte[]> uploads = new Dictionary<byte, byte[]>();
@@ -72,6 +72,7 @@ namespace Instrument
             {
                 energyActive[k] = v.Pk[k] * 24 / 1000;
                 energyReactive[k] = v.Qk[k] * 24 / 1000;
+                energyApparent[k] = Math.Sqrt(v.Pk[k] * v.Pk[k] + v.Qk[k] * v.Qk[k]) * 24 / 1000;
             }
             events.Add(Event(dataStart.AddMinutes(197), "SAG", 78.5, 120));
             events.Add(Event(dataStart.AddMinutes(662), "SWELL", 111.2, 60));
@@ -223,6 +224,7 @@ namespace Instrument
             {
                 energyActive[k] += v.Pk[k] * hours / 1000;
                 energyReactive[k] += v.Qk[k] * hours / 1000;
+                energyApparent[k] += Math.Sqrt(v.Pk[k] * v.Pk[k] + v.Qk[k] * v.Qk[k]) * hours / 1000;
             }
             return v;
         }
@@ -327,6 +329,7 @@ namespace Instrument
                 bw.Write((float)x);
             bw.Write(energyActive.Sum());
             bw.Write(energyReactive.Sum());
+            bw.Write(energyApparent.Sum());
             return ms.ToArray();
         }
 
@@ -599,6 +602,7 @@ namespace Instrument
                     case 0x23:
                         Array.Clear(energyActive, 0, 4);
                         Array.Clear(energyReactive, 0, 4);
+                        Array.Clear(energyApparent, 0, 4);
                         return Text("Energy reset");
                     case 0x30:
                         {

@@ -4,7 +4,7 @@ namespace ZalraNo.Model
 {
     /// <summary>
     /// One "RealTime" reading: RMS values (V, A), phase angles in degrees, power (kW, kvar, kVA),
-    /// energy (kWh, kvarh), frequency, unbalance (%), memory use (a fraction 0..1) and the unit's
+    /// energy (kWh, kvarh, kVAh), frequency, unbalance (%), memory use (a fraction 0..1) and the unit's
     /// clock and stored data range.
     /// </summary>
     public class RealTimeData
@@ -30,6 +30,7 @@ namespace ZalraNo.Model
         public double PowApparent { get; set; }
         public double EnergyActive { get; set; }
         public double EnergyReactive { get; set; }
+        public double EnergyApparent { get; set; }
         public double Frequency { get; set; }
         public double Unbalance { get; set; }
         public double MemoryUsedPercentage { get; set; }

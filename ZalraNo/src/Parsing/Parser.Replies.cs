@@ -131,13 +131,13 @@ namespace ZalraNo.Parsing
         /// <summary>
         /// The "RealTime" reply: unit time, first and last stored data time (23 characters each),
         /// 22 floats (U1-U4, I1-I4, phase U1-U4, phase I1-I4, P, Q, S, frequency, unbalance,
-        /// memory used 0..1) and 2 doubles (active and reactive energy). With
+        /// memory used 0..1) and 3 doubles (active, reactive and apparent energy). With
         /// leadingStatusByte the reply starts with one extra byte, which is skipped.
         /// </summary>
         public static RealTimeData ParseRealTimeData(byte[] reply, bool leadingStatusByte)
         {
             int o = leadingStatusByte ? 1 : 0;
-            if (reply.Length < o + 173)
+            if (reply.Length < o + 181)
                 throw new CalrevelParsingException("Real-time reply too short: " + reply.Length + " bytes");
             RealTimeData d = new RealTimeData();
             d.UnitTime = ReadTime(reply, o);
@@ -153,6 +153,7 @@ namespace ZalraNo.Parsing
             d.Frequency = f(); d.Unbalance = f(); d.MemoryUsedPercentage = f();
             d.EnergyActive = BitConverter.ToDouble(reply, i);
             d.EnergyReactive = BitConverter.ToDouble(reply, i + 8);
+            d.EnergyApparent = BitConverter.ToDouble(reply, i + 16);
             return d;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -55,6 +56,11 @@ namespace SuiteTests.Sc
                 Assert.NotNull(State.CurrentConfiguration);
                 TextBox u1 = w.Get<TextBox>("txtU1");
                 Assert.True(w.WaitFor(() => u1.Text != "0" && u1.Text != "", 15000), "no real-time value reached the view");
+                // The apparent energy is at least the active energy, in the same unit.
+                double x;
+                Func<string, double> energy = box => double.TryParse(w.Get<TextBox>(box).Text, NumberStyles.Number, CultureInfo.InvariantCulture, out x) ? x : 0;
+                Assert.True(w.WaitFor(() => energy("txtEAct") > 0, 15000), "no energy reached the view");
+                Assert.True(energy("txtEApp") >= energy("txtEAct"), w.Get<TextBox>("txtEApp").Text);
 
                 // Pause and resume: the play/pause picture toggles the live values and the lamp.
                 IStateIndicator lamp = w.Get<IStateIndicator>("stateIndicatorComponent1");
