@@ -1516,6 +1516,9 @@ namespace DorviDor
         {
             if (!MIS.CurrentlyExecuting)
             {
+                // Loading a tab's own text is no change.
+                if (GetScriptfromTabIndex(this.tabControl_Scripts.SelectedIndex).ScriptText != richTextBox_CommandEditor.Text)
+                    ScriptChangesMade = true;
                 GetScriptfromTabIndex(this.tabControl_Scripts.SelectedIndex).ScriptText = richTextBox_CommandEditor.Text;
                 GetScriptfromTabIndex(this.tabControl_Scripts.SelectedIndex).ScriptHasChanged = true;
                 if (checkBox_CheckSyntax.Checked)
@@ -1688,6 +1691,7 @@ namespace DorviDor
                     streamWriter.Write(richTextBox_CommandEditor.Text);
                     streamWriter.Close();
                     UpdateStatusText("Script saved to file: " + path + "\r\n");
+                    ScriptChangesMade = false;
                 }
                 else
                 {
@@ -1706,6 +1710,7 @@ namespace DorviDor
 
 
                         UpdateStatusText("Script saved to file: " + filePath + "\r\n");
+                        ScriptChangesMade = false;
 
                         Settings.Default.LastScriptFile = filePath;
                         Settings.Default.Save();
@@ -1745,6 +1750,7 @@ namespace DorviDor
                     streamWriter.Close();
 
                     UpdateStatusText("Script saved to file: " + filePath + "\r\n");
+                    ScriptChangesMade = false;
                     path = filePath;
                     Settings.Default.LastScriptFile = path;
                     Settings.Default.Save();
