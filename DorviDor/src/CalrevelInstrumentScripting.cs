@@ -903,7 +903,7 @@ namespace DorviDor
 
                                 try
                                 {
-                                    using (FileStream fs = new FileStream("C:/TEMP/CompensationFactors.bin", FileMode.Create))
+                                    using (FileStream fs = new FileStream(Path.Combine(Path.GetTempPath(), "CompensationFactors.bin"), FileMode.Create))
                                     {
                                         fs.WriteByte(Convert.ToByte('?'));
                                         fs.WriteByte(Convert.ToByte('E'));
@@ -1487,7 +1487,9 @@ namespace DorviDor
                                         
                                 }
                                 catch
-                                { }
+                                {
+                                    scriptEvent.Success = false;
+                                }
 
                                 if (scriptEvent.Success)
                                     OnCommandCompleted(scriptEvent);
@@ -3259,7 +3261,7 @@ namespace DorviDor
                     cd.CommandBytes = new byte[command.Length];
                     command.CopyTo(cd.CommandBytes, 0);
 
-                    using (FileStream fs = new FileStream("C:\\temp\\log.bin", FileMode.Create))
+                    using (FileStream fs = new FileStream(Path.Combine(Path.GetTempPath(), "log.bin"), FileMode.Create))
                     {
                         fs.Write(cd.CommandBytes, 0, 23);
                     }
@@ -3491,7 +3493,7 @@ namespace DorviDor
 
                 byte[] b = new byte[buffer.Length + 1];
                 b[0] = 49;
-                buffer.CopyTo(b, 0);
+                buffer.CopyTo(b, 1);
 
                 scea.RawData = b;
 

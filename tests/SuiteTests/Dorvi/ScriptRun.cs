@@ -19,6 +19,7 @@ namespace SuiteTests.Dorvi
             public string Command, Data, Message, ParseError;
             public bool Success, Stopped, Completed;
             public Exception Exception;
+            public byte[] Raw;
         }
 
         public readonly List<Report> Reports = new List<Report>();
@@ -35,7 +36,7 @@ namespace SuiteTests.Dorvi
                     {
                         Line = e.ParseErrorLine, Command = e.ScriptCommand, Data = e.DataString, Message = e.Message,
                         ParseError = e.Parsing ? e.ParseError : null, Success = e.Success, Stopped = e.ExecutionStopped,
-                        Completed = e.ExecutionCompleted, Exception = e.Exception
+                        Completed = e.ExecutionCompleted, Exception = e.Exception, Raw = e.RawData
                     });
             };
         }

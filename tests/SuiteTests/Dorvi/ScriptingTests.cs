@@ -1,3 +1,5 @@
+extern alias lab;
+
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -5,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using SuiteTests.Conn;
 using Xunit;
+using ZalraNo.Parsing;
 
 namespace SuiteTests.Dorvi
 {
@@ -82,12 +85,17 @@ namespace SuiteTests.Dorvi
             using (var meter = new InstrumentProcess())
             {
                 var run = new ScriptRun().Run(folder, Connect(meter), "GETSNAPSHOT:" + folder + ";snapshot;txt;FALSE;FALSE",
-                    "TESTSNAPSHOTVALUE:SS_URMS1;200;260;" + folder + ";tests;txt;TRUE", "TESTSNAPSHOTVALUE:SS_URMS1;0;1;" + folder + ";tests;txt;TRUE", "DISCONNECT");
+                    "TESTSNAPSHOTVALUE:SS_URMS1;200;260;" + folder + ";tests;txt;TRUE", "TESTSNAPSHOTVALUE:SS_URMS1;0;1;" + folder + ";tests;txt;TRUE",
+                    "REALTIMEFLICKERHARMONICS", "DISCONNECT");
                 Assert.True(run.Completed);
                 Assert.Contains("Snapshot, URMS1", File.ReadAllText(Path.Combine(folder, "snapshot.txt")));
                 Assert.True(run.At(3).Success);
                 Assert.False(run.At(4).Success);
                 Assert.Contains("ABOVE MAX", File.ReadAllText(Path.Combine(folder, "tests.txt")));
+                // The reply follows a leading '1', as REALTIMEDATA's does.
+                byte[] flicker = run.At(5).Raw;
+                Assert.Equal(49, flicker[0]);
+                Assert.InRange(Parser.ParseRealTimeFlickerHarmonics(flicker.Skip(1).ToArray(), new string[0]).Pst_U1, 0.25, 0.45);
             }
         }
 
@@ -98,11 +106,15 @@ namespace SuiteTests.Dorvi
             {
                 // The stand-in's constants: VGL1..4 = 1.0005..1.002, VOL1..4 = 0..0.003.
                 var run = new ScriptRun().Run(folder, Connect(meter), "DOWNLOADCALCONST",
-                    "TESTCALCONST:VGL2;1.0009;1.0011;" + folder + ";cal;txt;TRUE", "TESTCALCONST:VOL4;0.0029;0.0031;" + folder + ";cal;txt;TRUE", "DISCONNECT");
+                    "TESTCALCONST:VGL2;1.0009;1.0011;" + folder + ";cal;txt;TRUE", "TESTCALCONST:VOL4;0.0029;0.0031;" + folder + ";cal;txt;TRUE",
+                    "SAVECALIBRATIONPOINT:0", "UPLOADCALIBRATIONPOINTS", "DOWNLOADCALIBRATIONPOINTS", "DISCONNECT");
                 Assert.True(run.Completed);
                 Assert.True(run.At(2).Success);
                 Assert.True(run.At(3).Success);
                 Assert.True(run.At(4).Success);
+                // The point goes below the meter's lowest (0.05), so it heads the table read back.
+                Assert.True(run.At(6).Success);
+                Assert.Contains("Set point: 0.00. I1: 0.00", run.At(7).Data);
             }
         }
 
@@ -178,6 +190,11 @@ namespace SuiteTests.Dorvi
                     Assert.True(failed.At(3).Stopped);
                     Assert.False(failed.Engine.CurrentlyExecuting);
                     Assert.True(failed.Run(folder, "CLOSESERIALPORT").Completed);
+
+                    // An instrument that leaves the status query unanswered fails the command.
+                    string silent = Path.Combine(folder, "silent");
+                    using (new lab::LabSerial.PseudoTerminal(silent))
+                        Assert.False(new ScriptRun().Run(folder, "OPENSERIALPORT:" + silent + ";9600;NONE", "SERIALPORTSENDGPIBNODATA:VOLT 230").At(2).Success);
                 }
                 finally
                 {
